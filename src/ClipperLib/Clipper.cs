@@ -1,0 +1,17 @@
+namespace ClipperLib
+{
+    public enum PolyType { ptSubject, ptClip }
+    //By far the most widely used winding rules for polygon filling are
+    //EvenOdd & NonZero (GDI, GDI+, XLib, OpenGL, Cairo, AGG, Quartz, SVG, Gr32)
+    //Others rules include Positive, Negative and ABS_GTR_EQ_TWO (only in OpenGL)
+    //see http://glprogramming.com/red/chapter11.html
+    public enum PolyFillType { pftEvenOdd, pftNonZero, pftPositive, pftNegative }
+
+    public enum ClipType { ctIntersection, ctUnion, ctDifference, ctXor };
+    
+    /// <summary>
+    /// Edge direction and side are only used inside the clipping code.
+    /// </summary>
+    internal enum Direction { dRightToLeft, dLeftToRight };
+    internal enum EdgeSide { esLeft, esRight };
+}
