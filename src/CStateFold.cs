@@ -492,7 +492,7 @@ public class CStateFold : IState {
 		{
 			m_strRewardType = "PackUnlocked";
 		}
-		else if (currentRating != newRating && newRating != StarRating.stars_0 && newRating != StarRating.INVALID)
+		else if (currentRating != newRating && newRating != StarRating.stars_0 && newRating != StarRating.none)
 		{
 			m_strRewardType = "IncreaseRating";
 			m_ratingStar = CUnlockManager.fetch().getPackRating(m_iPackID);

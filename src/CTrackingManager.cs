@@ -177,13 +177,13 @@ public class CTrackingManager
 		GA.API.Business.NewEvent( "<" + c_eventProductSold + ">:<" + name + ">", currency, price );
 	}
 
-	public void socialPostEvent( CTrackingManager.SocialNetwork eNetwork, int iResponseCode )
+	public void socialPostEvent( CTrackingManager.SocialNetwork eNetwork, SocialPostResult eResponse )
 	{
 		// User posted something to a social network (facebook, twitter)
 		// param: network social network id (see SocialNetwork)
-		// param: response response code (0 = success)
+		// param: response response code (see SocialPostResult, 0 = success)
 		GA.API.Design.NewEvent( "<" + c_eventSocialPost + ">:<" + c_eventNetwork + ">", (int)eNetwork );
-		GA.API.Design.NewEvent( "<" + c_eventSocialPost + ">:<" + c_paramResponse + ">", iResponseCode );
+		GA.API.Design.NewEvent( "<" + c_eventSocialPost + ">:<" + c_paramResponse + ">", (int)eResponse );
 	}
 	
 	public void sendUserProgressEvent()
@@ -236,6 +236,12 @@ public class CTrackingManager
 	{
 		Facebook,
 		Twitter
+	}
+	
+	public enum SocialPostResult
+	{
+		success,
+		cancelled
 	}
 	
 	public enum Product

@@ -76,7 +76,7 @@ public class PaperSheet2D {
 
 	public bool doesIntersect(Line2D axis){
 		for( int i=0;i<m_lSheets.Count;i++)
-			if(m_lSheets[i].poly.findSideOfLine(axis) == Polygon2D.SECTION.EQUALS) return true;
+			if(m_lSheets[i].poly.findSideOfLine(axis) == Polygon2D.SECTION.slice) return true;
 		return false;
 	}
 	/// <summary>
@@ -110,11 +110,11 @@ public class PaperSheet2D {
 
 			// A zero direction component counts as negative, so direction (0, 0) on a vertical
 			// axis folds the RIGHT side.
-			oppositeDirection = direction.x<=0?Polygon2D.SECTION.RIGHT:Polygon2D.SECTION.LEFT;
+			oppositeDirection = direction.x<=0?Polygon2D.SECTION.right:Polygon2D.SECTION.left;
 
 		}else{
 
-			oppositeDirection = direction.y<=0?Polygon2D.SECTION.UP:Polygon2D.SECTION.DOWN;
+			oppositeDirection = direction.y<=0?Polygon2D.SECTION.above:Polygon2D.SECTION.below;
 
 		}
 
@@ -132,7 +132,7 @@ public class PaperSheet2D {
 
 				Polygon2D p = polygons[j];
 
-				if(p.findSideOfLineSimple(foldAxis) == Polygon2D.SECTION.EQUALS) Debug.Log("SLICE");
+				if(p.findSideOfLineSimple(foldAxis) == Polygon2D.SECTION.slice) Debug.Log("SLICE");
 
 				// Only parts lying wholly on the side opposite the fold direction are folded;
 				// parts on the axis or on the near side stay in place. Example: direction.x = -1
