@@ -176,6 +176,10 @@ public static class Program
 			sb.Append(" line");
 			foreach (Vector3 p in line.line.points3) sb.Append(' ').Append(f(p.x)).Append(',').Append(f(p.y));
 		}
+		Renderer renderer = go.GetComponent<Renderer>();
+		if (renderer != null && renderer.material.mainTextureOffset != Vector2.zero) sb.Append(" offset ").Append(f(renderer.material.mainTextureOffset.y));
+		UIWidget widget = go.GetComponent<UIWidget>();
+		if (widget != null && widget.alpha == 0) sb.Append(" hidden");
 		Console.WriteLine(sb.ToString());
 		foreach (Transform child in go.transform) printObject(child.gameObject, depth + 1);
 	}

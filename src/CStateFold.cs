@@ -1618,7 +1618,7 @@ public class CStateFold : IState {
 		}
 		else if (nextBundle == 2)
 		{
-			bundleLabel.text = CTextManager.fetch().getText("0003_BuyBundleName02");
+			bundleLabel.text = CTextManager.fetch().getText("0004_BuyBundleName02");
 			packageSprite.spriteName = "buybundle_symbol-package2_juf_00";
 			priceLabel.text = CUnlockManager.fetch().getBundlePrice(2);
 		}
@@ -2034,6 +2034,9 @@ public class CStateFold : IState {
 						// reset and share buttons do not.
 						CUnlockManager.fetch().increaseBuyBundleCounter();
 						
+						m_iNextPackID = m_iPackID;
+						m_iNextLevelId = m_iLevelId;
+						
 						// A pending reward is shown before leaving. The chosen exit is stored in
 						// m_victoryContinue and carried out when the reward closes.
 						if (m_strRewardType != null)
@@ -2325,6 +2328,7 @@ public class CStateFold : IState {
 						endTwitterPost();
 						
 						postOnTwitter();
+						m_bWaitingForTwitter = true;
 					}
 					else if (m_colLastClick.name == m_strStateName + "TwitterPostDecline" && hit.collider == m_colLastClick)
 					{
@@ -2411,7 +2415,7 @@ public class CStateFold : IState {
 					
 						GameObject cTwitterTracker = new GameObject();
 						m_cTwitterTracker = cTwitterTracker.AddComponent<CTwitterTracker>();
-						m_bPackCompleted = false;
+						m_bPackCompleted = true;
 						
 						if (TwitterCombo.isLoggedIn())
 						{

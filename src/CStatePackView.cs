@@ -1231,7 +1231,7 @@ public class CStatePackView : IState
 	/// <summary>
 	/// Does nothing if the shop is not open, so it is safe to call from several paths.
 	/// </summary>
-	private void endShop()
+	private void endShop(bool bRestart = true)
 	{
 		if (m_bShop)
 		{
@@ -1242,8 +1242,12 @@ public class CStatePackView : IState
 	        m_goShop = null;
 			
 			// Switching to this state's own name restarts the screen, so the pack grid reflects
-			// any purchase made in the shop.
-			CStateManager.fetch().switchState(m_strStateName);
+			// any purchase made in the shop. Without bRestart this state stays, so a store answer
+			// can still show on it.
+			if (bRestart)
+			{
+				CStateManager.fetch().switchState(m_strStateName);
+			}
 		}
     }
 
@@ -1786,7 +1790,7 @@ public class CStatePackView : IState
                 if (m_currentProduct.Response >= 0)
                 {
                     // Bought
-                    endShop();
+                    endShop(false);
                     startShop();
                 }
                 else if (m_currentProduct.Response == -1)
@@ -1797,13 +1801,13 @@ public class CStatePackView : IState
                 else if (m_currentProduct.Response == -3)
                 {
                     // Shop unavailable (e.g. offline)
-                    endShop();
+                    endShop(false);
                     startNotification(NotificationType.error_connection);
                 }
                 else if (m_currentProduct.Response == -4)
                 {
                     // Shop information unavailable (e.g. account details unavailable or incorrect)
-                    endShop();
+                    endShop(false);
                     startNotification(NotificationType.error_billing);
                 }
                 else
@@ -2315,6 +2319,12 @@ public class CStatePackView : IState
                                     CSoundManager.fetch().playSound(CSoundManager.SFX.level_locked);
 
 		                            startNotification(NotificationType.unlock_social);
+                                }
+                                else if (iCounter == 4 || iCounter == 5)
+                                {
+                                    CSoundManager.fetch().playSound(CSoundManager.SFX.level_locked);
+
+                                    startNotification(iCounter == 4 ? NotificationType.unlock_rate : NotificationType.unlock_code);
                                 }
                                 else if (iCounter == 6 || iCounter == 9)
                                 {

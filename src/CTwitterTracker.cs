@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Wrapper for Twitter. Only available for DEBUG, no guaranty to work on Android systems. 
-/// Will interface with Twitter user login and tweets; tracking of results is DISABLED.
+/// Will interface with Twitter user login and tweets.
 /// </summary>
 public class CTwitterTracker : MonoBehaviour 
 {

@@ -479,7 +479,7 @@ public class CUnlockManager
 				{
 				}
 				
-				if ( reference != null )
+				if ( reference != null && didSucceed )
 					CTrackingManager.fetch().sendShopSuccessfulPurchaseEvent( reference.title, reference.currencyCode, iPriceInCents );				
 			});
 		

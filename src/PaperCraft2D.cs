@@ -399,6 +399,7 @@ public class PaperCraft2D
     public void reset()
     {
         m_paper.PaperMesh = m_meshFilter.mesh;
+        m_fPercent = calculatePercentage(m_paper);
         m_bFoldingInProgess = false;
         m_lineUpperBorder.active = false;
         m_lineBottomBorder.active = false;

@@ -3,6 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// The fold geometry the fold screen and the sandbox rest on.
+[Collection("Engine objects")]
 public class GeometryTests
 {
 	static readonly Vector2[] s_square = { new Vector2(-1, -1), new Vector2(1, -1), new Vector2(1, 1), new Vector2(-1, 1) };

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI widget library: a sprite picked by name from an atlas. The art is blank,
-// so every sprite is 1 x 1 pixel.
+// so a sprite is 1 x 1 pixel unless its atlas file lists its size.
 using UnityEngine;
 
 public class UISprite : UIWidget
@@ -9,6 +9,7 @@ public class UISprite : UIWidget
 
 	public override void MakePixelPerfect()
 	{
-		transform.localScale = new Vector3(1f, 1f, 1f);
+		Vector2 size = atlas != null ? atlas.spriteSize(spriteName) : Vector2.one;
+		transform.localScale = new Vector3(size.x, size.y, 1f);
 	}
 }

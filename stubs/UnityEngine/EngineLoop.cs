@@ -124,12 +124,15 @@ namespace UnityEngine
 	{
 		const string c_strFile = "playerprefs.txt";
 		static Dictionary<string, object> s_values;
+		static string s_dir;
 
+		/// Read again when the working directory changes, so the file there is the one in use.
 		static Dictionary<string, object> values
 		{
 			get
 			{
-				if (s_values != null) return s_values;
+				if (s_values != null && s_dir == Directory.GetCurrentDirectory()) return s_values;
+				s_dir = Directory.GetCurrentDirectory();
 				s_values = new Dictionary<string, object>();
 				if (!File.Exists(c_strFile)) return s_values;
 				foreach (string line in File.ReadAllLines(c_strFile))

@@ -144,8 +144,10 @@ namespace UnityEngine
 
 	public class MeshFilter : Component
 	{
-		public Mesh mesh;
-		public Mesh sharedMesh { get { return mesh; } set { mesh = value; } }
+		Mesh m_mesh;
+		/// As in Unity, reading mesh when none is assigned makes a new one and assigns it.
+		public Mesh mesh { get { return m_mesh ?? (m_mesh = new Mesh()); } set { m_mesh = value; } }
+		public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
 	}
 
 	public class Renderer : Component
@@ -250,7 +252,12 @@ namespace UnityEngine
 		public bool playOnAwake;
 		public bool isPlaying { get; private set; }
 
-		public void Play() { isPlaying = true; }
+		/// Prints the clip it plays, unless muted: the one trace of sound here.
+		public void Play()
+		{
+			isPlaying = true;
+			if (!mute && clip != null) System.Console.WriteLine("sound " + clip.name);
+		}
 		public void Stop() { isPlaying = false; }
 	}
 
