@@ -73,6 +73,14 @@ public static class Program
 				if (!point(words, ref at, out from) || !point(words, ref at, out to)) return;
 				press(words[0] == "drag" ? 0 : 1, from, to, at < words.Length ? int.Parse(words[at]) : 10);
 				break;
+			case "hold":
+				if (!point(words, ref at, out from) || !point(words, ref at, out to)) return;
+				press(0, from, to, at < words.Length ? int.Parse(words[at]) : 10, false);
+				break;
+			case "release":
+				Input.setButton(0, false);
+				frame();
+				break;
 			case "key":
 			case "down":
 			case "up":
@@ -125,8 +133,8 @@ public static class Program
 		return true;
 	}
 
-	/// Press at from, move to to over steps frames, release.
-	static void press(int button, Vector3 from, Vector3 to, int steps)
+	/// Press at from, move to to over steps frames, release unless told to hold.
+	static void press(int button, Vector3 from, Vector3 to, int steps, bool release = true)
 	{
 		Input.mousePosition = from;
 		frame();
@@ -137,6 +145,7 @@ public static class Program
 			Input.mousePosition = from + (to - from) * ((float)i / steps);
 			frame();
 		}
+		if (!release) return;
 		Input.setButton(button, false);
 		frame();
 	}

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -76,7 +77,11 @@ public class PlayTests
 	public void J4_ReleasedDragsFoldThePaperAndTheLastFoldOpensTheVictoryAfterThreeQuartersOfASecond()
 	{
 		string output;
-		string[] s = screens(level(3) + "drag 384 787 384 441\nscreen\nwait 1\nscreen\ndrag 634 412 288 412\nscreen\nwait 0.7\nscreen\nwait 0.1\nscreen\n", null, out output);
+		string[] s = screens(level(3) + "hold 384 787 384 441\nscreen\nrelease\nscreen\nwait 1\nscreen\ndrag 634 412 288 412\nscreen\nwait 0.7\nscreen\nwait 0.1\nscreen\n", null, out output);
+		// While held: the preview line across the box and the folded paper; the release commits it.
+		Assert.Contains("FoldLine  line 768,536.98 0,536.98", s[0]);
+		Assert.Contains("PaperCraft2D mesh -24.38,-21.94 .. 24.38,2.44", s[0]);
+		s = s.Skip(1).ToArray();
 		Assert.Equal(3, output.Split("GA <action>:<fold> 3").Length);
 		Assert.Contains("PaperCraft2D mesh -24.38,-21.94 .. 24.38,2.44", s[0]);
 		Assert.Contains("FoldPaperband offset 0.9", s[0]);
