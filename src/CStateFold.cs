@@ -1888,6 +1888,8 @@ public class CStateFold : IState {
 					{
 						if (m_paperInstance.undo())
 						{
+							CTrackingManager.fetch().sendActionUndoEvent(m_iPackID, m_iLevelId);
+							
 							// The band texture moves down a tenth per fold, which matches the
 							// ten-step band prefabs. For example, 3 folds gives an offset of 1 -
 							// 0.3 = 0.7, and 0 folds gives 1.0, the value startState sets.

@@ -99,6 +99,7 @@ public class PlayTests
 		string[] s = screens(level(3) + "drag 384 787 384 441\n" + c_undo + "screen\n" + c_redo + "screen\n", null, out output);
 		Assert.Contains("PaperCraft2D mesh -24.38,-21.94 .. 24.38,26.81", s[0]);
 		Assert.Contains("PaperCraft2D mesh -24.38,-21.94 .. 24.38,2.44", s[1]);
+		Assert.Contains("GA <action>:<undo> 3", output);
 		Assert.Contains("GA <action>:<redo> 3", output);
 	}
 
