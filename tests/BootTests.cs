@@ -7,7 +7,6 @@ public class BootTests
 	public void BootShowsThePackViewWithPackZeroOpen()
 	{
 		string output = HostRun.Run("wait 1\nscreen\n");
-		Assert.DoesNotContain("Exception", output);
 		foreach (string name in new[] { "PackViewTitle", "PackViewContinue", "PackViewFacebookLike", "PackViewTwitterLike", "PackViewOptions", "PackViewElement0Border" })
 		{
 			Assert.Contains(name + " <", output);

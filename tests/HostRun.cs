@@ -2,7 +2,8 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
-/// Runs the host program in a fresh process and working directory on a script.
+/// Runs the host program in a fresh process and working directory on a script; a run that
+/// prints an exception fails.
 public static class HostRun
 {
 	public static string NewDir()
@@ -28,6 +29,7 @@ public static class HostRun
 			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
 			p.WaitForExit();
+			Assert.DoesNotContain("Exception", output);
 			return output;
 		}
 	}

@@ -32,7 +32,6 @@ public class PlayTests
 	static string[] screens(string script, string dir, out string output)
 	{
 		output = HostRun.Run(script, dir: dir);
-		Assert.DoesNotContain("Exception", output);
 		string[] parts = output.Split("--- screen ---");
 		for (int i = 1; i < parts.Length; i++) parts[i - 1] = parts[i].Substring(0, parts[i].IndexOf("--- end ---"));
 		return parts[..^1];
@@ -201,19 +200,13 @@ public class PlayTests
 }
 
 /// CUnlockManager's unlock and rating rules. PlayerPrefs live in playerprefs.txt in the current
-/// directory and in memory, so each test starts in a fresh directory with the manager's keys gone.
+/// directory, so each test starts in a fresh one, with a fresh manager.
+[Collection("PlayerPrefs")]
 public class UnlockRuleTests
 {
 	public UnlockRuleTests()
 	{
 		Directory.SetCurrentDirectory(HostRun.NewDir());
-		foreach (string key in new[] { "UNLOCK_SOCIALBONUS", "UNLOCK_RATEBONUS", "UNLOCK_BONUSKEY" }) PlayerPrefs.DeleteKey(key);
-		for (int p = 0; p < 13; p++)
-		{
-			PlayerPrefs.DeleteKey("UNLOCK_PACK_" + p);
-			PlayerPrefs.DeleteKey("RATING_PCK_" + p);
-			for (int l = 0; l < 6; l++) PlayerPrefs.DeleteKey("RATING_LVL_" + p + "_" + l);
-		}
 		CUnlockManager.delete();
 	}
 

@@ -20,9 +20,7 @@ public class SandboxTests
 
 	static string run(string script)
 	{
-		string output = HostRun.Run(script, "sandbox");
-		Assert.DoesNotContain("Exception", output);
-		return output;
+		return HostRun.Run(script, "sandbox");
 	}
 
 	[Fact]

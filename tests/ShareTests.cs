@@ -24,7 +24,6 @@ public class ShareTests
 	public void VictoryFacebookLogsInThenPostsTheLevelResult()
 	{
 		string output = HostRun.Run(c_level0 + "tap FoldVictoryFacebook\nwait 1\ntap FoldVictoryFacebook\nwait 1\n");
-		Assert.DoesNotContain("Exception", output);
 		Assert.Equal(2, count(output, "Facebook post: link=https://play.google.com/store/apps/details?id=com.example.papercraft, name=PaperCraft, caption=3 stars, description=" + s_user + " folded Triangle perfectly: 99% for 3 stars!"));
 		Assert.Equal(2, count(output, "GA <social_post>:<network> 0\nGA <social_post>:<response> 0"));
 	}
@@ -35,7 +34,6 @@ public class ShareTests
 		string message = s_user + " folded Triangle perfectly: 99% for 3 stars!";
 		string output = HostRun.Run(c_level0 + "tap FoldVictoryTwitter\nwait 1\nscreen\ntap FoldTwitterPostConfirm\nwait 1\n"
 			+ "tap FoldVictoryTwitter\nwait 1\ntap FoldTwitterPostDecline\nwait 1\nscreen\n");
-		Assert.DoesNotContain("Exception", output);
 		string[] screens = output.Split("--- screen ---");
 		Assert.Contains("FoldTwitterPostContent \"" + message + "\"", screens[1]);
 		Assert.DoesNotContain("FoldTwitterPost", screens[2]);
@@ -48,7 +46,6 @@ public class ShareTests
 	{
 		string output = HostRun.Run(c_level0 + c_restOfPack0 + "screen\ntap FoldRewardRatingTwitter\nwait 1\ntap FoldTwitterPostConfirm\nwait 1\n"
 			+ "tap FoldRewardRatingFacebook\nwait 1\n");
-		Assert.DoesNotContain("Exception", output);
 		Assert.Contains("FoldRewardHeader \"New pack unlocked!\"", output);
 		Assert.Contains("Twitter post: PaperCraft: " + s_user + " finished the Snail pack with ", output);
 		Assert.Contains("GA <social_post>:<network> 1\nGA <social_post>:<response> 0", output);
