@@ -107,16 +107,6 @@ namespace UnityEngine
 		{
 			Console.WriteLine(message);
 		}
-
-		public static void LogWarning(object message)
-		{
-			Console.WriteLine(message);
-		}
-
-		public static void LogError(object message)
-		{
-			Console.WriteLine(message);
-		}
 	}
 
 	/// Kept in playerprefs.txt in the working directory, one "key<TAB>type<TAB>value" a line.
@@ -167,12 +157,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0) { return get(key, defaultValue); }
 		public static float GetFloat(string key, float defaultValue = 0) { return get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return get(key, defaultValue); }
-
-		public static void DeleteKey(string key)
-		{
-			values.Remove(key);
-			Save();
-		}
 
 		public static void Save()
 		{

@@ -19,11 +19,6 @@ namespace UnityEngine
 			if (obj != null && !s_destroyQueue.Contains(obj)) s_destroyQueue.Add(obj);
 		}
 
-		public static void Destroy(Object obj, float t)
-		{
-			Destroy(obj);
-		}
-
 		public static void DestroyImmediate(Object obj)
 		{
 			if (obj != null) obj.destroyNow();
@@ -48,11 +43,6 @@ namespace UnityEngine
 			Object copy = (Object)original.MemberwiseClone();
 			copy.name = original.name + "(Clone)";
 			return copy;
-		}
-
-		public static T Instantiate<T>(T original) where T : Object
-		{
-			return (T)Instantiate((Object)original);
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -109,7 +99,6 @@ namespace UnityEngine
 		readonly Transform m_transform;
 
 		public int layer;
-		public string tag = "Untagged";
 
 		public GameObject() : this("New Game Object")
 		{
@@ -130,7 +119,6 @@ namespace UnityEngine
 
 		public Transform transform { get { return m_transform; } }
 		public GameObject gameObject { get { return this; } }
-		public bool activeSelf { get { return true; } }
 
 		void attach(Component c)
 		{

@@ -139,7 +139,6 @@ namespace UnityEngine
 
 		public void Optimize() { }
 		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
 	}
 
 	public class MeshFilter : Component
@@ -147,7 +146,6 @@ namespace UnityEngine
 		Mesh m_mesh;
 		/// As in Unity, reading mesh when none is assigned makes a new one and assigns it.
 		public Mesh mesh { get { return m_mesh ?? (m_mesh = new Mesh()); } set { m_mesh = value; } }
-		public Mesh sharedMesh { get { return m_mesh; } set { m_mesh = value; } }
 	}
 
 	public class Renderer : Component
@@ -160,8 +158,6 @@ namespace UnityEngine
 			get { return m_material ?? (m_material = new Material((Shader)null)); }
 			set { m_material = value; }
 		}
-
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 	}
 
 	public class MeshRenderer : Renderer
@@ -170,18 +166,15 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh;
 	}
 
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
 		public Vector3[] positions = new Vector3[0];
 
 		public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public void SetWidth(float start, float end) { }
-		public void SetColors(Color start, Color end) { }
 	}
 
 	public class Shader : Object
@@ -207,13 +200,6 @@ namespace UnityEngine
 		public Material(Shader shader)
 		{
 			this.shader = shader;
-		}
-
-		public Material(Material source)
-		{
-			shader = source.shader;
-			color = source.color;
-			mainTexture = source.mainTexture;
 		}
 	}
 
@@ -249,7 +235,6 @@ namespace UnityEngine
 		public float volume = 1;
 		public bool mute;
 		public bool loop;
-		public bool playOnAwake;
 		public bool isPlaying { get; private set; }
 
 		/// Prints the clip it plays, unless muted: the one trace of sound here.
