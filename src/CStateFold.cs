@@ -55,6 +55,7 @@ public class CStateFold : IState {
 	private GameObject		m_goReward;
 	private string			m_strRewardType = null;
 	private StarRating		m_ratingStar;
+	private int				m_iUnlockedPackID;
 	private VictoryContinue	m_victoryContinue;
 	
 	private int				m_iNextPackID = 0;
@@ -487,10 +488,12 @@ public class CStateFold : IState {
 		if (finalLevelUnlocked != CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1))
 		{
 			m_strRewardType = "PackUnlocked";
+			m_iUnlockedPackID = CDataManager.fetch().getPackCount()-1;
 		}
 		else if (previousLevelUnlocked != CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1))
 		{
 			m_strRewardType = "PackUnlocked";
+			m_iUnlockedPackID = m_iPackID + 1;
 		}
 		else if (currentRating != newRating && newRating != StarRating.stars_0 && newRating != StarRating.none)
 		{
@@ -780,6 +783,7 @@ public class CStateFold : IState {
 	private void startOptions()
 	{
 		m_bOptions = true;
+		CTrackingManager.fetch().sendSoundMenuEnterEvent(CTrackingManager.Screen.Ingame);
 		m_goOptions = new GameObject();
 		m_goOptions.transform.parent = m_goInterfaceRoot.transform;
 		m_goOptions.name = m_strStateName + "OptionsRoot";
@@ -944,6 +948,7 @@ public class CStateFold : IState {
 		if (m_bOptions)
 		{
 			m_bOptions = false;
+			CTrackingManager.fetch().sendSoundMenuCloseEvent(CTrackingManager.Screen.Ingame);
 			
 			GameObject.DestroyImmediate(m_goOptions);
 			m_goOptions = null;
@@ -1297,7 +1302,7 @@ public class CStateFold : IState {
 			
 		case "PackUnlocked":
 			///
-			strRatingAnimal = "pack-symbol-bright-" + CDataManager.fetch().getPackageAnimal(m_iPackID + 1) + "_pacr_00";
+			strRatingAnimal = "pack-symbol-bright-" + CDataManager.fetch().getPackageAnimal(m_iUnlockedPackID) + "_pacr_00";
 			
 			headerLabel.name = m_strStateName + "RewardHeader";
 			headerLabel.font = m_fontHeader;
@@ -1365,8 +1370,8 @@ public class CStateFold : IState {
 			
 			nameLabel.name = m_strStateName + "RewardName";
 			nameLabel.font = m_fontContent;
-			// The unlocked pack's name is shown, taken from the pack after this one.
-			nameLabel.text = CTextManager.fetch().getText(CDataManager.fetch().getPackName(m_iPackID + 1));
+			// The unlocked pack's name is shown.
+			nameLabel.text = CTextManager.fetch().getText(CDataManager.fetch().getPackName(m_iUnlockedPackID));
 			nameLabel.MakePixelPerfect();
 			nameLabel.transform.localScale = new Vector3(	backgroundSprite.transform.localScale.y * 0.05f,
 															backgroundSprite.transform.localScale.y * 0.05f);
@@ -2095,6 +2100,13 @@ public class CStateFold : IState {
 							
 							m_paperInstance.undo();
 							
+							newOffset = 1.0f - 0.1f * m_paperInstance.FoldCount;
+							m_matBand.mainTextureOffset = new Vector2(0.0f, newOffset);
+							if (m_matHighlight != null)
+							{
+								m_matHighlight.mainTextureOffset = new Vector2(0.0f, newOffset);
+							}
+							
 							undoVictory();
 						}
 						else
@@ -2788,7 +2800,7 @@ public class CStateFold : IState {
 		string strDescription;
 		string strIcon;
 		
-		StarRating achievedStarRating = m_rating;
+		StarRating achievedStarRating = CUnlockManager.fetch().getPackRating(m_iPackID);
 		
 		string strTag;
 		switch (achievedStarRating)
@@ -2878,7 +2890,7 @@ public class CStateFold : IState {
 	{
 		string strContent;
 		
-		StarRating achievedStarRating = m_rating;
+		StarRating achievedStarRating = CUnlockManager.fetch().getPackRating(m_iPackID);
 		
 		switch (achievedStarRating)
 		{

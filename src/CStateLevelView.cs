@@ -68,6 +68,7 @@ public class CStateLevelView : IState {
 		
 		// Reinit to initial state
 		CSoundManager.fetch ().playTrack (CSoundManager.BGM.menu, false);
+		CTrackingManager.fetch ().sendMenuLevelScreenEvent (m_iPackId);
 		
 		m_fRootLimitLeft = CStateManager.fetch ().m_v2EditorResolution.x * -1;
 		m_fRootLimitLeft = CStateManager.fetch ().m_v2EditorResolution.x * -1;
@@ -678,6 +679,7 @@ public class CStateLevelView : IState {
 		
 		// Prepare interface
 		m_bOptions = true;
+		CTrackingManager.fetch ().sendSoundMenuEnterEvent (CTrackingManager.Screen.LevelView);
 		
 		m_goOptions = new GameObject ();
 		m_goOptions.transform.parent = m_goInterfaceRoot.transform;
@@ -853,6 +855,7 @@ public class CStateLevelView : IState {
 		// the popup only once.
 		if (m_bOptions) {
 			m_bOptions = false;
+			CTrackingManager.fetch ().sendSoundMenuCloseEvent (CTrackingManager.Screen.LevelView);
 			
 			// Deinit interface
 			Object.DestroyImmediate (m_goOptions);
@@ -1059,6 +1062,7 @@ public class CStateLevelView : IState {
 						// Holding LeftControl opens a level even when it is locked.
 						if (CUnlockManager.fetch ().checkLevelUnlock (iClickedPack, iClickedLevel) || Input.GetKey (KeyCode.LeftControl)) {
 							CSoundManager.fetch().playSound (CSoundManager.SFX.level_select);
+							CTrackingManager.fetch ().sendSelectLevelEvent (CTrackingManager.Screen.LevelView);
 							CStateManager.fetch ().switchState ("Fold", iClickedPack, iClickedLevel);
 						} else {
 							CSoundManager.fetch().playSound (CSoundManager.SFX.level_locked);
@@ -1081,6 +1085,7 @@ public class CStateLevelView : IState {
 							// the two indices passed to the fold state.
 							string[] strParts = m_colClickedButton.name.Replace (m_strStateName + "Element", string.Empty).Split ('_');
 							
+							CTrackingManager.fetch ().sendSelectLevelEvent (CTrackingManager.Screen.LevelView_Overview);
 							CStateManager.fetch ().switchState ("Fold", int.Parse (strParts [0]), int.Parse (strParts [1]));
 						}
 						

@@ -141,6 +141,7 @@ public class CStatePackView : IState
         m_bConnectionChecked = false;
 
         CTrackingManager.fetch().sendUserProgressEvent();
+        CTrackingManager.fetch().sendMenuEnterEvent();
 
         createBackgroundUI();
         createStandartUI();	
@@ -1260,6 +1261,7 @@ public class CStatePackView : IState
 	private void startOptions()
 	{
         m_bOptions = true;
+        CTrackingManager.fetch().sendSoundMenuEnterEvent(CTrackingManager.Screen.PackView);
 
 		m_goOptions = new GameObject();
 		m_goOptions.transform.parent = m_goInterfaceRoot.transform;
@@ -1386,6 +1388,7 @@ public class CStatePackView : IState
         if (m_bOptions)
         {
             m_bOptions = false;
+            CTrackingManager.fetch().sendSoundMenuCloseEvent(CTrackingManager.Screen.PackView);
             UnityEngine.Object.DestroyImmediate(m_goOptions);
             m_goOptions = null;
         }
@@ -2391,6 +2394,7 @@ public class CStatePackView : IState
 								// The pack and level numbers are taken from the frame name, split
 								// at '_'.
 								string[] sClickNumbers = m_colClickedButton.name.Replace(m_strStateName + "Element", string.Empty).Split('_');
+								CTrackingManager.fetch().sendSelectLevelEvent(CTrackingManager.Screen.PackView_Overview);
 								CStateManager.fetch().switchState("Fold", int.Parse(sClickNumbers[0]), int.Parse(sClickNumbers[1]));
 							}
 							

@@ -84,8 +84,8 @@ public class CTrackingManager
 	
 	public void sendLevelCompletedEvent( int iPack, int iLevel, StarRating eFinalRating )
 	{		
-		// Level X completed - rated 1-3 stars
-		int iStars = CRatingUtility.star2int( CUnlockManager.fetch().getLevelRating( iPack, iLevel ) );
+		// Level X completed - rated 0-3 stars
+		int iStars = CRatingUtility.star2int( eFinalRating );
 		GA.API.Design.NewEvent( "<" + c_eventLevel + ">:<" + c_eventCompleted + ">", iPack * 6 + iLevel );
 		GA.API.Design.NewEvent( "<" + c_eventLevel + ">:<" + c_eventCompleted + ">:<" + c_paramStars + ">", iStars );
 	}

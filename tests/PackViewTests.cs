@@ -62,6 +62,9 @@ public class PackViewTests
 		Assert.DoesNotContain("FoldRoot", s[7]);
 		Assert.Contains("muteMusic\ti\t1", prefs(dir));
 		Assert.Contains("muteSFX\ti\t1", prefs(dir));
+		// Tracked: opened and closed on the pack view (0), opened on the level view (2) and the fold screen (4).
+		string all = string.Concat(s);
+		foreach (string screen in new[] { "open> 0", "close> 0", "open> 2", "open> 4", "close> 4" }) Assert.Contains("GA <sound>:<" + screen + "\n", all);
 
 		// After a restart in the same directory the options still show both off.
 		s = run(c_start + "tap PackViewOptions\nscreen\n", dir);

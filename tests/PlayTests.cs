@@ -59,13 +59,18 @@ public class PlayTests
 	[Fact]
 	public void J3_GridOverviewAndScrolledOverviewOpenTheLevelUnderThePointer()
 	{
+		string output;
 		string[] s = screens(c_pack0 + "tap LevelViewElement2\nwait 1\nscreen\nkey Escape\nwait 1\n"
 			// Pack view: swipe to the overview; level 0_0 then lies at the screen's centre.
 			+ "drag 700 500 100 500\nwait 1\ntap 384 494\nwait 1\nscreen\nkey Escape\nwait 1\n"
 			// Level view: swipe, scroll up; level 0_3 then lies near the bottom (level 0_1 without the scroll).
 			+ "tap PackViewElement0Border\nwait 1\ndrag 700 500 100 500\nwait 1\ndrag 384 200 384 600\nwait 2\ntap 384 102\nwait 1\nscreen\nkey Escape\nwait 1\n"
 			// Swipe there and back: the grid's level 1 box is under the pointer again.
-			+ "tap PackViewElement0Border\nwait 1\ndrag 700 500 100 500\nwait 1\ndrag 100 500 700 500\nwait 1\ntap 550 712\nwait 1\nscreen\n");
+			+ "tap PackViewElement0Border\nwait 1\ndrag 700 500 100 500\nwait 1\ndrag 100 500 700 500\nwait 1\ntap 550 712\nwait 1\nscreen\n", null, out output);
+		// Tracked: the pack view and pack 0's level view entered, and a level chosen on each page.
+		Assert.Contains("GA <menu>:<enter_pack_view>\n", output);
+		Assert.Contains("GA <menu>:<enter_level_view> 0\n", output);
+		for (int screen = 1; screen <= 3; screen++) Assert.Contains("GA <menu>:<select_level> " + screen + "\n", output);
 		Assert.Contains("FoldHeader \"Corner\"", s[0]);
 		Assert.Contains("FoldHeader \"Triangle\"", s[1]);
 		Assert.Contains("FoldHeader \"Quarter\"", s[2]);
@@ -106,10 +111,12 @@ public class PlayTests
 	public void J6_FinishScoresOnlyCommittedFoldsAndResetStartsTheLevelAnew()
 	{
 		// Fold the bottom half up; then drag from the top edge past the paper, so no fold is made.
+		string output;
 		string[] s = screens(level(3) + "drag 384 287 384 633\ndrag 384 787 384 100\ntap FoldFinish\nwait 1\nscreen\n"
-			+ "tap FoldVictoryReset\nwait 1\nscreen\ndrag 384 787 384 441\ntap FoldResetFolds\nwait 1\nscreen\ntap FoldFinish\nwait 1\nscreen\n");
-		// The top half against the bottom-left quarter: 1/3 * 2/3.
+			+ "tap FoldVictoryReset\nwait 1\nscreen\ndrag 384 787 384 441\ntap FoldResetFolds\nwait 1\nscreen\ntap FoldFinish\nwait 1\nscreen\n", null, out output);
+		// The top half against the bottom-left quarter: 1/3 * 2/3, tracked as no star.
 		Assert.Contains("FoldVictoryScore \"Score: 22%\"", s[0]);
+		Assert.Contains("GA <level>:<completed>:<stars> 0\n", output);
 		Assert.Contains("FoldVictoryReset <", s[0]);
 		Assert.DoesNotContain("FoldVictory", s[1]);
 		Assert.Contains("PaperCraft2D mesh -24.38,-21.94 .. 24.38,26.81", s[1]);
@@ -123,9 +130,11 @@ public class PlayTests
 	public void J7_VictoryRevealsStarsSavesTheBestAndItsButtonsLeadOn()
 	{
 		string dir = HostRun.NewDir();
+		// Five level exits already made: Return is the sixth, and Replay comes at the invitation's limit.
+		File.WriteAllText(Path.Combine(dir, "playerprefs.txt"), "BuyBundleCounter\ti\t5\n");
 		string[] s = screens(level(5) + s_solutions[5] + "wait 1\nscreen\nwait 1.2\nscreen\nwait 0.5\nscreen\nwait 0.5\nscreen\n"
 			// Pack 1 is still locked, so Return stands in for Next.
-			+ "tap FoldVictoryReturn\nwait 1\nscreen\ntap LevelViewElement1\nwait 1\n" + s_solutions[1] + "wait 3\n"
+			+ "tap FoldVictoryReturn\nwait 1\ntap FoldBuyInvitationReturn\nwait 1\nscreen\ntap LevelViewElement1\nwait 1\n" + s_solutions[1] + "wait 3\n"
 			+ "tap FoldVictoryReplay\nwait 1\nscreen\n" + s_solutions[1] + "wait 3\ntap FoldVictoryNext\nwait 1\nscreen\n"
 			+ "tap FoldFinish\nwait 3\ntap FoldVictoryMenu\nwait 1\nscreen\n", dir);
 		Assert.Contains("FoldVictoryHeader \"Perfect fold!\"", s[0]);
@@ -144,6 +153,7 @@ public class PlayTests
 		Assert.Contains("LevelViewElement0 <level-selection_not-played_pacr_reh_01>", s[4]);
 		Assert.DoesNotContain("FoldVictory", s[5]);
 		Assert.Contains("PaperCraft2D mesh -24.38,-21.94 .. 24.38,26.81", s[5]);
+		Assert.Contains("FoldPaperband offset 1\n", s[5]);
 		Assert.Contains("FoldHeader \"Corner\"", s[6]);
 		Assert.Contains("PackViewTitle <", s[7]);
 		string prefs = File.ReadAllText(Path.Combine(dir, "playerprefs.txt"));
@@ -152,7 +162,7 @@ public class PlayTests
 	}
 
 	[Fact]
-	public void J8_PackZeroWithOneStarSomewhereUnlocksPackOneAtOneStarAndARestartKeepsIt()
+	public void J8_PackZeroWithOneStarSomewhereUnlocksPackOneAtOneStarARestartKeepsItAndTheLastGoldLevelShowsTheBonusPack()
 	{
 		string dir = HostRun.NewDir();
 		// Level 0's corner folded only to (0.5, -0.5): 69%, one star.
@@ -176,6 +186,13 @@ public class PlayTests
 		Assert.Contains("LevelViewStarScoreRight5 <leveloverview_star_pacr_juf_00>", s[1]);
 		Assert.Contains("FoldRewardHeader \"Three stars reached!\"", s[2]);
 		Assert.Contains("PackViewElement0Border <packageoverview_lockstate_frame-3-star_pacr_juf_01>", s[3]);
+
+		// Every other level of packs 0-11 at three stars: level 0's third star opens pack 12, and the popup shows it.
+		dir = HostRun.NewDir();
+		File.WriteAllText(Path.Combine(dir, "playerprefs.txt"), string.Concat(Enumerable.Range(1, 71).Select(i => "RATING_LVL_" + i / 6 + "_" + i % 6 + "\ti\t3\n")));
+		s = screens(level(0) + s_solutions[0] + "wait 3\ntap FoldVictoryNext\nwait 1\nscreen\n", dir);
+		Assert.Contains("FoldRewardPackSymbol <pack-symbol-dark-lion_pacr_00>", s[0]);
+		Assert.Contains("FoldRewardName \"Lion\"", s[0]);
 	}
 
 	[Fact]

@@ -44,12 +44,13 @@ public class ShareTests
 	[Fact]
 	public void RewardPopupSharesThePackMessage()
 	{
-		string output = HostRun.Run(c_level0 + c_restOfPack0 + "screen\ntap FoldRewardRatingTwitter\nwait 1\ntap FoldTwitterPostConfirm\nwait 1\n"
+		// Level 0 at 85%, two stars, and the last level at three: the pack has two stars.
+		string output = HostRun.Run(c_level0.Replace("525 396", "480 440") + c_restOfPack0 + "screen\ntap FoldRewardRatingTwitter\nwait 1\ntap FoldTwitterPostConfirm\nwait 1\n"
 			+ "tap FoldRewardRatingFacebook\nwait 1\n");
 		Assert.Contains("FoldRewardHeader \"New pack unlocked!\"", output);
-		Assert.Contains("Twitter post: PaperCraft: " + s_user + " finished the Snail pack with ", output);
+		Assert.Contains("Twitter post: PaperCraft: " + s_user + " finished the Snail pack with 2 stars! [image http://example.com/icons/pack00_2star.png]", output);
 		Assert.Contains("GA <social_post>:<network> 1\nGA <social_post>:<response> 0", output);
-		Assert.Contains("description=" + s_user + " finished the Snail pack with ", output);
+		Assert.Contains("caption=2 stars, description=" + s_user + " finished the Snail pack with 2 stars!, picture=http://example.com/icons/pack00_2star.png", output);
 		Assert.Contains("GA <social_post>:<network> 0\nGA <social_post>:<response> 0", output);
 	}
 }
