@@ -1,11 +1,10 @@
 // Stand-in for the Prime31 Facebook plugin: the manager object whose Update raises the queued
 // Facebook events, one frame after the call that caused them.
 using System;
-using UnityEngine;
 
 namespace Prime31
 {
-	public class FacebookManager : MonoBehaviour
+	public class FacebookManager : P31Manager<FacebookManager>
 	{
 		public static event Action sessionOpenedEvent;
 		public static event Action<string> dialogCompletedWithUrlEvent;
@@ -14,23 +13,6 @@ namespace Prime31
 		public static event Action<P31Error> loginFailedEvent;
 		public static event Action<P31Error> dialogFailedEvent;
 #pragma warning restore CS0067
-
-		static FacebookManager s_instance;
-		static readonly P31EventQueue s_queue = new P31EventQueue();
-
-		internal static void init()
-		{
-			if (s_instance == null)
-			{
-				s_instance = new GameObject("FacebookManager").AddComponent<FacebookManager>();
-			}
-		}
-
-		internal static void later(Action action)
-		{
-			init();
-			s_queue.add(action);
-		}
 
 		internal static void raiseSessionOpened()
 		{
@@ -46,11 +28,6 @@ namespace Prime31
 			{
 				dialogCompletedWithUrlEvent(url);
 			}
-		}
-
-		void Update()
-		{
-			s_queue.deliver();
 		}
 	}
 }

@@ -1,10 +1,9 @@
 // Stand-in for the Prime31 Twitter plugin: the manager object whose Update raises the queued
 // Twitter events, one frame after the call that caused them.
 using System;
-using UnityEngine;
 using Prime31;
 
-public class TwitterManager : MonoBehaviour
+public class TwitterManager : P31Manager<TwitterManager>
 {
 	public static event Action<string> loginSucceededEvent;
 	public static event Action<object> requestDidFinishEvent;
@@ -13,23 +12,6 @@ public class TwitterManager : MonoBehaviour
 	public static event Action<string> loginFailedEvent;
 	public static event Action<string> requestDidFailEvent;
 #pragma warning restore CS0067
-
-	static TwitterManager s_instance;
-	static readonly P31EventQueue s_queue = new P31EventQueue();
-
-	internal static void init()
-	{
-		if (s_instance == null)
-		{
-			s_instance = new GameObject("TwitterManager").AddComponent<TwitterManager>();
-		}
-	}
-
-	internal static void later(Action action)
-	{
-		init();
-		s_queue.add(action);
-	}
 
 	internal static void raiseLoginSucceeded(string username)
 	{
@@ -45,10 +27,5 @@ public class TwitterManager : MonoBehaviour
 		{
 			requestDidFinishEvent(response);
 		}
-	}
-
-	void Update()
-	{
-		s_queue.deliver();
 	}
 }
