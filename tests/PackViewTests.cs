@@ -100,8 +100,7 @@ public class PackViewTests
 	public void J13_RateFromTile4OpensTheStorePageAndPack4()
 	{
 		string dir = HostRun.NewDir();
-		string output = HostRun.Run(c_start + "tap PackViewLocked4Border\nscreen\ntap PackViewNotificationRate\nwait 0.5\nscreen\n", dir: dir);
-		string[] s = output.Split("--- screen ---");
+		string[] s = run(c_start + "tap PackViewLocked4Border\nscreen\ntap PackViewNotificationRate\nwait 0.5\nscreen\n", dir);
 		Assert.Contains("PackViewNotificationContent \"Rate the game in the store to unlock this pack.\"", s[1]);
 		Assert.Contains("open URL market://details?id=com.nordero.papercraft", s[1]);
 		Assert.Contains("PackViewElement4Border <", s[2]);
@@ -128,9 +127,8 @@ public class PackViewTests
 	{
 		// With blank 1 x 1 art the three bundle frames are taller than the screen: bundle 1's
 		// centre lies above it, so the buy taps its visible lower part.
-		string output = HostRun.Run(c_start + "tap PackViewLocked6Border\nwait 0.2\nscreen\ntap 384 900\nwait 0.5\nscreen\n"
+		string[] s = run(c_start + "tap PackViewLocked6Border\nwait 0.2\nscreen\ntap 384 900\nwait 0.5\nscreen\n"
 			+ "tap PackViewNotificationConfirm\n" + c_scrollDown + "tap PackViewLocked9Border\nwait 0.2\nscreen\ntap PackViewShopExit\nwait 0.2\nscreen\n");
-		string[] s = output.Split("--- screen ---");
 		foreach (string part in new[] { "BundleHeader1 \"Bundle One\"", "BundleHeader2 \"Bundle Two\"",
 			"BundleHeader3 \"Bundles One and Two\"", "PriceIndicator1 \"\"", "PriceIndicator2 \"\"", "PriceIndicator3 \"\"" })
 		{
@@ -177,12 +175,11 @@ public class PackViewTests
 	[Fact]
 	public void J19_EscapeClosesTheTopPopupThenLeavesEachScreen()
 	{
-		string output = HostRun.Run(c_start + "tap PackViewOptions\nkey Escape\nscreen\ntap PackViewLocked1Border\nkey Escape\nscreen\n"
+		string[] s = run(c_start + "tap PackViewOptions\nkey Escape\nscreen\ntap PackViewLocked1Border\nkey Escape\nscreen\n"
 			+ "tap PackViewLocked6Border\nwait 0.2\nscreen\nkey Escape\nwait 0.2\nscreen\n"
 			+ "tap PackViewElement0Border\nwait 0.5\ntap LevelViewOptions\nkey Escape\nscreen\nkey Escape\nwait 0.5\nscreen\n"
 			+ "tap PackViewElement0Border\nwait 0.5\ntap LevelViewElement0\nwait 0.5\ntap FoldOptions\nkey Escape\nscreen\nkey Escape\nwait 0.5\nscreen\n"
 			+ "key Escape\nscreen\n");
-		string[] s = output.Split("--- screen ---");
 		Assert.DoesNotContain("PackViewOptionsRoot", s[1]);
 		Assert.DoesNotContain("PackViewNotification", s[2]);
 		Assert.Contains("PackViewShopExit", s[3]);
