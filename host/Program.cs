@@ -69,13 +69,10 @@ public static class Program
 				break;
 			case "drag":
 			case "rdrag":
+			case "hold":
 				Vector3 from, to;
 				if (!point(words, ref at, out from) || !point(words, ref at, out to)) return;
-				press(words[0] == "drag" ? 0 : 1, from, to, at < words.Length ? int.Parse(words[at]) : 10);
-				break;
-			case "hold":
-				if (!point(words, ref at, out from) || !point(words, ref at, out to)) return;
-				press(0, from, to, at < words.Length ? int.Parse(words[at]) : 10, false);
+				press(words[0] == "rdrag" ? 1 : 0, from, to, at < words.Length ? int.Parse(words[at]) : 10, words[0] != "hold");
 				break;
 			case "release":
 				Input.setButton(0, false);
@@ -174,7 +171,7 @@ public static class Program
 		if (sprite != null) sb.Append(" <").Append(sprite.spriteName).Append('>');
 		if (go.GetComponent<BoxCollider>() != null) sb.Append(" [tap]");
 		MeshFilter filter = go.GetComponent<MeshFilter>();
-		if (filter != null && filter.mesh != null && filter.mesh.vertices.Length > 0)
+		if (filter != null && filter.mesh.vertices.Length > 0)
 		{
 			Bounds b = filter.mesh.bounds;
 			sb.Append(" mesh ").Append(f(b.min.x)).Append(',').Append(f(b.min.y)).Append(" .. ").Append(f(b.max.x)).Append(',').Append(f(b.max.y));
