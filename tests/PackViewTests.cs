@@ -201,20 +201,12 @@ public class PackViewTests
 /// purchase response codes. PlayerPrefs (playerprefs.txt in the working directory) and the unlock
 /// manager are process-wide, so each test runs in a fresh directory with a fresh manager.
 [Collection("PlayerPrefs")]
-public class PackViewRuleTests : IDisposable
+public class PackViewRuleTests
 {
-	readonly string m_strOldDir = Directory.GetCurrentDirectory();
-
 	public PackViewRuleTests()
 	{
 		Directory.SetCurrentDirectory(HostRun.NewDir());
 		CUnlockManager.delete();
-	}
-
-	public void Dispose()
-	{
-		CUnlockManager.delete();
-		Directory.SetCurrentDirectory(m_strOldDir);
 	}
 
 	static bool[] open(int from, int to)
