@@ -1042,9 +1042,9 @@ public class CStateLevelView : IState {
 			// Open the level immediately
 			if (!m_bOptions) {
 				
-				// A press counts as a tap only if it never moved far enough to become a swipe or
-				// scroll and was released within 0.6 seconds.
-				if (!m_bDecidedInput && m_fTimeSinceMouseDown < 0.6f
+				// A press counts as a tap only if it started on a collider, never moved far enough to
+				// become a swipe or scroll and was released within 0.6 seconds.
+				if (!m_bDecidedInput && m_fTimeSinceMouseDown < 0.6f && m_colClickedButton != null
 					 && Physics.Raycast (camRay, out hit, Mathf.Infinity)) {
 					
 					// Taps on the panel's background collider or on the options button are
@@ -1102,7 +1102,7 @@ public class CStateLevelView : IState {
 				
 			} else {
 				
-				if (Physics.Raycast (camRay, out hit, Mathf.Infinity)) {
+				if (m_colClickedButton != null && Physics.Raycast (camRay, out hit, Mathf.Infinity)) {
 					
 					// Music
 					if (m_colClickedButton.name == m_strStateName + "OptionsMusicIcon" && hit.collider == m_colClickedButton) {

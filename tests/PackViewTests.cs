@@ -45,7 +45,7 @@ public class PackViewTests
 		string dir = HostRun.NewDir();
 		string[] s = run(c_start + "tap PackViewOptions\ntap PackViewOptionsMusicIcon\ntap PackViewOptionsSoundIcon\nscreen\n"
 			+ "tap PackViewOptionsConfirm\nscreen\ntap PackViewElement0Border\nwait 0.5\ntap LevelViewOptions\nscreen\n"
-			+ "tap LevelViewOptionsHome\nwait 0.5\nscreen\ntap PackViewElement0Border\nwait 0.5\ntap LevelViewElement0\nwait 0.5\n"
+			+ "drag 384 950 LevelViewOptionsHome 2\ntap LevelViewOptionsHome\nwait 0.5\nscreen\ntap PackViewElement0Border\nwait 0.5\ntap LevelViewElement0\nwait 0.5\n"
 			+ "tap FoldOptions\nscreen\ntap FoldOptionsConfirm\nscreen\ntap FoldOptions\ntap FoldOptionsHome\nwait 0.5\nscreen\n", dir);
 		Assert.Contains("PackViewOptionsMusicIcon <button_music-off_pacr_juf_00>", s[1]);
 		Assert.Contains("PackViewOptionsSoundIcon <button_sound-off_pacr_juf_00>", s[1]);
