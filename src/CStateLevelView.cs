@@ -865,13 +865,13 @@ public class CStateLevelView : IState {
 	}
 	
 	/// <summary>
-	/// Per-frame movement. While pressed, it applies the drag on the decided axis. After release,
-	/// it snaps the pages to the nearest side and lets the overview coast.
+	/// Per-frame movement. While pressed outside the options popup, it applies the drag on the
+	/// decided axis. Otherwise it snaps the pages to the nearest side and lets the overview coast.
 	/// </summary>
 	public void update (float dt) {
 		
 		
-		if (m_bMouseDown) {
+		if (m_bMouseDown && !m_bOptions) {
 			m_fTimeSinceMouseDown += dt;
 			
 			// Check if a decision has to be made

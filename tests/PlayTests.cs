@@ -65,9 +65,10 @@ public class PlayTests
 			+ "drag 700 500 100 500\nwait 1\ntap 384 494\nwait 1\nscreen\nkey Escape\nwait 1\n"
 			// Level view: swipe, scroll up; level 0_3 then lies near the bottom (level 0_1 without the scroll).
 			+ "tap PackViewElement0Border\nwait 1\ndrag 700 500 100 500\nwait 1\ndrag 384 200 384 600\nwait 2\ntap 384 102\nwait 1\nscreen\nkey Escape\nwait 1\n"
-			// Swipe there and back: the grid's level 1 box is under the pointer again; a press beside it
-			// released on it is no tap.
-			+ "tap PackViewElement0Border\nwait 1\ndrag 700 500 100 500\nwait 1\ndrag 100 500 700 500\nwait 1\ndrag 463 712 473 712 2\nwait 1\ntap 550 712\nwait 1\nscreen\n", null, out output);
+			// Swipe there and back, then once with the options open, which holds the page: the grid's
+			// level 1 box is under the pointer again; a press beside it released on it is no tap.
+			+ "tap PackViewElement0Border\nwait 1\ndrag 700 500 100 500\nwait 1\ndrag 100 500 700 500\nwait 1\ntap LevelViewOptions\ndrag 700 500 100 500\nkey Escape\n"
+			+ "drag 463 712 473 712 2\nwait 1\ntap 550 712\nwait 1\nscreen\n", null, out output);
 		// Tracked: the pack view and pack 0's level view entered, and a level chosen on each page.
 		Assert.Contains("GA <menu>:<enter_pack_view>\n", output);
 		Assert.Contains("GA <menu>:<enter_level_view> 0\n", output);
