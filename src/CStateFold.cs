@@ -112,6 +112,7 @@ public class CStateFold : IState {
 	private UIPanel				m_tutorialPanel = null;
 	
 	private Texture2D 			m_texLoadingIcon;
+	private Texture2D 			m_texDimmer;
 	
 	static Dictionary<string, int> ap;
 	
@@ -2560,12 +2561,15 @@ public class CStateFold : IState {
 		if (m_bWaitingForFacebook || m_bWaitingForTwitter)
 		{
 			// A 1x1 texture stretched across the screen dims everything at 80% black while a
-			// social request runs.
-			Texture2D dimmer = new Texture2D(1, 1);
-			dimmer.SetPixel(0, 0, new Color(0.0f,0.0f,0.0f,0.8f));
-			dimmer.Apply();
+			// social request runs. It is made once, on the first such call.
+			if (m_texDimmer == null)
+			{
+				m_texDimmer = new Texture2D(1, 1);
+				m_texDimmer.SetPixel(0, 0, new Color(0.0f,0.0f,0.0f,0.8f));
+				m_texDimmer.Apply();
+			}
 			Rect screenRect = new Rect(0.0f, 0.0f, Screen.width, Screen.height);
-			GUI.DrawTexture(screenRect, dimmer);
+			GUI.DrawTexture(screenRect, m_texDimmer);
 			
 			if (m_texLoadingIcon != null)
 			{
@@ -2733,7 +2737,7 @@ public class CStateFold : IState {
 	{
 		if(m_tutorialPanel != null)
 		{
-			GameObject.Destroy(m_tutorialPanel.gameObject);
+			GameObject.Destroy(m_tutorialPanel.transform.parent.gameObject);
 		}
 	}
 	

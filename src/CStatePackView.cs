@@ -94,6 +94,7 @@ public class CStatePackView : IState
     private CFacebookTracker m_cFacebookTracker;
 
     private UnityEngine.Texture2D m_texLoadingIcon;
+    private UnityEngine.Texture2D m_texOverlay;
 	
 	// CONTAINERS
     private GameObject m_goInterfaceRoot;
@@ -2420,22 +2421,25 @@ public class CStatePackView : IState
     {
 
         // A 1x1 semi-transparent texture is stretched over the screen while the screen waits on
-        // the shop or Facebook. A new texture is created on every GUI call.
+        // the shop or Facebook. The texture is created on the first such GUI call and kept.
         if (m_bWaitingForShopResponse || m_bWaitingForFacebook || m_bShopCall)
         {
 
             // Create a single pixel texture
-            Texture2D texture = new Texture2D(1, 1);
+            if (m_texOverlay == null)
+            {
+                m_texOverlay = new Texture2D(1, 1);
 
-            // Set that pixel with the desired alpha value
-            // We will use this texture to create our overlay
-            texture.SetPixel(0, 0, new Color(0.0f, 0.0f, 0.0f, 0.8f));
-            texture.Apply();
+                // Set that pixel with the desired alpha value
+                // We will use this texture to create our overlay
+                m_texOverlay.SetPixel(0, 0, new Color(0.0f, 0.0f, 0.0f, 0.8f));
+                m_texOverlay.Apply();
+            }
 
             // Create a rectangle that covers the entire screen
             Rect screenRect = new Rect(0, 0, Screen.width, Screen.height);
 			
-            GUI.DrawTexture(screenRect, texture, ScaleMode.StretchToFill);
+            GUI.DrawTexture(screenRect, m_texOverlay, ScaleMode.StretchToFill);
             
             if (m_texLoadingIcon != null)
             {
