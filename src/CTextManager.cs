@@ -227,9 +227,8 @@ public class CTextManager
             switch (request.eLevelRating)
             {
                 case StarRating.stars_0:
-                    // Looks up rating text recursively; a missing key there puts the error string
-                    // into the output instead of throwing.
-                    strOutput = strOutput.Replace(c_strTagLevelRating, getText(c_strLevelNoStar));
+                    // No stars has no text to look up; the tag gives way to the empty string.
+                    strOutput = strOutput.Replace(c_strTagLevelRating, c_strLevelNoStar);
                 break;
             case StarRating.stars_1:
                     strOutput = strOutput.Replace(c_strTagLevelRating, getText(c_strLevelOneStar));
@@ -247,7 +246,7 @@ public class CTextManager
             switch (request.ePackRating)
             {
                 case StarRating.stars_0:
-                    strOutput = strOutput.Replace(c_strTagPackRating, getText(c_strPackNoStar));
+                    strOutput = strOutput.Replace(c_strTagPackRating, c_strPackNoStar);
                     break;
                 case StarRating.stars_1:
                     strOutput = strOutput.Replace(c_strTagPackRating, getText(c_strPackOneStar));
