@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Xml.Linq;
 using System.Linq;
@@ -61,9 +62,9 @@ public class CDataManager
         List<XElement> packData = ((XElement)nodes[1]).Elements().ToList();
 
         // Thresholds are read by position: the first three subdata elements are star 1, 2 and 3.
-        m_gcStar1 = float.Parse(subdataList[0].Attribute("value").Value);
-        m_gcStar2 = float.Parse(subdataList[1].Attribute("value").Value);
-        m_gcStar3 = float.Parse(subdataList[2].Attribute("value").Value);
+        m_gcStar1 = float.Parse(subdataList[0].Attribute("value").Value, CultureInfo.InvariantCulture);
+        m_gcStar2 = float.Parse(subdataList[1].Attribute("value").Value, CultureInfo.InvariantCulture);
+        m_gcStar3 = float.Parse(subdataList[2].Attribute("value").Value, CultureInfo.InvariantCulture);
 
         // Pack names are indexed the same way as s_packs in loadLevelData, so this file needs at
         // least as many pack elements as there are full groups of six level files.
@@ -88,8 +89,8 @@ public class CDataManager
         TextAsset[] packResources = Resources.LoadAll<TextAsset>("Xml/Packs");
 
         // Pack files are grouped six per pack in load order; leftover files past a multiple of six
-        // get no pack slot. For example 20 files give 3 packs, and file 18 then indexes past the
-        // end and throws.
+        // get no pack slot and are not read. For example 20 files give 3 packs, and files 18 and
+        // 19 are left out.
         s_packs = new CPack[Mathf.FloorToInt(packResources.Length / 6)];
         CLevel[][] levelMatrix = new CLevel[Mathf.FloorToInt(packResources.Length / 6)][];
         m_fLevelStar1 = new float[levelMatrix.Length][];
@@ -104,7 +105,7 @@ public class CDataManager
             m_fLevelStar3[i] = new float[6];
         }
 
-        for (int i = 0; i < packResources.Length; i++)
+        for (int i = 0; i < s_packs.Length * 6; i++)
         {
             XDocument dataResource = XDocument.Parse(packResources[i].text);
 
@@ -128,7 +129,7 @@ public class CDataManager
 
             for (int j = 0; j < srcPoints.Count; j++)
             {
-                originShape[j] = new Vector2(float.Parse(srcPoints[j].Attribute("x").Value), float.Parse(srcPoints[j].Attribute("y").Value));
+                originShape[j] = new Vector2(float.Parse(srcPoints[j].Attribute("x").Value, CultureInfo.InvariantCulture), float.Parse(srcPoints[j].Attribute("y").Value, CultureInfo.InvariantCulture));
             }
 
             for (int j = 0; j < targetShapes.Count; j++)
@@ -138,7 +139,7 @@ public class CDataManager
 
                 for (int k = 0; k < targetShapePoints.Count; k++)
                 {
-                    targetShapeSet[j][k] = new Vector2(float.Parse(targetShapePoints[k].Attribute("x").Value), float.Parse(targetShapePoints[k].Attribute("y").Value));
+                    targetShapeSet[j][k] = new Vector2(float.Parse(targetShapePoints[k].Attribute("x").Value, CultureInfo.InvariantCulture), float.Parse(targetShapePoints[k].Attribute("y").Value, CultureInfo.InvariantCulture));
                 }
             }
 
@@ -156,7 +157,7 @@ public class CDataManager
             }
             else
             {
-                m_fLevelStar1[currentPack][currentLevel] = float.Parse(star1.Value);
+                m_fLevelStar1[currentPack][currentLevel] = float.Parse(star1.Value, CultureInfo.InvariantCulture);
             }
 
             if (star2 == null)
@@ -165,7 +166,7 @@ public class CDataManager
             }
             else
             {
-                m_fLevelStar2[currentPack][currentLevel] = float.Parse(star2.Value);
+                m_fLevelStar2[currentPack][currentLevel] = float.Parse(star2.Value, CultureInfo.InvariantCulture);
             }
 
             if (star3 == null)
@@ -174,7 +175,7 @@ public class CDataManager
             }
             else
             {
-                m_fLevelStar3[currentPack][currentLevel] = float.Parse(star3.Value);
+                m_fLevelStar3[currentPack][currentLevel] = float.Parse(star3.Value, CultureInfo.InvariantCulture);
             }
         }
 
