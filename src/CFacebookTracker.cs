@@ -15,7 +15,7 @@ public class CFacebookTracker : MonoBehaviour
 	
 	private string m_strUsername;
 	
-	public CFacebookTracker()
+	void Awake()
 	{
 		m_sMe = null;
 		
@@ -46,7 +46,7 @@ public class CFacebookTracker : MonoBehaviour
 		
 	}
 	
-	void onDisable()
+	void OnDestroy()
 	{		
 		FacebookManager.loginFailedEvent -= loginFailedEvent;
 		FacebookManager.sessionOpenedEvent -= loginSuccessEvent;
@@ -68,6 +68,9 @@ public class CFacebookTracker : MonoBehaviour
 	private void meRequestEventLogin( string result, FacebookMeResult me )
 	{
 		m_bLastLoginSucceeded = true;
+		
+		if ( me == null )
+			return;
 			
 		m_sMe = me;
 		m_strUsername = me.name;

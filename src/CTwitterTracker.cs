@@ -29,10 +29,10 @@ public class CTwitterTracker : MonoBehaviour
 	private string m_strUserName = string.Empty;
 	
 	/// <summary>
-	/// Creates a new Twitter client instance wrapper.
+	/// Wakes the Twitter client instance wrapper.
 	/// Registers for Twitter return events and loads user data from Player Preferences.
 	/// </summary>
-	public CTwitterTracker ()
+	private void Awake ()
 	{
 		
 		#region returning user
@@ -51,8 +51,8 @@ public class CTwitterTracker : MonoBehaviour
 		m_bLastPostFailed = false;
 		m_blastPostSucceded = false;
 		
-		// Handlers are registered in the constructor, so each created instance adds its own set of
-		// subscriptions.
+		// Handlers are registered when the component wakes and removed when it is destroyed, so
+		// each live instance holds its own set of subscriptions.
 		TwitterManager.loginFailedEvent += new System.Action<string>(loginFailedEvent);
 		TwitterManager.loginSucceededEvent += new System.Action<string>(loginSuccessEvent);
 		TwitterManager.requestDidFinishEvent += new System.Action<object>(postSuccessEvent);
@@ -74,7 +74,7 @@ public class CTwitterTracker : MonoBehaviour
 	/// <summary>
 	/// Unregisters callbacks for Twitter events.
 	/// </summary>
-	private void onDisable()
+	private void OnDestroy()
 	{
 		// Removing a newly created delegate works because delegate equality compares target and
 		// method.

@@ -1,8 +1,12 @@
 using System;
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 /// J17: share from the victory and reward popups through the host. Sign-in succeeds as the local
 /// user; each post is printed, then its result is tracked (GA network 0 = Facebook, 1 = Twitter).
+/// The trackers' own test reads and writes PlayerPrefs in a fresh directory.
+[Collection("PlayerPrefs")]
 public class ShareTests
 {
 	const string c_level0 = "wait 1\ntap PackViewElement0Border\nwait 1\ntap LevelViewElement0\nwait 1\ndrag 134 787 525 396\nwait 3\n";
@@ -52,5 +56,21 @@ public class ShareTests
 		Assert.Contains("GA <social_post>:<network> 1\nGA <social_post>:<response> 0", output);
 		Assert.Contains("caption=2 stars, description=" + s_user + " finished the Snail pack with 2 stars!, picture=http://example.com/icons/pack00_2star.png", output);
 		Assert.Contains("GA <social_post>:<network> 0\nGA <social_post>:<response> 0", output);
+	}
+
+	[Fact]
+	public void TrackersHearSignInsUntilTheirObjectIsDestroyed()
+	{
+		Directory.SetCurrentDirectory(HostRun.NewDir());
+		CFacebookTracker[] facebook = { new GameObject().AddComponent<CFacebookTracker>(), new GameObject().AddComponent<CFacebookTracker>() };
+		CTwitterTracker[] twitter = { new GameObject().AddComponent<CTwitterTracker>(), new GameObject().AddComponent<CTwitterTracker>() };
+		UnityEngine.Object.Destroy(facebook[0].gameObject);
+		UnityEngine.Object.Destroy(twitter[0].gameObject);
+		EngineLoop.Step();
+		FacebookCombo.loginWithReadPermissions(new[] { "public_profile" });
+		TwitterCombo.showLoginDialog();
+		for (int i = 0; i < 4; i++) EngineLoop.Step();
+		Assert.Equal(new[] { false, true }, Array.ConvertAll(facebook, t => t.LastLoginSucceeded));
+		Assert.Equal(new[] { false, true }, Array.ConvertAll(twitter, t => t.LastLoginSucceeded));
 	}
 }

@@ -175,7 +175,11 @@ namespace UnityEngine
 		{
 			if (m_bDestroyed) return;
 			foreach (Transform child in m_transform.children.ToArray()) child.gameObject.destroyNow();
-			foreach (Component c in m_components) c.m_bDestroyed = true;
+			foreach (Component c in m_components)
+			{
+				if (c is MonoBehaviour && !m_bAsset) EngineLoop.invoke((MonoBehaviour)c, "OnDestroy");
+				c.m_bDestroyed = true;
+			}
 			m_transform.parent = null;
 			s_live.Remove(this);
 			base.destroyNow();
@@ -245,7 +249,8 @@ namespace UnityEngine
 		public bool enabled = true;
 	}
 
-	/// Behaviours get Start once, then Update and OnGUI every frame from EngineLoop, found by name.
+	/// Behaviours get Awake when added, Start once, then Update and OnGUI every frame from EngineLoop,
+	/// and OnDestroy when their object is destroyed, found by name.
 	public class MonoBehaviour : Behaviour
 	{
 		internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
