@@ -11,10 +11,10 @@ public sealed class CRegionUtility
 	
 	public static string GetCurrencySymbolFromAbbreviation(string abbreviation)
 	{
-		try
-		{
 		  foreach (CultureInfo culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
 		  {
+		try
+		{
 		    /// Must do try-catch here, as some cultures are faulty.
 		    RegionInfo r = new RegionInfo(culture.LCID);
 		    // The comparison ignores case, and the first specific culture whose region uses the
@@ -23,15 +23,14 @@ public sealed class CRegionUtility
 		    {
 			      return r.CurrencySymbol;
 		    }
-		  }
 		}
 		  catch(Exception)
 		{
 		/// Just ignore.
 		}
+		  }
 		
-		  // Reached when nothing matches or when building a RegionInfo throws partway through the
-		  // cultures.
+		  // Reached when nothing matches; a culture whose region cannot be built is skipped.
 		  return abbreviation;
 	}
 }
