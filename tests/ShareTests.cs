@@ -74,3 +74,10 @@ public class ShareTests
 		Assert.Equal(new[] { false, true }, Array.ConvertAll(twitter, t => t.LastLoginSucceeded));
 	}
 }
+
+/// The PlayerPrefs tests run alone: besides the working directory, the trackers' test runs the
+/// engine loop, which the "Engine objects" tests would otherwise change under it.
+[CollectionDefinition("PlayerPrefs", DisableParallelization = true)]
+public class PlayerPrefsCollection
+{
+}
