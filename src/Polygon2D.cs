@@ -320,8 +320,11 @@ public class Polygon2D : IFormattable
 			
 			Line2D lineToCheck = new Line2D(verteces[i], second);
 			
-			// Result of ^ is used as the point on this edge's line closest to point.
+			// Result of ^ is the point on this edge's line closest to point; a foot beyond the edge's
+			// ends is replaced by the nearer corner, so the result stays on the outline.
 			Vector2 tempClosestPoint = lineToCheck ^ point;
+			if(!isBetween(tempClosestPoint, verteces[i], second, true, true))
+				tempClosestPoint = (verteces[i] - point).magnitude < (second - point).magnitude ? verteces[i] : second;
 			
 			float dist = (tempClosestPoint - point).magnitude;
 			
