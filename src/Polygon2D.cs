@@ -811,7 +811,7 @@ public class Polygon2D : IFormattable
 		float s = p0.y * p2.x - p0.x * p2.y + (p2.y - p0.y) * p.x + (p0.x - p2.x) * p.y;
 		float t = p0.x * p1.y - p0.y * p1.x + (p0.y - p1.y) * p.x + (p1.x - p0.x) * p.y;
 		
-		if ((s < 0) != (t < 0))
+		if ((s < 0) != (t < 0) && s != 0 && t != 0)
 			return false;
 		
 		float A = -p1.y * p2.x + p0.y * (p2.x - p1.x) + p0.x * (p1.y - p2.y) + p1.x * p2.y;
@@ -823,8 +823,9 @@ public class Polygon2D : IFormattable
 			A = -A;
 		}
 		
-		// Strict inequalities leave points on the triangle's edges outside.
-		return s > 0 && t > 0 && (s + t) < A;
+		// Points on the triangle's edges count as inside, so a point on a diagonal shared by two
+		// triangles, such as a square's centre, is inside.
+		return s >= 0 && t >= 0 && (s + t) <= A;
 	}
 	//---------------------------------------------------
 	private static float getAngleBetweenVectors(Vector2 v2A, Vector2 v2B)

@@ -67,10 +67,10 @@ public class SandboxTests
 	public void KeysQWETLogOnPaperCombinedOutlineNormalMeshAndUnpause()
 	{
 		// W shows the combined outline, which a later fold does not redraw; E shows the folded mesh.
-		// Q at world (1.69, 0.69) on the sheet, then (0, 3.8) above it.
-		string output = run("tap 600 600\nkey Q\ntap 384 1000\nkey Q\n" + c_center + "key W\n"
+		// Q at world (1.69, 0.69) on the sheet, then (0, 3.8) above it, then the centre, on a diagonal.
+		string output = run("tap 600 600\nkey Q\ntap 384 1000\nkey Q\n" + c_center + "key Q\nkey W\n"
 			+ "rdrag 384 200 384 800\nscreen\n" + c_center + "key E\nscreen\nkey T\n");
-		Assert.Contains("Is on the paper: True", output);
+		Assert.Equal(2, Regex.Matches(output, "Is on the paper: True").Count);
 		Assert.Contains("Is on the paper: False", output);
 		Assert.Contains("captain planet", output);
 		Assert.Equal(4, Regex.Matches(output, "Vert: ").Count);
