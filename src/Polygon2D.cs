@@ -866,7 +866,8 @@ public class Polygon2D : IFormattable
 		List<List<IntPoint>> subjectPathsList = new List<List<IntPoint>>();
 		subjectPathsList.Add(subjectPath);
 
-		// Only the first path of the union is kept; any further outline or hole is dropped.
+		// Only the first path of the union, its outline, is kept; a second outline or a hole makes
+		// the merge report false.
 		List<List<IntPoint>> firstPass = Polygon2D.combinePaths(subjectPathsList, clipPath);
 		
 		combinedPolygon = new Polygon2D();
@@ -876,7 +877,7 @@ public class Polygon2D : IFormattable
 			combinedPolygon.Add(new Vector2((float)firstPass[0][j].X / (float)c_iRound, (float)firstPass[0][j].Y / (float)c_iRound), Vector2.zero);
 		}
 
-		return true;
+		return firstPass.Count == 1;
 	}
 	//---------------------------------------------------
 	//OPERATOR OVERLOADING HANDLING
@@ -959,7 +960,8 @@ public class Polygon2D : IFormattable
 		else
 			isConvex = combinePolygons(polyA, polyB, startIndex, out polyNew);
 
-		// The merge always reports true, so this never throws at present.
+		// The merge reports false when the union is more than one outline, so polygons that neither
+		// cross nor contain one another throw.
 		if(isConvex || intersect)
 		{
 			return polyNew;

@@ -28,6 +28,15 @@ public class GeometryTests
 	}
 
 	[Fact]
+	public void AddingSquaresMergesOverlappingOnesAndThrowsForApartOnes()
+	{
+		Polygon2D shifted = new Polygon2D(s_square.Select(v => v + new Vector2(1, 0)).ToArray());
+		Assert.Equal(6f, (new Polygon2D(s_square) + shifted).AreaSize, 3);
+		Polygon2D apart = new Polygon2D(s_square.Select(v => v + new Vector2(3, 0)).ToArray());
+		Assert.Throws<Polygon2D.PolyException>(() => new Polygon2D(s_square) + apart);
+	}
+
+	[Fact]
 	public void FoldsInHalfThenFoldsACornerOver()
 	{
 		PaperSheet2D sheet = new PaperSheet2D(s_square);
