@@ -234,7 +234,8 @@ public class PaperSheet2D {
 		for( int i=0;i<m_lSheets.Count;i++){
 			m_lSheets[i].poly.rotate(angle, v2Center);
 		}
-		// The mesh is not rebuilt here; only the cached outline and area are cleared.
+		// As in fold, the mesh is rebuilt in place and the cached outline and area are dropped.
+		m_meshPaper = rebuildMesh(m_meshPaper);
 		m_polyTotal = null;
 		m_polyCombined = null;
 	}

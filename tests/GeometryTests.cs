@@ -47,6 +47,10 @@ public class GeometryTests
 		// The corner below y = x lands inside the rest: 2 - 0.5.
 		sheet.fold(new Line2D(new Vector2(-1, -1), new Vector2(0, 0)), new Vector2(-1, 1));
 		Assert.Equal(1.5f, sheet.CurrentSize, 2);
+		// Turned half round the origin, the folded paper lies right of x = 0, and so does its mesh.
+		Assert.Equal(-1f, sheet.PaperMesh.bounds.min.x, 2);
+		sheet.rotate(180, Vector2.zero);
+		Assert.Equal(0f, sheet.PaperMesh.bounds.min.x, 2);
 	}
 
 	[Fact]
