@@ -380,7 +380,7 @@ public class PaperCraft2D
         m_foldLine = new Line2D(foldAxis.PointA + extension, foldAxis.PointB - extension);
         m_fPercent = calculatePercentage(m_paperTemporary);
         m_bFoldError = !(outOfBounds && intersects);
-        return outOfBounds && intersects;
+        return !outOfBounds && intersects;
     }
 
     /// <summary>

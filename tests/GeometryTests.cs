@@ -58,7 +58,7 @@ public class GeometryTests
 	{
 		Vector2[][] leftHalf = { new[] { new Vector2(-1, -1), new Vector2(0, -1), new Vector2(0, 1), new Vector2(-1, 1) } };
 		PaperCraft2D exact = new PaperCraft2D(leftHalf, s_square);
-		exact.fold(new Vector2(1, 0), new Vector2(-1, 0));
+		Assert.True(exact.fold(new Vector2(1, 0), new Vector2(-1, 0)));
 		Assert.Equal(1f, exact.Percent, 3);
 
 		// Folding at x = 0.5 leaves paper [-1, 0.5]: area 3 = union, target 2, so 2/3 * 3/3.
