@@ -166,9 +166,9 @@ public class PaperCraft : MonoBehaviour
 			
 			Line2D l2Cut = new Line2D(m_v2LastMousePosition,v2MousePosition);
 			Vector2 v2Push = v2MousePosition - m_v2LastMousePosition;
-			// Swaps x and y rather than rotating, so for a drag of (2,1) the push is (1,2); it is
-			// only perpendicular to the drag when the drag lies on a diagonal.
-			v2Push = new Vector2(v2Push.y,v2Push.x);
+			// Turns the drag a quarter clockwise, so for a drag of (2,1) the push is (1,-2): the side
+			// left of the drawn line folds over to its right.
+			v2Push = new Vector2(v2Push.y,-v2Push.x);
 			
 			if(m_paper.doesIntersect(l2Cut))
 			{

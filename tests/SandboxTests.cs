@@ -37,9 +37,11 @@ public class SandboxTests
 	[Fact]
 	public void RightDragFoldsAlongTheDrawnLine()
 	{
-		string output = run("rdrag 384 200 384 800\n" + c_center + "key R\nscreen\n");
+		// Undone and drawn slightly tilted, the line still folds its left side over to the right.
+		string output = run("rdrag 384 200 384 800\n" + c_center + "key R\nscreen\ntap 50 645\nrdrag 380 200 388 800\nscreen\n");
 		Assert.Equal(new[] { 18.0 }, sizes(output));
 		Assert.Contains("PaperCraft mesh 0,-3 .. 3,3", output);
+		Assert.Contains("PaperCraft mesh -0.04,-3.08 .. 3.08,3", output);
 	}
 
 	[Fact]
