@@ -172,12 +172,22 @@ public class PaperCraft : MonoBehaviour
 			
 			if(m_paper.doesIntersect(l2Cut))
 			{
-				// Unlike the drag fold, this fold works on m_paper directly, so a PolyException
-				// here is not caught and can leave the sheet half folded.
+				// Unlike the drag fold, this fold works on m_paper directly, so after a PolyException
+				// the snapshot just taken brings the sheet back, as Undo would.
 				m_sLastSteps.Push( new PaperSheet2D(m_paper) );
 				m_iFoldCount++;
 				
-				m_paper.fold(l2Cut,v2Push);
+				try
+				{
+					m_paper.fold(l2Cut,v2Push);
+				}
+				catch(Polygon2D.PolyException eExp)
+				{
+					Debug.Log(eExp.Message);
+					m_paper = m_sLastSteps.Pop();
+					m_paper.PaperMesh = m_meshFilter.mesh;
+					m_iFoldCount--;
+				}
 			}
 		}
 		
@@ -213,15 +223,16 @@ public class PaperCraft : MonoBehaviour
 			if(m_paper.doesIntersect(l2Nice))
 			{
 				// Previews fold a copy so a failed or abandoned drag leaves m_paper untouched; the
-				// copy only replaces m_paper on release.
-				m_foldedPaper = new PaperSheet2D(m_paper);
+				// copy is kept only once folded, and replaces m_paper on release.
+				PaperSheet2D foldedPaper = new PaperSheet2D(m_paper);
 				
 				try
 				{
-					m_foldedPaper.fold(l2Nice, v2Fold);
+					foldedPaper.fold(l2Nice, v2Fold);
 					// The preview takes over the shared mesh, so what is shown is the last
 					// successful preview, not m_paper, until release or undo.
-					m_foldedPaper.PaperMesh = m_meshFilter.mesh;
+					foldedPaper.PaperMesh = m_meshFilter.mesh;
+					m_foldedPaper = foldedPaper;
 				}
 				catch(Polygon2D.PolyException eExp)
 				{
