@@ -29,6 +29,7 @@ public class PaperCraft : MonoBehaviour
 	private LineRenderer m_lineRenderer;
 	
 	private bool m_bPause;
+	private Texture2D m_texBackground;
 	
 	#region DEBUG
 	private List<VectorLine> m_lVectorlines;
@@ -241,10 +242,11 @@ public class PaperCraft : MonoBehaviour
 					{
 						System.DateTime dateNow = System.DateTime.Now;
 						string sTimeStamp = dateNow.ToString("dd.MM.yy_H-mm-ss");
-						// The logs folder is relative to the working directory and is not created
-						// here; the file name uses the second as its smallest unit, so two
-						// failures in one second write to the same file.
-						string sTmpPathFileLog = @"logs\log_PaCr_" + sTimeStamp + ".txt";
+						// The logs folder is relative to the working directory and is created
+						// here if missing; the file name uses the second as its smallest unit, so
+						// two failures in one second write to the same file.
+						string sTmpPathFileLog = Path.Combine("logs", "log_PaCr_" + sTimeStamp + ".txt");
+						Directory.CreateDirectory("logs");
 						StreamWriter textWriter = File.CreateText(sTmpPathFileLog);
 						
 						string[] sTmpSplitMessage = eExp.Message.Split( new string[] {"\n"}, System.StringSplitOptions.None );
@@ -254,7 +256,7 @@ public class PaperCraft : MonoBehaviour
 						
 						textWriter.Close();
 						
-						Application.CaptureScreenshot(@"logs\log_PaCr_" + sTimeStamp + "_screen.png");
+						Application.CaptureScreenshot(Path.Combine("logs", "log_PaCr_" + sTimeStamp + "_screen.png"));
 						
 						// Freezes Update until T is pressed so the failing state can be inspected
 						// alongside the saved screenshot.
@@ -300,13 +302,16 @@ public class PaperCraft : MonoBehaviour
 	
 	void OnGUI()
 	{
-		// A new 1x1 texture is built on every OnGUI call to tint the panel strip whose width
-		// matches the 14% input cutoff.
-		Texture2D bgTexture = new Texture2D(1,1);
-		bgTexture.SetPixel(0, 0, new Color(0,0,0,.5f));
-		bgTexture.Apply();
+		// A 1x1 texture, built on the first OnGUI call, tints the panel strip whose width matches
+		// the 14% input cutoff.
+		if(m_texBackground == null)
+		{
+			m_texBackground = new Texture2D(1,1);
+			m_texBackground.SetPixel(0, 0, new Color(0,0,0,.5f));
+			m_texBackground.Apply();
+		}
 		Rect bgRect = new Rect(0,0,Screen.width*.14f,Screen.height);
-		GUI.DrawTexture(bgRect, bgTexture, ScaleMode.StretchToFill);
+		GUI.DrawTexture(bgRect, m_texBackground, ScaleMode.StretchToFill);
 		
 		if( GUI.Button(new Rect(Screen.width*.01f,Screen.height*.1f,Screen.width*.12f,Screen.height*.1f),"Switch input") )
 		{
