@@ -26,8 +26,9 @@ public class SandboxTests
 	[Fact]
 	public void LeftDragFromTheTopEdgeFoldsTheSheetInHalfTowardThePointer()
 	{
-		// Then fold the left half over and press beside its top-left corner (0, 0), at (-0.6, 0.3):
-		// the drag starts from that corner, as a press on it does (7.37), not from (-0.6, 0) off the paper.
+		// Fold the top half down; then fold the left half over and press at (-0.6, 0.3), beside its
+		// top-left corner (0, 0): the drag starts from that corner, as a press on it does (7.37), not
+		// from (-0.6, 0) off the paper.
 		string output = run(c_center + "key R\ndrag 384 896 384 128\n" + c_center + "key R\nscreen\n"
 			+ "rdrag 384 200 384 400\ndrag 307 550 576 256\ntap 450 300\nkey R\n");
 		Assert.Equal(new[] { 36.0, 18, 7.37 }, sizes(output));
