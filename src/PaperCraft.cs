@@ -29,6 +29,7 @@ public class PaperCraft : MonoBehaviour
 	private LineRenderer m_lineRenderer;
 	
 	private bool m_bPause;
+	private Texture2D m_texBackground;
 	
 	#region DEBUG
 	private List<VectorLine> m_lVectorlines;
@@ -166,18 +167,28 @@ public class PaperCraft : MonoBehaviour
 			
 			Line2D l2Cut = new Line2D(m_v2LastMousePosition,v2MousePosition);
 			Vector2 v2Push = v2MousePosition - m_v2LastMousePosition;
-			// Swaps x and y rather than rotating, so for a drag of (2,1) the push is (1,2); it is
-			// only perpendicular to the drag when the drag lies on a diagonal.
-			v2Push = new Vector2(v2Push.y,v2Push.x);
+			// Turns the drag a quarter clockwise, so for a drag of (2,1) the push is (1,-2): the side
+			// left of the drawn line folds over to its right.
+			v2Push = new Vector2(v2Push.y,-v2Push.x);
 			
 			if(m_paper.doesIntersect(l2Cut))
 			{
-				// Unlike the drag fold, this fold works on m_paper directly, so a PolyException
-				// here is not caught and can leave the sheet half folded.
+				// Unlike the drag fold, this fold works on m_paper directly, so after a PolyException
+				// the snapshot just taken brings the sheet back, as Undo would.
 				m_sLastSteps.Push( new PaperSheet2D(m_paper) );
 				m_iFoldCount++;
 				
-				m_paper.fold(l2Cut,v2Push);
+				try
+				{
+					m_paper.fold(l2Cut,v2Push);
+				}
+				catch(Polygon2D.PolyException eExp)
+				{
+					Debug.Log(eExp.Message);
+					m_paper = m_sLastSteps.Pop();
+					m_paper.PaperMesh = m_meshFilter.mesh;
+					m_iFoldCount--;
+				}
 			}
 		}
 		
@@ -213,15 +224,16 @@ public class PaperCraft : MonoBehaviour
 			if(m_paper.doesIntersect(l2Nice))
 			{
 				// Previews fold a copy so a failed or abandoned drag leaves m_paper untouched; the
-				// copy only replaces m_paper on release.
-				m_foldedPaper = new PaperSheet2D(m_paper);
+				// copy is kept only once folded, and replaces m_paper on release.
+				PaperSheet2D foldedPaper = new PaperSheet2D(m_paper);
 				
 				try
 				{
-					m_foldedPaper.fold(l2Nice, v2Fold);
+					foldedPaper.fold(l2Nice, v2Fold);
 					// The preview takes over the shared mesh, so what is shown is the last
 					// successful preview, not m_paper, until release or undo.
-					m_foldedPaper.PaperMesh = m_meshFilter.mesh;
+					foldedPaper.PaperMesh = m_meshFilter.mesh;
+					m_foldedPaper = foldedPaper;
 				}
 				catch(Polygon2D.PolyException eExp)
 				{
@@ -230,10 +242,11 @@ public class PaperCraft : MonoBehaviour
 					{
 						System.DateTime dateNow = System.DateTime.Now;
 						string sTimeStamp = dateNow.ToString("dd.MM.yy_H-mm-ss");
-						// The logs folder is relative to the working directory and is not created
-						// here; the file name uses the second as its smallest unit, so two
-						// failures in one second write to the same file.
-						string sTmpPathFileLog = @"logs\log_PaCr_" + sTimeStamp + ".txt";
+						// The logs folder is relative to the working directory and is created
+						// here if missing; the file name uses the second as its smallest unit, so
+						// two failures in one second write to the same file.
+						string sTmpPathFileLog = Path.Combine("logs", "log_PaCr_" + sTimeStamp + ".txt");
+						Directory.CreateDirectory("logs");
 						StreamWriter textWriter = File.CreateText(sTmpPathFileLog);
 						
 						string[] sTmpSplitMessage = eExp.Message.Split( new string[] {"\n"}, System.StringSplitOptions.None );
@@ -243,7 +256,7 @@ public class PaperCraft : MonoBehaviour
 						
 						textWriter.Close();
 						
-						Application.CaptureScreenshot(@"logs\log_PaCr_" + sTimeStamp + "_screen.png");
+						Application.CaptureScreenshot(Path.Combine("logs", "log_PaCr_" + sTimeStamp + "_screen.png"));
 						
 						// Freezes Update until T is pressed so the failing state can be inspected
 						// alongside the saved screenshot.
@@ -289,13 +302,16 @@ public class PaperCraft : MonoBehaviour
 	
 	void OnGUI()
 	{
-		// A new 1x1 texture is built on every OnGUI call to tint the panel strip whose width
-		// matches the 14% input cutoff.
-		Texture2D bgTexture = new Texture2D(1,1);
-		bgTexture.SetPixel(0, 0, new Color(0,0,0,.5f));
-		bgTexture.Apply();
+		// A 1x1 texture, built on the first OnGUI call, tints the panel strip whose width matches
+		// the 14% input cutoff.
+		if(m_texBackground == null)
+		{
+			m_texBackground = new Texture2D(1,1);
+			m_texBackground.SetPixel(0, 0, new Color(0,0,0,.5f));
+			m_texBackground.Apply();
+		}
 		Rect bgRect = new Rect(0,0,Screen.width*.14f,Screen.height);
-		GUI.DrawTexture(bgRect, bgTexture, ScaleMode.StretchToFill);
+		GUI.DrawTexture(bgRect, m_texBackground, ScaleMode.StretchToFill);
 		
 		if( GUI.Button(new Rect(Screen.width*.01f,Screen.height*.1f,Screen.width*.12f,Screen.height*.1f),"Switch input") )
 		{

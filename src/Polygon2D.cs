@@ -320,8 +320,11 @@ public class Polygon2D : IFormattable
 			
 			Line2D lineToCheck = new Line2D(verteces[i], second);
 			
-			// Result of ^ is used as the point on this edge's line closest to point.
+			// Result of ^ is the point on this edge's line closest to point; a foot beyond the edge's
+			// ends is replaced by the nearer corner, so the result stays on the outline.
 			Vector2 tempClosestPoint = lineToCheck ^ point;
+			if(!isBetween(tempClosestPoint, verteces[i], second, true, true))
+				tempClosestPoint = (verteces[i] - point).magnitude < (second - point).magnitude ? verteces[i] : second;
 			
 			float dist = (tempClosestPoint - point).magnitude;
 			
@@ -808,7 +811,7 @@ public class Polygon2D : IFormattable
 		float s = p0.y * p2.x - p0.x * p2.y + (p2.y - p0.y) * p.x + (p0.x - p2.x) * p.y;
 		float t = p0.x * p1.y - p0.y * p1.x + (p0.y - p1.y) * p.x + (p1.x - p0.x) * p.y;
 		
-		if ((s < 0) != (t < 0))
+		if ((s < 0) != (t < 0) && s != 0 && t != 0)
 			return false;
 		
 		float A = -p1.y * p2.x + p0.y * (p2.x - p1.x) + p0.x * (p1.y - p2.y) + p1.x * p2.y;
@@ -820,8 +823,9 @@ public class Polygon2D : IFormattable
 			A = -A;
 		}
 		
-		// Strict inequalities leave points on the triangle's edges outside.
-		return s > 0 && t > 0 && (s + t) < A;
+		// Points on the triangle's edges count as inside, so a point on a diagonal shared by two
+		// triangles, such as a square's centre, is inside.
+		return s >= 0 && t >= 0 && (s + t) <= A;
 	}
 	//---------------------------------------------------
 	private static float getAngleBetweenVectors(Vector2 v2A, Vector2 v2B)
@@ -862,7 +866,8 @@ public class Polygon2D : IFormattable
 		List<List<IntPoint>> subjectPathsList = new List<List<IntPoint>>();
 		subjectPathsList.Add(subjectPath);
 
-		// Only the first path of the union is kept; any further outline or hole is dropped.
+		// Only the first path of the union, its outline, is kept; a second outline or a hole makes
+		// the merge report false.
 		List<List<IntPoint>> firstPass = Polygon2D.combinePaths(subjectPathsList, clipPath);
 		
 		combinedPolygon = new Polygon2D();
@@ -872,7 +877,7 @@ public class Polygon2D : IFormattable
 			combinedPolygon.Add(new Vector2((float)firstPass[0][j].X / (float)c_iRound, (float)firstPass[0][j].Y / (float)c_iRound), Vector2.zero);
 		}
 
-		return true;
+		return firstPass.Count == 1;
 	}
 	//---------------------------------------------------
 	//OPERATOR OVERLOADING HANDLING
@@ -955,7 +960,8 @@ public class Polygon2D : IFormattable
 		else
 			isConvex = combinePolygons(polyA, polyB, startIndex, out polyNew);
 
-		// The merge always reports true, so this never throws at present.
+		// The merge reports false when the union is more than one outline, so polygons that neither
+		// cross nor contain one another throw.
 		if(isConvex || intersect)
 		{
 			return polyNew;

@@ -28,6 +28,15 @@ public class GeometryTests
 	}
 
 	[Fact]
+	public void AddingSquaresMergesOverlappingOnesAndThrowsForApartOnes()
+	{
+		Polygon2D shifted = new Polygon2D(s_square.Select(v => v + new Vector2(1, 0)).ToArray());
+		Assert.Equal(6f, (new Polygon2D(s_square) + shifted).AreaSize, 3);
+		Polygon2D apart = new Polygon2D(s_square.Select(v => v + new Vector2(3, 0)).ToArray());
+		Assert.Throws<Polygon2D.PolyException>(() => new Polygon2D(s_square) + apart);
+	}
+
+	[Fact]
 	public void FoldsInHalfThenFoldsACornerOver()
 	{
 		PaperSheet2D sheet = new PaperSheet2D(s_square);
@@ -38,6 +47,10 @@ public class GeometryTests
 		// The corner below y = x lands inside the rest: 2 - 0.5.
 		sheet.fold(new Line2D(new Vector2(-1, -1), new Vector2(0, 0)), new Vector2(-1, 1));
 		Assert.Equal(1.5f, sheet.CurrentSize, 2);
+		// Turned half round the origin, the folded paper lies right of x = 0, and so does its mesh.
+		Assert.Equal(-1f, sheet.PaperMesh.bounds.min.x, 2);
+		sheet.rotate(180, Vector2.zero);
+		Assert.Equal(0f, sheet.PaperMesh.bounds.min.x, 2);
 	}
 
 	[Fact]
@@ -45,7 +58,7 @@ public class GeometryTests
 	{
 		Vector2[][] leftHalf = { new[] { new Vector2(-1, -1), new Vector2(0, -1), new Vector2(0, 1), new Vector2(-1, 1) } };
 		PaperCraft2D exact = new PaperCraft2D(leftHalf, s_square);
-		exact.fold(new Vector2(1, 0), new Vector2(-1, 0));
+		Assert.True(exact.fold(new Vector2(1, 0), new Vector2(-1, 0)));
 		Assert.Equal(1f, exact.Percent, 3);
 
 		// Folding at x = 0.5 leaves paper [-1, 0.5]: area 3 = union, target 2, so 2/3 * 3/3.

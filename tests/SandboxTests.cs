@@ -26,17 +26,23 @@ public class SandboxTests
 	[Fact]
 	public void LeftDragFromTheTopEdgeFoldsTheSheetInHalfTowardThePointer()
 	{
-		string output = run(c_center + "key R\ndrag 384 896 384 128\n" + c_center + "key R\nscreen\n");
-		Assert.Equal(new[] { 36.0, 18 }, sizes(output));
+		// Fold the top half down; then fold the left half over and press at (-0.6, 0.3), beside its
+		// top-left corner (0, 0): the drag starts from that corner, as a press on it does (7.37), not
+		// from (-0.6, 0) off the paper.
+		string output = run(c_center + "key R\ndrag 384 896 384 128\n" + c_center + "key R\nscreen\n"
+			+ "rdrag 384 200 384 400\ndrag 307 550 576 256\ntap 450 300\nkey R\n");
+		Assert.Equal(new[] { 36.0, 18, 7.37 }, sizes(output));
 		Assert.Contains("PaperCraft mesh -3,-3 .. 3,0", output);
 	}
 
 	[Fact]
 	public void RightDragFoldsAlongTheDrawnLine()
 	{
-		string output = run("rdrag 384 200 384 800\n" + c_center + "key R\nscreen\n");
+		// Undone and drawn slightly tilted, the line still folds its left side over to the right.
+		string output = run("rdrag 384 200 384 800\n" + c_center + "key R\nscreen\ntap 50 645\nrdrag 380 200 388 800\nscreen\n");
 		Assert.Equal(new[] { 18.0 }, sizes(output));
 		Assert.Contains("PaperCraft mesh 0,-3 .. 3,3", output);
+		Assert.Contains("PaperCraft mesh -0.04,-3.08 .. 3.08,3", output);
 	}
 
 	[Fact]
@@ -64,10 +70,10 @@ public class SandboxTests
 	public void KeysQWETLogOnPaperCombinedOutlineNormalMeshAndUnpause()
 	{
 		// W shows the combined outline, which a later fold does not redraw; E shows the folded mesh.
-		// Q at world (1.69, 0.69) on the sheet, then (0, 3.8) above it.
-		string output = run("tap 600 600\nkey Q\ntap 384 1000\nkey Q\n" + c_center + "key W\n"
+		// Q at world (1.69, 0.69) on the sheet, then (0, 3.8) above it, then the centre, on a diagonal.
+		string output = run("tap 600 600\nkey Q\ntap 384 1000\nkey Q\n" + c_center + "key Q\nkey W\n"
 			+ "rdrag 384 200 384 800\nscreen\n" + c_center + "key E\nscreen\nkey T\n");
-		Assert.Contains("Is on the paper: True", output);
+		Assert.Equal(2, Regex.Matches(output, "Is on the paper: True").Count);
 		Assert.Contains("Is on the paper: False", output);
 		Assert.Contains("captain planet", output);
 		Assert.Equal(4, Regex.Matches(output, "Vert: ").Count);
