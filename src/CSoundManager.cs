@@ -215,7 +215,7 @@ public class CSoundManager {
             {
                 // BGM.none has no clip, so it lands in the catch and leaves the new front source
                 // stopped and silent.
-                m_audioSourceFront.clip = (AudioClip)m_dicBGMs[music];
+                m_audioSourceFront.clip = m_dicBGMs[music];
                 m_audioSourceFront.volume = 0f;
                 m_audioSourceFront.Play();
                 m_bgmPlayingCurrently = music;
@@ -248,7 +248,7 @@ public class CSoundManager {
             m_dicSFXPlayers[sound] = m_goAnchorSFX.AddComponent<AudioSource>();
         }
         // An SFX value without a loaded clip, such as SFX.none, throws KeyNotFoundException here.
-        m_dicSFXPlayers[sound].clip = (AudioClip)m_dicSFXs[sound];
+        m_dicSFXPlayers[sound].clip = m_dicSFXs[sound];
         m_dicSFXPlayers[sound].volume = 1f;
         m_dicSFXPlayers[sound].Play();
     }
