@@ -240,10 +240,10 @@ public class CStateFold : IState {
 		m_goInterfaceRoot = new GameObject();
 		m_goInterfaceRoot.name = m_strStateName + "Root";
 		
-		UIPanel holidayElementPanel = NGUITools.AddChild<UIPanel>(m_goInterfaceRoot);
-		holidayElementPanel.name = m_strStateName + "Panel";
+		UIPanel interfacePanel = NGUITools.AddChild<UIPanel>(m_goInterfaceRoot);
+		interfacePanel.name = m_strStateName + "Panel";
 		
-		UISprite backgroundSprite = NGUITools.AddChild<UISprite>(holidayElementPanel.gameObject);
+		UISprite backgroundSprite = NGUITools.AddChild<UISprite>(interfacePanel.gameObject);
 		backgroundSprite.name = m_strStateName + "Background";
 		backgroundSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		backgroundSprite.spriteName = "background_papercraft_1536x2048_juf";
@@ -255,7 +255,7 @@ public class CStateFold : IState {
 		
 		float fOffset = (CStateManager.fetch().m_v2EditorResolution.y - CStateManager.fetch().m_v2EditorResolution.x) / 2.0f;
 
-		UILabel headerLabel = NGUITools.AddChild<UILabel>(holidayElementPanel.gameObject);
+		UILabel headerLabel = NGUITools.AddChild<UILabel>(interfacePanel.gameObject);
 		headerLabel.name = m_strStateName + "Header";
 		headerLabel.font = m_fontHeader;
 		headerLabel.text = CDataManager.fetch().getLevelName(m_iPackID, m_iLevelId);
@@ -268,7 +268,7 @@ public class CStateFold : IState {
 		headerLabel.transform.position = new Vector3(0.0f, CStateManager.fetch().m_v2EditorResolution.y / 2.0f, 0.0f) - new Vector3(0.0f, CStateManager.fetch().m_v2EditorResolution.y * 0.1f, 0.0f);
 		headerLabel.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 4.0f);
 		
-		UISprite optionsSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite optionsSprite = NGUITools.AddWidget<UISprite>(interfacePanel.gameObject);
 		optionsSprite.name = m_strStateName + "Options";
 		optionsSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		optionsSprite.spriteName = "button_options_pacr_juf_00";
@@ -281,7 +281,7 @@ public class CStateFold : IState {
 		optionsSprite.gameObject.AddComponent<BoxCollider>();
 	
 		
-		UISprite turnbarSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite turnbarSprite = NGUITools.AddWidget<UISprite>(interfacePanel.gameObject);
 		turnbarSprite.name = m_strStateName + "Turnbar";
 		turnbarSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
 		turnbarSprite.spriteName = "foldsbar_frame_06_pacr_juf_00";
@@ -298,7 +298,7 @@ public class CStateFold : IState {
 		bc.size = new Vector3(0.7f, 3.0f, 1.0f);
 		
 		
-		UISprite finishSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite finishSprite = NGUITools.AddWidget<UISprite>(interfacePanel.gameObject);
 		finishSprite.name = m_strStateName + "Finish";
 		finishSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		finishSprite.spriteName = "button_confirm_pacr_juf_00";
@@ -308,7 +308,7 @@ public class CStateFold : IState {
 		finishSprite.transform.position = turnbarSprite.transform.position + new Vector3(0.0f + turnbarSprite.transform.localScale.x * 0.41f, finishSprite.transform.localScale.y * 0.93f, -1.0f);
 		finishSprite.gameObject.AddComponent<BoxCollider>();
 		
-		UISprite resetfoldSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite resetfoldSprite = NGUITools.AddWidget<UISprite>(interfacePanel.gameObject);
 		resetfoldSprite.name = m_strStateName + "ResetFolds";
 		resetfoldSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		resetfoldSprite.spriteName = "button_reset_pacr_juf_00";
@@ -801,11 +801,11 @@ public class CStateFold : IState {
 		UISprite homeSprite;
 		UISprite confirmSprite;
 		
-		UIPanel holidayElementPanel = NGUITools.AddChild<UIPanel>(m_goOptions);
-		holidayElementPanel.name = m_strStateName + "OptionsPanel";
+		UIPanel optionsPanel = NGUITools.AddChild<UIPanel>(m_goOptions);
+		optionsPanel.name = m_strStateName + "OptionsPanel";
 		
 		
-		overlaySprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		overlaySprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		overlaySprite.name = m_strStateName + "OptionsOverlay";
 		overlaySprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		overlaySprite.spriteName = "overlay";
@@ -813,7 +813,7 @@ public class CStateFold : IState {
 		overlaySprite.transform.localScale = new Vector3(CStateManager.fetch().m_v2EditorResolution.x, CStateManager.fetch().m_v2EditorResolution.y);
 		overlaySprite.transform.position = new Vector3(0.0f, 0.0f, -5.0f);
 		
-		UISprite backgroundSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite backgroundSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		backgroundSprite.name = m_strStateName + "OptionsBackground";
 		backgroundSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		backgroundSprite.spriteName = "popup-2_pacr_juf_00";
@@ -824,7 +824,7 @@ public class CStateFold : IState {
 		
 		backgroundSprite.transform.position = new Vector3(0.0f, 0.0f, -6.0f);
 		
-		headerLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
+		headerLabel = NGUITools.AddWidget<UILabel>(optionsPanel.gameObject);
 		headerLabel.name = m_strStateName + "OptionsHeader";
 		headerLabel.font = m_fontHeader;
 		headerLabel.text = CTextManager.fetch().getText("0145_OptionsHeader");
@@ -834,7 +834,7 @@ public class CStateFold : IState {
 		headerLabel.transform.position = backgroundSprite.transform.position + new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.37f, -1.0f);
 		
 		
-		musicSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		musicSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		musicSprite.name = m_strStateName + "OptionsMusicIcon";
 		musicSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch().MuteMusic)
@@ -852,7 +852,7 @@ public class CStateFold : IState {
 		// The collider is shrunk to 60% of the icon so neighbouring controls do not overlap.
 		musicSprite.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.6f,0.6f,0.6f);
 		
-		soundSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		soundSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		soundSprite.name = m_strStateName + "OptionsSoundIcon";
 		soundSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch().MuteSFX)
@@ -869,7 +869,7 @@ public class CStateFold : IState {
 										- new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.14f);
 		soundSprite.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.6f,0.6f,0.6f);
 		
-		musicLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
+		musicLabel = NGUITools.AddWidget<UILabel>(optionsPanel.gameObject);
 		musicLabel.name = m_strStateName + "OptionsMusicText";
 		musicLabel.font = m_fontContent;
 		if (CSoundManager.fetch().MuteMusic)
@@ -888,7 +888,7 @@ public class CStateFold : IState {
 														0.0f, 0.0f);
 		musicLabel.pivot = UIWidget.Pivot.Left;
 		
-		soundLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
+		soundLabel = NGUITools.AddWidget<UILabel>(optionsPanel.gameObject);
 		soundLabel.name = m_strStateName + "OptionsSoundText";
 		soundLabel.font = m_fontContent;
 		if (CSoundManager.fetch().MuteSFX)
@@ -906,7 +906,7 @@ public class CStateFold : IState {
 														0.0f, 0.0f);
 		soundLabel.pivot = UIWidget.Pivot.Left;
 		
-		hyphenSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		hyphenSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		hyphenSprite.name = m_strStateName + "OptionsHyphen";
 		hyphenSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
 		hyphenSprite.spriteName = "options_hyphen_pacr_juf_00";
@@ -916,7 +916,7 @@ public class CStateFold : IState {
 		hyphenSprite.transform.position = new Vector3(0.0f, soundSprite.transform.position.y, soundSprite.transform.position.z)
 											- new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.1f, 0.0f);
 		
-		homeSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		homeSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		homeSprite.name = m_strStateName + "OptionsHome";
 		homeSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		homeSprite.spriteName = "button_home_pacr_juf_00";
@@ -927,7 +927,7 @@ public class CStateFold : IState {
 										- new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.2f);
 		homeSprite.gameObject.AddComponent<BoxCollider>();
 		
-		confirmSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		confirmSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		confirmSprite.name = m_strStateName + "OptionsConfirm";
 		confirmSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		confirmSprite.spriteName = "button_confirm_pacr_juf_00";
@@ -993,16 +993,16 @@ public class CStateFold : IState {
 		backgroundSprite.transform.position = new Vector3(0.0f, 0.0f, -12.0f);
 		
 		
-		UIPanel holidayElementPanel = NGUITools.AddChild<UIPanel>(m_goTwitterPost);
-		holidayElementPanel.name = m_strStateName + "TwitterPostPanel";
+		UIPanel twitterPostPanel = NGUITools.AddChild<UIPanel>(m_goTwitterPost);
+		twitterPostPanel.name = m_strStateName + "TwitterPostPanel";
 		
 		///
 		
-		UILabel headerLabel = NGUITools.AddChild<UILabel>(holidayElementPanel.gameObject);
+		UILabel headerLabel = NGUITools.AddChild<UILabel>(twitterPostPanel.gameObject);
 		headerLabel.name = m_strStateName + "TwitterPostHeader";
 		headerLabel.font = m_fontHeader;
 		
-		UILabel contentLabel = NGUITools.AddChild<UILabel>(holidayElementPanel.gameObject);
+		UILabel contentLabel = NGUITools.AddChild<UILabel>(twitterPostPanel.gameObject);
 		contentLabel.name = m_strStateName + "TwitterPostContent";
 		contentLabel.font = m_fontContent;
 		contentLabel.multiLine = true;
@@ -1010,7 +1010,7 @@ public class CStateFold : IState {
 		// The speech bubble is sized from this line width, so the two change together.
 		contentLabel.lineWidth = Mathf.FloorToInt(backgroundSprite.transform.localScale.x * 0.725f);
 		
-		UISprite bubbleSprite = NGUITools.AddChild<UISprite>(holidayElementPanel.gameObject);
+		UISprite bubbleSprite = NGUITools.AddChild<UISprite>(twitterPostPanel.gameObject);
 		bubbleSprite.name = m_strStateName + "TwitterPostBubble";
 		bubbleSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements03);
 		bubbleSprite.spriteName = "twitter-bubble_pacr_juf_00";
@@ -1019,7 +1019,7 @@ public class CStateFold : IState {
 															contentLabel.lineWidth * 1.100f / (bubbleSprite.transform.localScale.x / bubbleSprite.transform.localScale.y));
 		bubbleSprite.transform.position = backgroundSprite.transform.position - new Vector3(0.0f, 0.0f, 1.0f);
 		
-		UISprite readySprite = NGUITools.AddChild<UISprite>(holidayElementPanel.gameObject);
+		UISprite readySprite = NGUITools.AddChild<UISprite>(twitterPostPanel.gameObject);
 		readySprite.name = m_strStateName + "TwitterPostConfirm";
 		readySprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		readySprite.spriteName = "button-big_twitter_pacr_juf_02";
@@ -1035,7 +1035,7 @@ public class CStateFold : IState {
 															0.0f);
 		readySprite.gameObject.AddComponent<BoxCollider>();
 		
-		UISprite declineSprite = NGUITools.AddChild<UISprite>(holidayElementPanel.gameObject);
+		UISprite declineSprite = NGUITools.AddChild<UISprite>(twitterPostPanel.gameObject);
 		declineSprite.name = m_strStateName + "TwitterPostDecline";
 		declineSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		declineSprite.spriteName = "button_cancel-small_pacr_juf_00";
@@ -1130,8 +1130,8 @@ public class CStateFold : IState {
 		
 		/////
 		
-		UIPanel holidayElementPanel = NGUITools.AddChild<UIPanel>(m_goReward);
-		holidayElementPanel.name = m_strStateName + "RewardPanel";
+		UIPanel rewardPanel = NGUITools.AddChild<UIPanel>(m_goReward);
+		rewardPanel.name = m_strStateName + "RewardPanel";
 		
 		UISprite overlaySprite;
 		UISprite backgroundSprite;
@@ -1149,7 +1149,7 @@ public class CStateFold : IState {
 		UILabel packLockLabel;
 		UILabel headingCongratulationLabel;
 		
-		overlaySprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		overlaySprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
 		overlaySprite.name = m_strStateName + "RewardOverlay";
 		overlaySprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		overlaySprite.spriteName = "overlay";
@@ -1157,7 +1157,7 @@ public class CStateFold : IState {
 		overlaySprite.transform.localScale = new Vector3(CStateManager.fetch().m_v2EditorResolution.x, CStateManager.fetch().m_v2EditorResolution.y);
 		overlaySprite.transform.position = new Vector3(0.0f, 0.0f, -5.0f);
 		
-		backgroundSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		backgroundSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
 		backgroundSprite.name = m_strStateName + "RewardBackground";
 		backgroundSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		backgroundSprite.spriteName = "popup-2_pacr_juf_00";
@@ -1168,19 +1168,19 @@ public class CStateFold : IState {
 		
 		// All widgets are created up front. Those the chosen reward type does not configure stay
 		// empty and have no collider.
-		headerLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		godraySprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		packLockLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		ratingSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		headingCongratulationLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		descriptionLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		recomendationSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		laySprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		symbolSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		nameLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		cancelSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		facebookSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		twitterSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		headerLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		godraySprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		packLockLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		ratingSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		headingCongratulationLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		descriptionLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		recomendationSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		laySprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		symbolSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		nameLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		cancelSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		facebookSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		twitterSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
 		
 		// Only "IncreaseRating" and "PackUnlocked" are built. Any other value shows just the
 		// overlay and background, which have no cancel button.
