@@ -317,19 +317,19 @@ public class CStateFold : IState {
 		resetfoldSprite.transform.position = turnbarSprite.transform.position - new Vector3(0.0f + turnbarSprite.transform.localScale.x * 0.41f, finishSprite.transform.localScale.y * -0.93f, 1.0f);
 		resetfoldSprite.gameObject.AddComponent<BoxCollider>();
 		
-		int numberOfTutorialToUse;
+		int bandFoldCount;
 		
 		// Band prefabs exist only up to ten folds, so larger limits reuse the ten-fold band.
 		if(m_iFoldActions > 10)
 		{
-			numberOfTutorialToUse = 10;
+			bandFoldCount = 10;
 		}
 		else
 		{
-			numberOfTutorialToUse = m_iFoldActions;
+			bandFoldCount = m_iFoldActions;
 		}
 		
-		GameObject paperbandPrefab = Resources.Load("objects/" + numberOfTutorialToUse.ToString() + "FoldPaperband") as GameObject;
+		GameObject paperbandPrefab = Resources.Load("objects/" + bandFoldCount.ToString() + "FoldPaperband") as GameObject;
 		GameObject paperbandInstance = GameObject.Instantiate(paperbandPrefab) as GameObject;
 		paperbandInstance.name = m_strStateName + "Paperband";
 		paperbandInstance.transform.parent = m_goInterfaceRoot.transform;
@@ -341,7 +341,7 @@ public class CStateFold : IState {
 															0.0f);
 		
 		GameObject paperHighlightPrefab = null;
-		paperHighlightPrefab = Resources.Load("objects/" + numberOfTutorialToUse.ToString() + "FoldHighlight") as GameObject;
+		paperHighlightPrefab = Resources.Load("objects/" + bandFoldCount.ToString() + "FoldHighlight") as GameObject;
 		GameObject paperHighlightInstance = GameObject.Instantiate(paperHighlightPrefab) as GameObject;
 		paperHighlightInstance.name = m_strStateName + "Highlight";
 		paperHighlightInstance.transform.parent = m_goInterfaceRoot.transform;
