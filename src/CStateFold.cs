@@ -453,8 +453,8 @@ public class CStateFold : IState {
 		// Pack rating and unlock states are sampled before unlockLevelStars runs. Comparing them
 		// afterwards shows what this result newly earned.
 		StarRating currentRating = CUnlockManager.fetch().getPackRating(m_iPackID);
-		bool previousLevelUnlocked = CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1);
-		bool finalLevelUnlocked = CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1);
+		bool nextPackWasUnlocked = CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1);
+		bool finalPackWasUnlocked = CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1);
 		
 		// Thresholds are checked from three stars down. The first minimum that is reached wins,
 		// and a score below the one-star minimum gives 0 stars and unlocks nothing.
@@ -486,12 +486,12 @@ public class CStateFold : IState {
 		// A newly unlocked final pack takes precedence over the following pack, which takes
 		// precedence over a rating increase. At most one reward type is chosen. If none changed,
 		// m_strRewardType stays null and no reward popup follows.
-		if (finalLevelUnlocked != CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1))
+		if (finalPackWasUnlocked != CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1))
 		{
 			m_strRewardType = "PackUnlocked";
 			m_iUnlockedPackID = CDataManager.fetch().getPackCount()-1;
 		}
-		else if (previousLevelUnlocked != CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1))
+		else if (nextPackWasUnlocked != CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1))
 		{
 			m_strRewardType = "PackUnlocked";
 			m_iUnlockedPackID = m_iPackID + 1;
