@@ -581,33 +581,33 @@ public class CStateFold : IState {
 															backgroundSprite.transform.localScale.y * 0.05f);
 		headlineLabel.transform.position = new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.37f, -3.0f);
 		
-		UISprite starSpriteO = NGUITools.AddChild<UISprite>(m_goVictory);
-		starSpriteO.name = m_strStateName + strName + "StarLeft";
-		starSpriteO.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-		starSpriteO.spriteName = "winlose_star-empty_pacr_juf_00";
-		starSpriteO.MakePixelPerfect();
-		starSpriteO.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
-		starSpriteO.transform.position = new Vector3(starSpriteO.transform.localScale.x * -0.75f, backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
-		m_spriteStarOne = starSpriteO;
+		UISprite starSpriteOne = NGUITools.AddChild<UISprite>(m_goVictory);
+		starSpriteOne.name = m_strStateName + strName + "StarLeft";
+		starSpriteOne.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+		starSpriteOne.spriteName = "winlose_star-empty_pacr_juf_00";
+		starSpriteOne.MakePixelPerfect();
+		starSpriteOne.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
+		starSpriteOne.transform.position = new Vector3(starSpriteOne.transform.localScale.x * -0.75f, backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
+		m_spriteStarOne = starSpriteOne;
 		
-		UISprite starSpriteT = NGUITools.AddChild<UISprite>(m_goVictory);
-		starSpriteT.name = m_strStateName + strName + "StarMiddle";
-		starSpriteT.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-		starSpriteT.spriteName = "winlose_star-empty_pacr_juf_00";
-		starSpriteT.MakePixelPerfect();
-		starSpriteT.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
-		starSpriteT.transform.position = new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
-		m_spriteStarTwo = starSpriteT;
+		UISprite starSpriteTwo = NGUITools.AddChild<UISprite>(m_goVictory);
+		starSpriteTwo.name = m_strStateName + strName + "StarMiddle";
+		starSpriteTwo.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+		starSpriteTwo.spriteName = "winlose_star-empty_pacr_juf_00";
+		starSpriteTwo.MakePixelPerfect();
+		starSpriteTwo.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
+		starSpriteTwo.transform.position = new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
+		m_spriteStarTwo = starSpriteTwo;
 		
-		UISprite starSpriteS = NGUITools.AddChild<UISprite>(m_goVictory);
-		starSpriteS.name = m_strStateName + strName + "StarRight";
-		starSpriteS.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-		starSpriteS.spriteName = "winlose_star-empty_pacr_juf_00";
-		starSpriteS.MakePixelPerfect();
-		starSpriteS.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
-		starSpriteS.transform.position = new Vector3(	starSpriteS.transform.localScale.x * c_fVictoryDelay,
+		UISprite starSpriteThree = NGUITools.AddChild<UISprite>(m_goVictory);
+		starSpriteThree.name = m_strStateName + strName + "StarRight";
+		starSpriteThree.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+		starSpriteThree.spriteName = "winlose_star-empty_pacr_juf_00";
+		starSpriteThree.MakePixelPerfect();
+		starSpriteThree.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
+		starSpriteThree.transform.position = new Vector3(	starSpriteThree.transform.localScale.x * c_fVictoryDelay,
 														backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
-		m_spriteStarThree = starSpriteS;
+		m_spriteStarThree = starSpriteThree;
 		
 		UILabel scoreLabel = NGUITools.AddChild<UILabel>(m_goVictory);
 		scoreLabel.name = m_strStateName + strName + "Score";
