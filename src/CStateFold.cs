@@ -2137,8 +2137,8 @@ public class CStateFold : IState {
 						// endState destroys it.
 						if (m_cFacebookTracker == null)
 						{
-							GameObject cFacebookTracker = new GameObject();
-							m_cFacebookTracker = cFacebookTracker.AddComponent<CFacebookTracker>();
+							GameObject goFacebookTracker = new GameObject();
+							m_cFacebookTracker = goFacebookTracker.AddComponent<CFacebookTracker>();
 						}
 						// The flag tells update which post to make once the login result arrives.
 						m_bPackCompleted = false;
@@ -2169,8 +2169,8 @@ public class CStateFold : IState {
 						{
 							GameObject.Destroy(m_cTwitterTracker.gameObject);
 						}
-						GameObject cTwitterTracker = new GameObject();
-						m_cTwitterTracker = cTwitterTracker.AddComponent<CTwitterTracker>();
+						GameObject goTwitterTracker = new GameObject();
+						m_cTwitterTracker = goTwitterTracker.AddComponent<CTwitterTracker>();
 						m_bPackCompleted = false;
 						
 						// When already logged in, the compose popup opens directly and no wait is
@@ -2402,8 +2402,8 @@ public class CStateFold : IState {
 						
 						if (m_cFacebookTracker == null)
 						{
-							GameObject cFacebookTracker = new GameObject();
-							m_cFacebookTracker = cFacebookTracker.AddComponent<CFacebookTracker>();
+							GameObject goFacebookTracker = new GameObject();
+							m_cFacebookTracker = goFacebookTracker.AddComponent<CFacebookTracker>();
 						}
 						// Pack-complete posting is used because the reward popup concerns the
 						// pack, not the level.
@@ -2428,8 +2428,8 @@ public class CStateFold : IState {
 						}
 						CSoundManager.fetch().playSound(CSoundManager.SFX.button);
 					
-						GameObject cTwitterTracker = new GameObject();
-						m_cTwitterTracker = cTwitterTracker.AddComponent<CTwitterTracker>();
+						GameObject goTwitterTracker = new GameObject();
+						m_cTwitterTracker = goTwitterTracker.AddComponent<CTwitterTracker>();
 						m_bPackCompleted = true;
 						
 						if (TwitterCombo.isLoggedIn())
@@ -2449,8 +2449,8 @@ public class CStateFold : IState {
 						
 						if (m_cFacebookTracker == null)
 						{
-							GameObject cFacebookTracker = new GameObject();
-							m_cFacebookTracker = cFacebookTracker.AddComponent<CFacebookTracker>();
+							GameObject goFacebookTracker = new GameObject();
+							m_cFacebookTracker = goFacebookTracker.AddComponent<CFacebookTracker>();
 						}
 						m_bPackCompleted = true;
 
@@ -2473,8 +2473,8 @@ public class CStateFold : IState {
 						}
 						CSoundManager.fetch().playSound(CSoundManager.SFX.button);
 						
-						GameObject cTwitterTracker = new GameObject();
-						m_cTwitterTracker = cTwitterTracker.AddComponent<CTwitterTracker>();
+						GameObject goTwitterTracker = new GameObject();
+						m_cTwitterTracker = goTwitterTracker.AddComponent<CTwitterTracker>();
 						m_bPackCompleted = false;
 
 						composeTwitterMessage_packComplete();
