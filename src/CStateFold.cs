@@ -335,7 +335,7 @@ public class CStateFold : IState {
 		paperbandInstance.transform.parent = m_goInterfaceRoot.transform;
 		// The prefab scale grows with the editor resolution, with 110 units as the reference
 		// width.
-		paperbandInstance.transform.localScale *= (float)CStateManager.fetch().m_v2EditorResolution.x / 110.0f;
+		paperbandInstance.transform.localScale *= CStateManager.fetch().m_v2EditorResolution.x / 110.0f;
 		paperbandInstance.transform.position = new Vector3(	0.0f + turnbarSprite.transform.localScale.x * 0.36f - finishSprite.transform.localScale.x / 2.0f,
 															finishSprite.transform.position.y,
 															0.0f);
