@@ -340,8 +340,7 @@ public class CStateFold : IState {
 															finishSprite.transform.position.y,
 															0.0f);
 		
-		GameObject paperHighlightPrefab = null;
-		paperHighlightPrefab = Resources.Load("objects/" + bandFoldCount.ToString() + "FoldHighlight") as GameObject;
+		GameObject paperHighlightPrefab = Resources.Load("objects/" + bandFoldCount.ToString() + "FoldHighlight") as GameObject;
 		GameObject paperHighlightInstance = GameObject.Instantiate(paperHighlightPrefab) as GameObject;
 		paperHighlightInstance.name = m_strStateName + "Highlight";
 		paperHighlightInstance.transform.parent = m_goInterfaceRoot.transform;
@@ -2743,7 +2742,6 @@ public class CStateFold : IState {
 	
 	private void postOnFacebook_levelComplete()
 	{
-		string strLink;
 		string strTitle;
 		string strDescription;
 		string strIcon;
@@ -2787,10 +2785,8 @@ public class CStateFold : IState {
 		textRequest.iScorePercent = Mathf.FloorToInt(m_paperInstance.Percent * 100.0f);
 		strDescription = CTextManager.fetch().getText(textRequest);
 		
-		strLink = c_strShopAdress;
-		
 		Dictionary<string,object> parameters = new Dictionary<string, object>();
-		parameters.Add("link", strLink);
+		parameters.Add("link", c_strShopAdress);
 		parameters.Add("name", "PaperCraft");
 		parameters.Add("caption", strTitle);
 		parameters.Add("description", strDescription);
