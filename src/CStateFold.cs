@@ -1753,7 +1753,7 @@ public class CStateFold : IState {
 		{
 			// The alpha maps the timer linearly from m_fMinOpacity to 1. With the minimum at 0, a
 			// timer of 0.75 gives alpha 0.5.
-			Color newColor = new Color(1.0f, 1.0f, 1.0f, m_fMinOpacity + (1.0f - m_fMinOpacity) * (m_fTimer / 1.5f));
+			Color newColor = new Color(1.0f, 1.0f, 1.0f, m_fMinOpacity + (m_fMaxOpacity - m_fMinOpacity) * (m_fTimer / 1.5f));
 			m_matHighlight.color = newColor;
 		}
 		
