@@ -2501,7 +2501,7 @@ public class CStateFold : IState {
 						// The cancel button reloads the Fold state with the stored next ids. After
 						// the next button that is the following level; after the home or replay
 						// paths it is this level.
-						CStateManager.fetch().switchState("Fold", m_iNextPackID, m_iNextLevelId);
+						CStateManager.fetch().switchState(m_strStateName, m_iNextPackID, m_iNextLevelId);
 					}
 					else if (hit.collider.name == m_strStateName + "BuyInvitationReturn" && m_colLastClick == hit.collider)
 					{
