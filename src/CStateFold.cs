@@ -114,8 +114,6 @@ public class CStateFold : IState {
 	private Texture2D 			m_texLoadingIcon;
 	private Texture2D 			m_texDimmer;
 	
-	static Dictionary<string, int> ap;
-	
 	
 	/// <summary>
 	/// This loads the level data and maps its shapes into world space. The scene itself is built
