@@ -602,7 +602,7 @@ public class CStateFold : IState {
 		starSpriteThree.spriteName = "winlose_star-empty_pacr_juf_00";
 		starSpriteThree.MakePixelPerfect();
 		starSpriteThree.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
-		starSpriteThree.transform.position = new Vector3(	starSpriteThree.transform.localScale.x * c_fVictoryDelay,
+		starSpriteThree.transform.position = new Vector3(	starSpriteThree.transform.localScale.x * 0.75f,
 														backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
 		m_spriteStarThree = starSpriteThree;
 		
