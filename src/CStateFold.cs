@@ -875,7 +875,6 @@ public class CStateFold : IState {
 		}
 		else
 		{
-			musicLabel.text =
 			musicLabel.text = CTextManager.fetch().getText("0149_MusicOn");
 		}
 		musicLabel.MakePixelPerfect();
