@@ -1983,7 +1983,7 @@ public class CStateFold : IState {
 			m_v2LastClick = Vector2.zero;
 			
 			
-            if (m_bFolding == true)
+            if (m_bFolding)
             {
 				m_bFolding = false;
 
@@ -2592,7 +2592,7 @@ public class CStateFold : IState {
 		
 		// m_bReturnButton latches until Escape is released. startState seeds it from the current
 		// key state, so an Escape still held from the previous screen does not close this one.
-		if (Input.GetKeyDown(KeyCode.Escape) && m_bReturnButton == false)
+		if (Input.GetKeyDown(KeyCode.Escape) && !m_bReturnButton)
 		{
 			m_bReturnButton = true;
 			
