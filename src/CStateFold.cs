@@ -251,8 +251,6 @@ public class CStateFold : IState {
 		backgroundSprite.transform.localScale = new Vector3(CStateManager.fetch().m_v2EditorResolution.x, CStateManager.fetch().m_v2EditorResolution.y);
 		backgroundSprite.transform.position = new Vector3(0.0f, 0.0f, 5.0f);
 		
-		float fOffset = (CStateManager.fetch().m_v2EditorResolution.y - CStateManager.fetch().m_v2EditorResolution.x) / 2.0f;
-
 		UILabel headerLabel = NGUITools.AddChild<UILabel>(interfacePanel.gameObject);
 		headerLabel.name = m_strStateName + "Header";
 		headerLabel.font = m_fontHeader;
@@ -1852,7 +1850,6 @@ public class CStateFold : IState {
 					currentFoldingPointB = CStateManager.fetch().m_camPrimary.WorldToScreenPoint(currentFoldingPointB);
 					
 					Vector2[] vectors = {currentFoldingPointA, currentFoldingPointB};
-					Color[] linecol ={Color.blue};
 					
 					// The material loads on the first preview only. Later frames destroy the
 					// previous line first, so exactly one preview line exists at a time.
