@@ -114,8 +114,6 @@ public class CStateFold : IState {
 	private Texture2D 			m_texLoadingIcon;
 	private Texture2D 			m_texDimmer;
 	
-	static Dictionary<string, int> ap;
-	
 	
 	/// <summary>
 	/// This loads the level data and maps its shapes into world space. The scene itself is built
@@ -240,10 +238,10 @@ public class CStateFold : IState {
 		m_goInterfaceRoot = new GameObject();
 		m_goInterfaceRoot.name = m_strStateName + "Root";
 		
-		UIPanel holidayElementPanel = NGUITools.AddChild<UIPanel>(m_goInterfaceRoot);
-		holidayElementPanel.name = m_strStateName + "Panel";
+		UIPanel interfacePanel = NGUITools.AddChild<UIPanel>(m_goInterfaceRoot);
+		interfacePanel.name = m_strStateName + "Panel";
 		
-		UISprite backgroundSprite = NGUITools.AddChild<UISprite>(holidayElementPanel.gameObject);
+		UISprite backgroundSprite = NGUITools.AddChild<UISprite>(interfacePanel.gameObject);
 		backgroundSprite.name = m_strStateName + "Background";
 		backgroundSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		backgroundSprite.spriteName = "background_papercraft_1536x2048_juf";
@@ -253,9 +251,7 @@ public class CStateFold : IState {
 		backgroundSprite.transform.localScale = new Vector3(CStateManager.fetch().m_v2EditorResolution.x, CStateManager.fetch().m_v2EditorResolution.y);
 		backgroundSprite.transform.position = new Vector3(0.0f, 0.0f, 5.0f);
 		
-		float fOffset = (CStateManager.fetch().m_v2EditorResolution.y - CStateManager.fetch().m_v2EditorResolution.x) / 2.0f;
-
-		UILabel headerLabel = NGUITools.AddChild<UILabel>(holidayElementPanel.gameObject);
+		UILabel headerLabel = NGUITools.AddChild<UILabel>(interfacePanel.gameObject);
 		headerLabel.name = m_strStateName + "Header";
 		headerLabel.font = m_fontHeader;
 		headerLabel.text = CDataManager.fetch().getLevelName(m_iPackID, m_iLevelId);
@@ -268,7 +264,7 @@ public class CStateFold : IState {
 		headerLabel.transform.position = new Vector3(0.0f, CStateManager.fetch().m_v2EditorResolution.y / 2.0f, 0.0f) - new Vector3(0.0f, CStateManager.fetch().m_v2EditorResolution.y * 0.1f, 0.0f);
 		headerLabel.transform.rotation = Quaternion.Euler(0.0f, 0.0f, 4.0f);
 		
-		UISprite optionsSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite optionsSprite = NGUITools.AddWidget<UISprite>(interfacePanel.gameObject);
 		optionsSprite.name = m_strStateName + "Options";
 		optionsSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		optionsSprite.spriteName = "button_options_pacr_juf_00";
@@ -281,7 +277,7 @@ public class CStateFold : IState {
 		optionsSprite.gameObject.AddComponent<BoxCollider>();
 	
 		
-		UISprite turnbarSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite turnbarSprite = NGUITools.AddWidget<UISprite>(interfacePanel.gameObject);
 		turnbarSprite.name = m_strStateName + "Turnbar";
 		turnbarSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
 		turnbarSprite.spriteName = "foldsbar_frame_06_pacr_juf_00";
@@ -298,7 +294,7 @@ public class CStateFold : IState {
 		bc.size = new Vector3(0.7f, 3.0f, 1.0f);
 		
 		
-		UISprite finishSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite finishSprite = NGUITools.AddWidget<UISprite>(interfacePanel.gameObject);
 		finishSprite.name = m_strStateName + "Finish";
 		finishSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		finishSprite.spriteName = "button_confirm_pacr_juf_00";
@@ -308,7 +304,7 @@ public class CStateFold : IState {
 		finishSprite.transform.position = turnbarSprite.transform.position + new Vector3(0.0f + turnbarSprite.transform.localScale.x * 0.41f, finishSprite.transform.localScale.y * 0.93f, -1.0f);
 		finishSprite.gameObject.AddComponent<BoxCollider>();
 		
-		UISprite resetfoldSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite resetfoldSprite = NGUITools.AddWidget<UISprite>(interfacePanel.gameObject);
 		resetfoldSprite.name = m_strStateName + "ResetFolds";
 		resetfoldSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		resetfoldSprite.spriteName = "button_reset_pacr_juf_00";
@@ -317,31 +313,30 @@ public class CStateFold : IState {
 		resetfoldSprite.transform.position = turnbarSprite.transform.position - new Vector3(0.0f + turnbarSprite.transform.localScale.x * 0.41f, finishSprite.transform.localScale.y * -0.93f, 1.0f);
 		resetfoldSprite.gameObject.AddComponent<BoxCollider>();
 		
-		int numberOfTutorialToUse;
+		int bandFoldCount;
 		
 		// Band prefabs exist only up to ten folds, so larger limits reuse the ten-fold band.
 		if(m_iFoldActions > 10)
 		{
-			numberOfTutorialToUse = 10;
+			bandFoldCount = 10;
 		}
 		else
 		{
-			numberOfTutorialToUse = m_iFoldActions;
+			bandFoldCount = m_iFoldActions;
 		}
 		
-		GameObject paperbandPrefab = Resources.Load("objects/" + numberOfTutorialToUse.ToString() + "FoldPaperband") as GameObject;
+		GameObject paperbandPrefab = Resources.Load("objects/" + bandFoldCount.ToString() + "FoldPaperband") as GameObject;
 		GameObject paperbandInstance = GameObject.Instantiate(paperbandPrefab) as GameObject;
 		paperbandInstance.name = m_strStateName + "Paperband";
 		paperbandInstance.transform.parent = m_goInterfaceRoot.transform;
 		// The prefab scale grows with the editor resolution, with 110 units as the reference
 		// width.
-		paperbandInstance.transform.localScale *= (float)CStateManager.fetch().m_v2EditorResolution.x / 110.0f;
+		paperbandInstance.transform.localScale *= CStateManager.fetch().m_v2EditorResolution.x / 110.0f;
 		paperbandInstance.transform.position = new Vector3(	0.0f + turnbarSprite.transform.localScale.x * 0.36f - finishSprite.transform.localScale.x / 2.0f,
 															finishSprite.transform.position.y,
 															0.0f);
 		
-		GameObject paperHighlightPrefab = null;
-		paperHighlightPrefab = Resources.Load("objects/" + numberOfTutorialToUse.ToString() + "FoldHighlight") as GameObject;
+		GameObject paperHighlightPrefab = Resources.Load("objects/" + bandFoldCount.ToString() + "FoldHighlight") as GameObject;
 		GameObject paperHighlightInstance = GameObject.Instantiate(paperHighlightPrefab) as GameObject;
 		paperHighlightInstance.name = m_strStateName + "Highlight";
 		paperHighlightInstance.transform.parent = m_goInterfaceRoot.transform;
@@ -453,8 +448,8 @@ public class CStateFold : IState {
 		// Pack rating and unlock states are sampled before unlockLevelStars runs. Comparing them
 		// afterwards shows what this result newly earned.
 		StarRating currentRating = CUnlockManager.fetch().getPackRating(m_iPackID);
-		bool previousLevelUnlocked = CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1);
-		bool finalLevelUnlocked = CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1);
+		bool nextPackWasUnlocked = CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1);
+		bool finalPackWasUnlocked = CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1);
 		
 		// Thresholds are checked from three stars down. The first minimum that is reached wins,
 		// and a score below the one-star minimum gives 0 stars and unlocks nothing.
@@ -486,12 +481,12 @@ public class CStateFold : IState {
 		// A newly unlocked final pack takes precedence over the following pack, which takes
 		// precedence over a rating increase. At most one reward type is chosen. If none changed,
 		// m_strRewardType stays null and no reward popup follows.
-		if (finalLevelUnlocked != CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1))
+		if (finalPackWasUnlocked != CUnlockManager.fetch().checkPackUnlock(CDataManager.fetch().getPackCount()-1))
 		{
 			m_strRewardType = "PackUnlocked";
 			m_iUnlockedPackID = CDataManager.fetch().getPackCount()-1;
 		}
-		else if (previousLevelUnlocked != CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1))
+		else if (nextPackWasUnlocked != CUnlockManager.fetch().checkPackUnlock(m_iPackID + 1))
 		{
 			m_strRewardType = "PackUnlocked";
 			m_iUnlockedPackID = m_iPackID + 1;
@@ -581,33 +576,33 @@ public class CStateFold : IState {
 															backgroundSprite.transform.localScale.y * 0.05f);
 		headlineLabel.transform.position = new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.37f, -3.0f);
 		
-		UISprite starSpriteO = NGUITools.AddChild<UISprite>(m_goVictory);
-		starSpriteO.name = m_strStateName + strName + "StarLeft";
-		starSpriteO.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-		starSpriteO.spriteName = "winlose_star-empty_pacr_juf_00";
-		starSpriteO.MakePixelPerfect();
-		starSpriteO.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
-		starSpriteO.transform.position = new Vector3(starSpriteO.transform.localScale.x * -0.75f, backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
-		m_spriteStarOne = starSpriteO;
+		UISprite starSpriteOne = NGUITools.AddChild<UISprite>(m_goVictory);
+		starSpriteOne.name = m_strStateName + strName + "StarLeft";
+		starSpriteOne.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+		starSpriteOne.spriteName = "winlose_star-empty_pacr_juf_00";
+		starSpriteOne.MakePixelPerfect();
+		starSpriteOne.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
+		starSpriteOne.transform.position = new Vector3(starSpriteOne.transform.localScale.x * -0.75f, backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
+		m_spriteStarOne = starSpriteOne;
 		
-		UISprite starSpriteT = NGUITools.AddChild<UISprite>(m_goVictory);
-		starSpriteT.name = m_strStateName + strName + "StarMiddle";
-		starSpriteT.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-		starSpriteT.spriteName = "winlose_star-empty_pacr_juf_00";
-		starSpriteT.MakePixelPerfect();
-		starSpriteT.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
-		starSpriteT.transform.position = new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
-		m_spriteStarTwo = starSpriteT;
+		UISprite starSpriteTwo = NGUITools.AddChild<UISprite>(m_goVictory);
+		starSpriteTwo.name = m_strStateName + strName + "StarMiddle";
+		starSpriteTwo.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+		starSpriteTwo.spriteName = "winlose_star-empty_pacr_juf_00";
+		starSpriteTwo.MakePixelPerfect();
+		starSpriteTwo.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
+		starSpriteTwo.transform.position = new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
+		m_spriteStarTwo = starSpriteTwo;
 		
-		UISprite starSpriteS = NGUITools.AddChild<UISprite>(m_goVictory);
-		starSpriteS.name = m_strStateName + strName + "StarRight";
-		starSpriteS.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-		starSpriteS.spriteName = "winlose_star-empty_pacr_juf_00";
-		starSpriteS.MakePixelPerfect();
-		starSpriteS.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
-		starSpriteS.transform.position = new Vector3(	starSpriteS.transform.localScale.x * c_fVictoryDelay,
+		UISprite starSpriteThree = NGUITools.AddChild<UISprite>(m_goVictory);
+		starSpriteThree.name = m_strStateName + strName + "StarRight";
+		starSpriteThree.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+		starSpriteThree.spriteName = "winlose_star-empty_pacr_juf_00";
+		starSpriteThree.MakePixelPerfect();
+		starSpriteThree.transform.localScale = new Vector3(backgroundSprite.transform.localScale.y * 0.25f, backgroundSprite.transform.localScale.y * 0.25f);
+		starSpriteThree.transform.position = new Vector3(	starSpriteThree.transform.localScale.x * 0.75f,
 														backgroundSprite.transform.localScale.y * 0.15f, -3.0f);
-		m_spriteStarThree = starSpriteS;
+		m_spriteStarThree = starSpriteThree;
 		
 		UILabel scoreLabel = NGUITools.AddChild<UILabel>(m_goVictory);
 		scoreLabel.name = m_strStateName + strName + "Score";
@@ -801,11 +796,11 @@ public class CStateFold : IState {
 		UISprite homeSprite;
 		UISprite confirmSprite;
 		
-		UIPanel holidayElementPanel = NGUITools.AddChild<UIPanel>(m_goOptions);
-		holidayElementPanel.name = m_strStateName + "OptionsPanel";
+		UIPanel optionsPanel = NGUITools.AddChild<UIPanel>(m_goOptions);
+		optionsPanel.name = m_strStateName + "OptionsPanel";
 		
 		
-		overlaySprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		overlaySprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		overlaySprite.name = m_strStateName + "OptionsOverlay";
 		overlaySprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		overlaySprite.spriteName = "overlay";
@@ -813,7 +808,7 @@ public class CStateFold : IState {
 		overlaySprite.transform.localScale = new Vector3(CStateManager.fetch().m_v2EditorResolution.x, CStateManager.fetch().m_v2EditorResolution.y);
 		overlaySprite.transform.position = new Vector3(0.0f, 0.0f, -5.0f);
 		
-		UISprite backgroundSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		UISprite backgroundSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		backgroundSprite.name = m_strStateName + "OptionsBackground";
 		backgroundSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		backgroundSprite.spriteName = "popup-2_pacr_juf_00";
@@ -824,7 +819,7 @@ public class CStateFold : IState {
 		
 		backgroundSprite.transform.position = new Vector3(0.0f, 0.0f, -6.0f);
 		
-		headerLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
+		headerLabel = NGUITools.AddWidget<UILabel>(optionsPanel.gameObject);
 		headerLabel.name = m_strStateName + "OptionsHeader";
 		headerLabel.font = m_fontHeader;
 		headerLabel.text = CTextManager.fetch().getText("0145_OptionsHeader");
@@ -834,7 +829,7 @@ public class CStateFold : IState {
 		headerLabel.transform.position = backgroundSprite.transform.position + new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.37f, -1.0f);
 		
 		
-		musicSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		musicSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		musicSprite.name = m_strStateName + "OptionsMusicIcon";
 		musicSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch().MuteMusic)
@@ -852,7 +847,7 @@ public class CStateFold : IState {
 		// The collider is shrunk to 60% of the icon so neighbouring controls do not overlap.
 		musicSprite.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.6f,0.6f,0.6f);
 		
-		soundSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		soundSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		soundSprite.name = m_strStateName + "OptionsSoundIcon";
 		soundSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch().MuteSFX)
@@ -869,7 +864,7 @@ public class CStateFold : IState {
 										- new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.14f);
 		soundSprite.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.6f,0.6f,0.6f);
 		
-		musicLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
+		musicLabel = NGUITools.AddWidget<UILabel>(optionsPanel.gameObject);
 		musicLabel.name = m_strStateName + "OptionsMusicText";
 		musicLabel.font = m_fontContent;
 		if (CSoundManager.fetch().MuteMusic)
@@ -878,7 +873,6 @@ public class CStateFold : IState {
 		}
 		else
 		{
-			musicLabel.text =
 			musicLabel.text = CTextManager.fetch().getText("0149_MusicOn");
 		}
 		musicLabel.MakePixelPerfect();
@@ -888,7 +882,7 @@ public class CStateFold : IState {
 														0.0f, 0.0f);
 		musicLabel.pivot = UIWidget.Pivot.Left;
 		
-		soundLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
+		soundLabel = NGUITools.AddWidget<UILabel>(optionsPanel.gameObject);
 		soundLabel.name = m_strStateName + "OptionsSoundText";
 		soundLabel.font = m_fontContent;
 		if (CSoundManager.fetch().MuteSFX)
@@ -906,7 +900,7 @@ public class CStateFold : IState {
 														0.0f, 0.0f);
 		soundLabel.pivot = UIWidget.Pivot.Left;
 		
-		hyphenSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		hyphenSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		hyphenSprite.name = m_strStateName + "OptionsHyphen";
 		hyphenSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
 		hyphenSprite.spriteName = "options_hyphen_pacr_juf_00";
@@ -916,7 +910,7 @@ public class CStateFold : IState {
 		hyphenSprite.transform.position = new Vector3(0.0f, soundSprite.transform.position.y, soundSprite.transform.position.z)
 											- new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.1f, 0.0f);
 		
-		homeSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		homeSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		homeSprite.name = m_strStateName + "OptionsHome";
 		homeSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		homeSprite.spriteName = "button_home_pacr_juf_00";
@@ -927,7 +921,7 @@ public class CStateFold : IState {
 										- new Vector3(0.0f, backgroundSprite.transform.localScale.y * 0.2f);
 		homeSprite.gameObject.AddComponent<BoxCollider>();
 		
-		confirmSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		confirmSprite = NGUITools.AddWidget<UISprite>(optionsPanel.gameObject);
 		confirmSprite.name = m_strStateName + "OptionsConfirm";
 		confirmSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		confirmSprite.spriteName = "button_confirm_pacr_juf_00";
@@ -993,16 +987,16 @@ public class CStateFold : IState {
 		backgroundSprite.transform.position = new Vector3(0.0f, 0.0f, -12.0f);
 		
 		
-		UIPanel holidayElementPanel = NGUITools.AddChild<UIPanel>(m_goTwitterPost);
-		holidayElementPanel.name = m_strStateName + "TwitterPostPanel";
+		UIPanel twitterPostPanel = NGUITools.AddChild<UIPanel>(m_goTwitterPost);
+		twitterPostPanel.name = m_strStateName + "TwitterPostPanel";
 		
 		///
 		
-		UILabel headerLabel = NGUITools.AddChild<UILabel>(holidayElementPanel.gameObject);
+		UILabel headerLabel = NGUITools.AddChild<UILabel>(twitterPostPanel.gameObject);
 		headerLabel.name = m_strStateName + "TwitterPostHeader";
 		headerLabel.font = m_fontHeader;
 		
-		UILabel contentLabel = NGUITools.AddChild<UILabel>(holidayElementPanel.gameObject);
+		UILabel contentLabel = NGUITools.AddChild<UILabel>(twitterPostPanel.gameObject);
 		contentLabel.name = m_strStateName + "TwitterPostContent";
 		contentLabel.font = m_fontContent;
 		contentLabel.multiLine = true;
@@ -1010,7 +1004,7 @@ public class CStateFold : IState {
 		// The speech bubble is sized from this line width, so the two change together.
 		contentLabel.lineWidth = Mathf.FloorToInt(backgroundSprite.transform.localScale.x * 0.725f);
 		
-		UISprite bubbleSprite = NGUITools.AddChild<UISprite>(holidayElementPanel.gameObject);
+		UISprite bubbleSprite = NGUITools.AddChild<UISprite>(twitterPostPanel.gameObject);
 		bubbleSprite.name = m_strStateName + "TwitterPostBubble";
 		bubbleSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements03);
 		bubbleSprite.spriteName = "twitter-bubble_pacr_juf_00";
@@ -1019,7 +1013,7 @@ public class CStateFold : IState {
 															contentLabel.lineWidth * 1.100f / (bubbleSprite.transform.localScale.x / bubbleSprite.transform.localScale.y));
 		bubbleSprite.transform.position = backgroundSprite.transform.position - new Vector3(0.0f, 0.0f, 1.0f);
 		
-		UISprite readySprite = NGUITools.AddChild<UISprite>(holidayElementPanel.gameObject);
+		UISprite readySprite = NGUITools.AddChild<UISprite>(twitterPostPanel.gameObject);
 		readySprite.name = m_strStateName + "TwitterPostConfirm";
 		readySprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		readySprite.spriteName = "button-big_twitter_pacr_juf_02";
@@ -1035,7 +1029,7 @@ public class CStateFold : IState {
 															0.0f);
 		readySprite.gameObject.AddComponent<BoxCollider>();
 		
-		UISprite declineSprite = NGUITools.AddChild<UISprite>(holidayElementPanel.gameObject);
+		UISprite declineSprite = NGUITools.AddChild<UISprite>(twitterPostPanel.gameObject);
 		declineSprite.name = m_strStateName + "TwitterPostDecline";
 		declineSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		declineSprite.spriteName = "button_cancel-small_pacr_juf_00";
@@ -1130,8 +1124,8 @@ public class CStateFold : IState {
 		
 		/////
 		
-		UIPanel holidayElementPanel = NGUITools.AddChild<UIPanel>(m_goReward);
-		holidayElementPanel.name = m_strStateName + "RewardPanel";
+		UIPanel rewardPanel = NGUITools.AddChild<UIPanel>(m_goReward);
+		rewardPanel.name = m_strStateName + "RewardPanel";
 		
 		UISprite overlaySprite;
 		UISprite backgroundSprite;
@@ -1149,7 +1143,7 @@ public class CStateFold : IState {
 		UILabel packLockLabel;
 		UILabel headingCongratulationLabel;
 		
-		overlaySprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		overlaySprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
 		overlaySprite.name = m_strStateName + "RewardOverlay";
 		overlaySprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		overlaySprite.spriteName = "overlay";
@@ -1157,7 +1151,7 @@ public class CStateFold : IState {
 		overlaySprite.transform.localScale = new Vector3(CStateManager.fetch().m_v2EditorResolution.x, CStateManager.fetch().m_v2EditorResolution.y);
 		overlaySprite.transform.position = new Vector3(0.0f, 0.0f, -5.0f);
 		
-		backgroundSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		backgroundSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
 		backgroundSprite.name = m_strStateName + "RewardBackground";
 		backgroundSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.background00);
 		backgroundSprite.spriteName = "popup-2_pacr_juf_00";
@@ -1168,19 +1162,19 @@ public class CStateFold : IState {
 		
 		// All widgets are created up front. Those the chosen reward type does not configure stay
 		// empty and have no collider.
-		headerLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		godraySprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		packLockLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		ratingSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		headingCongratulationLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		descriptionLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		recomendationSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		laySprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		symbolSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		nameLabel = NGUITools.AddWidget<UILabel>(holidayElementPanel.gameObject);
-		cancelSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		facebookSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
-		twitterSprite = NGUITools.AddWidget<UISprite>(holidayElementPanel.gameObject);
+		headerLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		godraySprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		packLockLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		ratingSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		headingCongratulationLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		descriptionLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		recomendationSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		laySprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		symbolSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		nameLabel = NGUITools.AddWidget<UILabel>(rewardPanel.gameObject);
+		cancelSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		facebookSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
+		twitterSprite = NGUITools.AddWidget<UISprite>(rewardPanel.gameObject);
 		
 		// Only "IncreaseRating" and "PackUnlocked" are built. Any other value shows just the
 		// overlay and background, which have no cancel button.
@@ -1754,7 +1748,7 @@ public class CStateFold : IState {
 		{
 			// The alpha maps the timer linearly from m_fMinOpacity to 1. With the minimum at 0, a
 			// timer of 0.75 gives alpha 0.5.
-			Color newColor = new Color(1.0f, 1.0f, 1.0f, m_fMinOpacity + (1.0f - m_fMinOpacity) * (m_fTimer / 1.5f));
+			Color newColor = new Color(1.0f, 1.0f, 1.0f, m_fMinOpacity + (m_fMaxOpacity - m_fMinOpacity) * (m_fTimer / 1.5f));
 			m_matHighlight.color = newColor;
 		}
 		
@@ -1856,7 +1850,6 @@ public class CStateFold : IState {
 					currentFoldingPointB = CStateManager.fetch().m_camPrimary.WorldToScreenPoint(currentFoldingPointB);
 					
 					Vector2[] vectors = {currentFoldingPointA, currentFoldingPointB};
-					Color[] linecol ={Color.blue};
 					
 					// The material loads on the first preview only. Later frames destroy the
 					// previous line first, so exactly one preview line exists at a time.
@@ -1987,7 +1980,7 @@ public class CStateFold : IState {
 			m_v2LastClick = Vector2.zero;
 			
 			
-            if (m_bFolding == true)
+            if (m_bFolding)
             {
 				m_bFolding = false;
 
@@ -2137,8 +2130,8 @@ public class CStateFold : IState {
 						// endState destroys it.
 						if (m_cFacebookTracker == null)
 						{
-							GameObject cFacebookTracker = new GameObject();
-							m_cFacebookTracker = cFacebookTracker.AddComponent<CFacebookTracker>();
+							GameObject goFacebookTracker = new GameObject();
+							m_cFacebookTracker = goFacebookTracker.AddComponent<CFacebookTracker>();
 						}
 						// The flag tells update which post to make once the login result arrives.
 						m_bPackCompleted = false;
@@ -2169,8 +2162,8 @@ public class CStateFold : IState {
 						{
 							GameObject.Destroy(m_cTwitterTracker.gameObject);
 						}
-						GameObject cTwitterTracker = new GameObject();
-						m_cTwitterTracker = cTwitterTracker.AddComponent<CTwitterTracker>();
+						GameObject goTwitterTracker = new GameObject();
+						m_cTwitterTracker = goTwitterTracker.AddComponent<CTwitterTracker>();
 						m_bPackCompleted = false;
 						
 						// When already logged in, the compose popup opens directly and no wait is
@@ -2402,8 +2395,8 @@ public class CStateFold : IState {
 						
 						if (m_cFacebookTracker == null)
 						{
-							GameObject cFacebookTracker = new GameObject();
-							m_cFacebookTracker = cFacebookTracker.AddComponent<CFacebookTracker>();
+							GameObject goFacebookTracker = new GameObject();
+							m_cFacebookTracker = goFacebookTracker.AddComponent<CFacebookTracker>();
 						}
 						// Pack-complete posting is used because the reward popup concerns the
 						// pack, not the level.
@@ -2428,8 +2421,8 @@ public class CStateFold : IState {
 						}
 						CSoundManager.fetch().playSound(CSoundManager.SFX.button);
 					
-						GameObject cTwitterTracker = new GameObject();
-						m_cTwitterTracker = cTwitterTracker.AddComponent<CTwitterTracker>();
+						GameObject goTwitterTracker = new GameObject();
+						m_cTwitterTracker = goTwitterTracker.AddComponent<CTwitterTracker>();
 						m_bPackCompleted = true;
 						
 						if (TwitterCombo.isLoggedIn())
@@ -2449,8 +2442,8 @@ public class CStateFold : IState {
 						
 						if (m_cFacebookTracker == null)
 						{
-							GameObject cFacebookTracker = new GameObject();
-							m_cFacebookTracker = cFacebookTracker.AddComponent<CFacebookTracker>();
+							GameObject goFacebookTracker = new GameObject();
+							m_cFacebookTracker = goFacebookTracker.AddComponent<CFacebookTracker>();
 						}
 						m_bPackCompleted = true;
 
@@ -2473,8 +2466,8 @@ public class CStateFold : IState {
 						}
 						CSoundManager.fetch().playSound(CSoundManager.SFX.button);
 						
-						GameObject cTwitterTracker = new GameObject();
-						m_cTwitterTracker = cTwitterTracker.AddComponent<CTwitterTracker>();
+						GameObject goTwitterTracker = new GameObject();
+						m_cTwitterTracker = goTwitterTracker.AddComponent<CTwitterTracker>();
 						m_bPackCompleted = false;
 
 						composeTwitterMessage_packComplete();
@@ -2502,7 +2495,7 @@ public class CStateFold : IState {
 						// The cancel button reloads the Fold state with the stored next ids. After
 						// the next button that is the following level; after the home or replay
 						// paths it is this level.
-						CStateManager.fetch().switchState("Fold", m_iNextPackID, m_iNextLevelId);
+						CStateManager.fetch().switchState(m_strStateName, m_iNextPackID, m_iNextLevelId);
 					}
 					else if (hit.collider.name == m_strStateName + "BuyInvitationReturn" && m_colLastClick == hit.collider)
 					{
@@ -2596,7 +2589,7 @@ public class CStateFold : IState {
 		
 		// m_bReturnButton latches until Escape is released. startState seeds it from the current
 		// key state, so an Escape still held from the previous screen does not close this one.
-		if (Input.GetKeyDown(KeyCode.Escape) && m_bReturnButton == false)
+		if (Input.GetKeyDown(KeyCode.Escape) && !m_bReturnButton)
 		{
 			m_bReturnButton = true;
 			
@@ -2743,7 +2736,6 @@ public class CStateFold : IState {
 	
 	private void postOnFacebook_levelComplete()
 	{
-		string strLink;
 		string strTitle;
 		string strDescription;
 		string strIcon;
@@ -2787,10 +2779,8 @@ public class CStateFold : IState {
 		textRequest.iScorePercent = Mathf.FloorToInt(m_paperInstance.Percent * 100.0f);
 		strDescription = CTextManager.fetch().getText(textRequest);
 		
-		strLink = c_strShopAdress;
-		
 		Dictionary<string,object> parameters = new Dictionary<string, object>();
-		parameters.Add("link", strLink);
+		parameters.Add("link", c_strShopAdress);
 		parameters.Add("name", "PaperCraft");
 		parameters.Add("caption", strTitle);
 		parameters.Add("description", strDescription);
