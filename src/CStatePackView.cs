@@ -329,10 +329,10 @@ public class CStatePackView : IState
         VectorLine.SetCamera(CStateManager.fetch().m_camPrimary);
         VectorLine.SetCamera3D(CStateManager.fetch().m_camPrimary);
 
-        Vector3 v3ChildCenter = new Vector3();
+        Vector3 v3FirstTileEdge = new Vector3();
         Vector3 v3ChildLeft = new Vector3();
         Vector3 v3ChildRight = new Vector3();
-        Vector3 v3OffsetLock = new Vector3();
+        Vector3 v3ThirdTileEdge = new Vector3();
 
         m_connectionLines = new List <VectorLine> ();
 
@@ -601,7 +601,7 @@ public class CStatePackView : IState
             // centre, as the start of the first connector line.
             if (i == 0 || i == 3 || i == 6 || i == 9)
             {
-                v3ChildCenter = border.transform.position + new Vector3(border.transform.localScale.x * 0.39f, 0.0f, 0.0f);
+                v3FirstTileEdge = border.transform.position + new Vector3(border.transform.localScale.x * 0.39f, 0.0f, 0.0f);
             }
 
             // Both edges of the middle tile are stored: the left edge ends the first connector and
@@ -613,7 +613,7 @@ public class CStatePackView : IState
             }
             if (i == 2 || i == 5 || i == 8 || i == 11)
             {
-                v3OffsetLock = border.transform.position - new Vector3(border.transform.localScale.x * 0.39f, 0.0f, 0.0f);
+                v3ThirdTileEdge = border.transform.position - new Vector3(border.transform.localScale.x * 0.39f, 0.0f, 0.0f);
             }
 				
             // Connectors are drawn when the third tile of a row is reached. Rows 2 and 3 get them
@@ -622,13 +622,13 @@ public class CStatePackView : IState
             if (i == 2 || i == 5 || (i == 8 && CUnlockManager.fetch().checkBundleOrderStatus(1)) || (i == 11 && CUnlockManager.fetch().checkBundleOrderStatus(2)))
             {
                 // Line width is a third of the tile width, so the connectors scale with the grid.
-                m_connectionLines.Add(new VectorLine("ConnectorLineFrom" + (i - 2) + "-" + (i - 1), new Vector3[] {v3ChildCenter,v3ChildLeft}, (Material)Resources.Load("materials/connectionLine", typeof(Material)), border.transform.localScale.x / 3.5f, LineType.Discrete, Joins.None));
+                m_connectionLines.Add(new VectorLine("ConnectorLineFrom" + (i - 2) + "-" + (i - 1), new Vector3[] {v3FirstTileEdge,v3ChildLeft}, (Material)Resources.Load("materials/connectionLine", typeof(Material)), border.transform.localScale.x / 3.5f, LineType.Discrete, Joins.None));
                 // The line objects are parented to the scrolling panel so they move with the
                 // tiles.
                 m_connectionLines[m_connectionLines.Count - 1].vectorObject.transform.parent = panel.transform;
                 m_connectionLines[m_connectionLines.Count - 1].Draw3D();
 
-                m_connectionLines.Add(new VectorLine("ConnectorLineFrom" + (i - 1) + "-" + (i), new Vector3[] {v3ChildRight,v3OffsetLock}, (Material)Resources.Load("materials/connectionLine", typeof(Material)), border.transform.localScale.x / 3.5f, LineType.Discrete, Joins.None));
+                m_connectionLines.Add(new VectorLine("ConnectorLineFrom" + (i - 1) + "-" + (i), new Vector3[] {v3ChildRight,v3ThirdTileEdge}, (Material)Resources.Load("materials/connectionLine", typeof(Material)), border.transform.localScale.x / 3.5f, LineType.Discrete, Joins.None));
                 m_connectionLines[m_connectionLines.Count - 1].vectorObject.transform.parent = panel.transform;    
                 m_connectionLines[m_connectionLines.Count - 1].Draw3D();
             }
