@@ -1057,15 +1057,15 @@ public class CStatePackView : IState
                                                              shopBackground.transform.localScale.x * 0.28f / (buyBundle1Buy.transform.localScale.x / buyBundle1Buy.transform.localScale.y));
             buyBundle1Buy.transform.position = buyBundle1Background.transform.position + new Vector3(buyBundle1Background.transform.localScale.x * 0.49f - buyBundle1Buy.transform.localScale.x / 2.0f, 0.0f, 0.0f) 
                                                                                        - new Vector3(0.0f, buyBundle1Background.transform.localScale.y / 2.0f - buyBundle1Buy.transform.localScale.y * 0.20f, 2.0f);
-            UILabel buyBundle1BuyButton = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle1BuyButton.name = m_strStateName + "ShopPriceIndicator1";
-            buyBundle1BuyButton.font = m_fontContent;
-            buyBundle1BuyButton.text = CUnlockManager.fetch().getBundlePrice(1);
-            buyBundle1BuyButton.color = new Color32(39, 176, 186, 255);
-            buyBundle1BuyButton.MakePixelPerfect();
-            buyBundle1BuyButton.transform.localScale = new Vector3(buyBundle1Buy.transform.localScale.y * 0.35f, buyBundle1Buy.transform.localScale.y * 0.35f);
-            buyBundle1BuyButton.pivot = UIWidget.Pivot.Left;
-            buyBundle1BuyButton.transform.position = buyBundle1Buy.transform.position + new Vector3(buyBundle1Buy.transform.localScale.x * -0.10f, buyBundle1Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
+            UILabel buyBundle1PriceLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle1PriceLabel.name = m_strStateName + "ShopPriceIndicator1";
+            buyBundle1PriceLabel.font = m_fontContent;
+            buyBundle1PriceLabel.text = CUnlockManager.fetch().getBundlePrice(1);
+            buyBundle1PriceLabel.color = new Color32(39, 176, 186, 255);
+            buyBundle1PriceLabel.MakePixelPerfect();
+            buyBundle1PriceLabel.transform.localScale = new Vector3(buyBundle1Buy.transform.localScale.y * 0.35f, buyBundle1Buy.transform.localScale.y * 0.35f);
+            buyBundle1PriceLabel.pivot = UIWidget.Pivot.Left;
+            buyBundle1PriceLabel.transform.position = buyBundle1Buy.transform.position + new Vector3(buyBundle1Buy.transform.localScale.x * -0.10f, buyBundle1Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
         }
 
         // Bundle 2
@@ -1128,15 +1128,15 @@ public class CStatePackView : IState
             buyBundle2Buy.transform.position = buyBundle2Background.transform.position + new Vector3(buyBundle2Background.transform.localScale.x * 0.49f - buyBundle2Buy.transform.localScale.x / 2.0f, 0.0f, 0.0f) 
                                                                                        - new Vector3(0.0f, buyBundle2Background.transform.localScale.y / 2.0f - buyBundle2Buy.transform.localScale.y * 0.20f, 2.0f);
 
-            UILabel buyBundle2BuyButton = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle2BuyButton.name = m_strStateName + "ShopPriceIndicator2";
-            buyBundle2BuyButton.font = m_fontContent;
-            buyBundle2BuyButton.text = CUnlockManager.fetch().getBundlePrice(2);
-            buyBundle2BuyButton.color = new Color32( 39, 176, 186, 255);
-            buyBundle2BuyButton.MakePixelPerfect();
-            buyBundle2BuyButton.transform.localScale = new Vector3(buyBundle2Buy.transform.localScale.y * 0.35f, buyBundle2Buy.transform.localScale.y * 0.35f);
-            buyBundle2BuyButton.pivot = UIWidget.Pivot.Left;
-            buyBundle2BuyButton.transform.position = buyBundle2Buy.transform.position + new Vector3(buyBundle2Buy.transform.localScale.x * -0.10f, buyBundle2Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
+            UILabel buyBundle2PriceLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle2PriceLabel.name = m_strStateName + "ShopPriceIndicator2";
+            buyBundle2PriceLabel.font = m_fontContent;
+            buyBundle2PriceLabel.text = CUnlockManager.fetch().getBundlePrice(2);
+            buyBundle2PriceLabel.color = new Color32( 39, 176, 186, 255);
+            buyBundle2PriceLabel.MakePixelPerfect();
+            buyBundle2PriceLabel.transform.localScale = new Vector3(buyBundle2Buy.transform.localScale.y * 0.35f, buyBundle2Buy.transform.localScale.y * 0.35f);
+            buyBundle2PriceLabel.pivot = UIWidget.Pivot.Left;
+            buyBundle2PriceLabel.transform.position = buyBundle2Buy.transform.position + new Vector3(buyBundle2Buy.transform.localScale.x * -0.10f, buyBundle2Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
         }
 
         // Bundle 3
@@ -1207,15 +1207,15 @@ public class CStatePackView : IState
                                                              shopBackground.transform.localScale.x * 0.28f / (buyBundle3Buy.transform.localScale.x / buyBundle3Buy.transform.localScale.y));
             buyBundle3Buy.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.49f - buyBundle3Buy.transform.localScale.x / 2.0f, 0.0f, 0.0f) 
                                                                                        - new Vector3(0.0f, buyBundle3Background.transform.localScale.y / 2.0f - buyBundle3Buy.transform.localScale.y * 0.20f, 2.0f);
-            UILabel buyBundle3BuyButton = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle3BuyButton.name = m_strStateName + "ShopPriceIndicator3";
-            buyBundle3BuyButton.font = m_fontContent;
-            buyBundle3BuyButton.text = CUnlockManager.fetch().getBundlePrice(3);
-            buyBundle3BuyButton.color = new Color32( 39, 176, 186, 255);
-            buyBundle3BuyButton.MakePixelPerfect();
-            buyBundle3BuyButton.transform.localScale = new Vector3(buyBundle3Buy.transform.localScale.y * 0.35f, buyBundle3Buy.transform.localScale.y * 0.35f);
-            buyBundle3BuyButton.pivot = UIWidget.Pivot.Left;
-            buyBundle3BuyButton.transform.position = buyBundle3Buy.transform.position + new Vector3(buyBundle3Buy.transform.localScale.x * -0.10f, buyBundle3Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
+            UILabel buyBundle3PriceLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle3PriceLabel.name = m_strStateName + "ShopPriceIndicator3";
+            buyBundle3PriceLabel.font = m_fontContent;
+            buyBundle3PriceLabel.text = CUnlockManager.fetch().getBundlePrice(3);
+            buyBundle3PriceLabel.color = new Color32( 39, 176, 186, 255);
+            buyBundle3PriceLabel.MakePixelPerfect();
+            buyBundle3PriceLabel.transform.localScale = new Vector3(buyBundle3Buy.transform.localScale.y * 0.35f, buyBundle3Buy.transform.localScale.y * 0.35f);
+            buyBundle3PriceLabel.pivot = UIWidget.Pivot.Left;
+            buyBundle3PriceLabel.transform.position = buyBundle3Buy.transform.position + new Vector3(buyBundle3Buy.transform.localScale.x * -0.10f, buyBundle3Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
         }
         
         // Exit shop
