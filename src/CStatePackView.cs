@@ -1020,22 +1020,22 @@ public class CStatePackView : IState
 
         if (CUnlockManager.fetch().checkBundleOrderStatus(1))
         {
-            UISprite buyBundle1ProductLocked = NGUITools.AddWidget <UISprite>(shopPanel.gameObject);
-            buyBundle1ProductLocked.name = m_strStateName + "ShopUnlockSprite1";
-            buyBundle1ProductLocked.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-            buyBundle1ProductLocked.spriteName = "buybundle_symbol-purchased_juf_00";
-            buyBundle1ProductLocked.MakePixelPerfect();
-            buyBundle1ProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.x * 0.12f,
-                                                                       shopBackground.transform.localScale.x * 0.12f / (buyBundle1ProductLocked.transform.localScale.x / buyBundle1ProductLocked.transform.localScale.y));
-            buyBundle1ProductLocked.transform.position = buyBundle1Background.transform.position + new Vector3(buyBundle1Background.transform.localScale.x * 0.25f, 0.0f, 0.0f) - new Vector3(0.0f, buyBundle1Background.transform.localScale.y * 0.05f, 1.0f);
+            UISprite buyBundle1UnlockSprite = NGUITools.AddWidget <UISprite>(shopPanel.gameObject);
+            buyBundle1UnlockSprite.name = m_strStateName + "ShopUnlockSprite1";
+            buyBundle1UnlockSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+            buyBundle1UnlockSprite.spriteName = "buybundle_symbol-purchased_juf_00";
+            buyBundle1UnlockSprite.MakePixelPerfect();
+            buyBundle1UnlockSprite.transform.localScale = new Vector3(shopBackground.transform.localScale.x * 0.12f,
+                                                                       shopBackground.transform.localScale.x * 0.12f / (buyBundle1UnlockSprite.transform.localScale.x / buyBundle1UnlockSprite.transform.localScale.y));
+            buyBundle1UnlockSprite.transform.position = buyBundle1Background.transform.position + new Vector3(buyBundle1Background.transform.localScale.x * 0.25f, 0.0f, 0.0f) - new Vector3(0.0f, buyBundle1Background.transform.localScale.y * 0.05f, 1.0f);
 
-            UILabel buyBundle1UnlockProductLocked = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle1UnlockProductLocked.name = m_strStateName + "ShopUnlockLabel1";
-            buyBundle1UnlockProductLocked.font = m_fontContent;
-            buyBundle1UnlockProductLocked.text = CTextManager.fetch().getText("0174_PurchasedText");
-            buyBundle1UnlockProductLocked.MakePixelPerfect();
-            buyBundle1UnlockProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
-            buyBundle1UnlockProductLocked.transform.position = buyBundle1ProductLocked.transform.position - new Vector3(0.00f, buyBundle1ProductLocked.transform.localScale.y * 0.40f + buyBundle1UnlockProductLocked.transform.localScale.y / 2.00f, 0.0f);
+            UILabel buyBundle1UnlockLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle1UnlockLabel.name = m_strStateName + "ShopUnlockLabel1";
+            buyBundle1UnlockLabel.font = m_fontContent;
+            buyBundle1UnlockLabel.text = CTextManager.fetch().getText("0174_PurchasedText");
+            buyBundle1UnlockLabel.MakePixelPerfect();
+            buyBundle1UnlockLabel.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
+            buyBundle1UnlockLabel.transform.position = buyBundle1UnlockSprite.transform.position - new Vector3(0.00f, buyBundle1UnlockSprite.transform.localScale.y * 0.40f + buyBundle1UnlockLabel.transform.localScale.y / 2.00f, 0.0f);
         }
         else
         {
@@ -1090,22 +1090,22 @@ public class CStatePackView : IState
         if (CUnlockManager.fetch().checkBundleOrderStatus(2))
         {
 
-            UISprite buyBundle2ProductLocked = NGUITools.AddWidget <UISprite>(shopPanel.gameObject);
-            buyBundle2ProductLocked.name = m_strStateName + "ShopUnlockSprite2";
-            buyBundle2ProductLocked.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-            buyBundle2ProductLocked.spriteName = "buybundle_symbol-purchased_juf_00";
-            buyBundle2ProductLocked.MakePixelPerfect();
-            buyBundle2ProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.x * 0.12f,
-                                                                       shopBackground.transform.localScale.x * 0.12f / (buyBundle2ProductLocked.transform.localScale.x / buyBundle2ProductLocked.transform.localScale.y));
-            buyBundle2ProductLocked.transform.position = buyBundle2Background.transform.position + new Vector3(buyBundle2Background.transform.localScale.x * 0.25f, 0.0f, 0.0f) - new Vector3(0.0f, buyBundle2Background.transform.localScale.y * 0.05f, 1.0f);
+            UISprite buyBundle2UnlockSprite = NGUITools.AddWidget <UISprite>(shopPanel.gameObject);
+            buyBundle2UnlockSprite.name = m_strStateName + "ShopUnlockSprite2";
+            buyBundle2UnlockSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+            buyBundle2UnlockSprite.spriteName = "buybundle_symbol-purchased_juf_00";
+            buyBundle2UnlockSprite.MakePixelPerfect();
+            buyBundle2UnlockSprite.transform.localScale = new Vector3(shopBackground.transform.localScale.x * 0.12f,
+                                                                       shopBackground.transform.localScale.x * 0.12f / (buyBundle2UnlockSprite.transform.localScale.x / buyBundle2UnlockSprite.transform.localScale.y));
+            buyBundle2UnlockSprite.transform.position = buyBundle2Background.transform.position + new Vector3(buyBundle2Background.transform.localScale.x * 0.25f, 0.0f, 0.0f) - new Vector3(0.0f, buyBundle2Background.transform.localScale.y * 0.05f, 1.0f);
 
-            UILabel buyBundle2UnlockProductLocked = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle2UnlockProductLocked.name = m_strStateName + "ShopUnlockLabel2";
-            buyBundle2UnlockProductLocked.font = m_fontContent;
-            buyBundle2UnlockProductLocked.text = CTextManager.fetch().getText("0174_PurchasedText");
-            buyBundle2UnlockProductLocked.MakePixelPerfect();
-            buyBundle2UnlockProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
-            buyBundle2UnlockProductLocked.transform.position = buyBundle2ProductLocked.transform.position - new Vector3(0.00f, buyBundle2ProductLocked.transform.localScale.y * 0.48f + buyBundle2UnlockProductLocked.transform.localScale.y / 2.00f, 0.0f);
+            UILabel buyBundle2UnlockLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle2UnlockLabel.name = m_strStateName + "ShopUnlockLabel2";
+            buyBundle2UnlockLabel.font = m_fontContent;
+            buyBundle2UnlockLabel.text = CTextManager.fetch().getText("0174_PurchasedText");
+            buyBundle2UnlockLabel.MakePixelPerfect();
+            buyBundle2UnlockLabel.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
+            buyBundle2UnlockLabel.transform.position = buyBundle2UnlockSprite.transform.position - new Vector3(0.00f, buyBundle2UnlockSprite.transform.localScale.y * 0.48f + buyBundle2UnlockLabel.transform.localScale.y / 2.00f, 0.0f);
         }
         else
         {
@@ -1161,31 +1161,31 @@ public class CStatePackView : IState
         // If the bundle is already bought addiotional information will be provided
         if (CUnlockManager.fetch().checkBundleOrderStatus(3))
         {
-            UILabel buyBundle3UnlockProductLocked = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle3UnlockProductLocked.name = m_strStateName + "ShopUnlockLabel3";
-            buyBundle3UnlockProductLocked.font = m_fontContent;
-            buyBundle3UnlockProductLocked.text = CTextManager.fetch().getText("0174_PurchasedText");
-            buyBundle3UnlockProductLocked.multiLine = true;
-            buyBundle3UnlockProductLocked.maxLineCount = 3;
-            buyBundle3UnlockProductLocked.lineWidth = Mathf.FloorToInt(shopBackground.transform.localScale.x * 0.30f);
-            buyBundle3UnlockProductLocked.lineHeight = Mathf.FloorToInt(shopBackground.transform.localScale.y * 0.12f);
-            buyBundle3UnlockProductLocked.MakePixelPerfect();
-            buyBundle3UnlockProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
-            buyBundle3UnlockProductLocked.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, 0.00f, 0.00f) - new Vector3(0.0f, buyBundle3Background.transform.localScale.y * 0.05f, 1.0f);
+            UILabel buyBundle3UnlockLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle3UnlockLabel.name = m_strStateName + "ShopUnlockLabel3";
+            buyBundle3UnlockLabel.font = m_fontContent;
+            buyBundle3UnlockLabel.text = CTextManager.fetch().getText("0174_PurchasedText");
+            buyBundle3UnlockLabel.multiLine = true;
+            buyBundle3UnlockLabel.maxLineCount = 3;
+            buyBundle3UnlockLabel.lineWidth = Mathf.FloorToInt(shopBackground.transform.localScale.x * 0.30f);
+            buyBundle3UnlockLabel.lineHeight = Mathf.FloorToInt(shopBackground.transform.localScale.y * 0.12f);
+            buyBundle3UnlockLabel.MakePixelPerfect();
+            buyBundle3UnlockLabel.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
+            buyBundle3UnlockLabel.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, 0.00f, 0.00f) - new Vector3(0.0f, buyBundle3Background.transform.localScale.y * 0.05f, 1.0f);
         }
         else if (CUnlockManager.fetch().checkBundleOrderStatus(2) || CUnlockManager.fetch().checkBundleOrderStatus(1))
         {
-            UILabel buyBundle3UnlockProductLocked = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle3UnlockProductLocked.name = m_strStateName + "ShopUnlockLabel3";
-            buyBundle3UnlockProductLocked.font = m_fontContent;
-            buyBundle3UnlockProductLocked.text = CTextManager.fetch().getText("0173_AlreadyOwnBundleExplanation");
-            buyBundle3UnlockProductLocked.multiLine = true;
-            buyBundle3UnlockProductLocked.maxLineCount = 3;
-            buyBundle3UnlockProductLocked.lineWidth = Mathf.FloorToInt(shopBackground.transform.localScale.x * 0.30f);
-            buyBundle3UnlockProductLocked.lineHeight = Mathf.FloorToInt(shopBackground.transform.localScale.y * 0.12f);
-            buyBundle3UnlockProductLocked.MakePixelPerfect();
-            buyBundle3UnlockProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
-            buyBundle3UnlockProductLocked.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, 0.00f, 0.00f) - new Vector3(0.0f, buyBundle3Background.transform.localScale.y * 0.20f, 1.0f);
+            UILabel buyBundle3UnlockLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle3UnlockLabel.name = m_strStateName + "ShopUnlockLabel3";
+            buyBundle3UnlockLabel.font = m_fontContent;
+            buyBundle3UnlockLabel.text = CTextManager.fetch().getText("0173_AlreadyOwnBundleExplanation");
+            buyBundle3UnlockLabel.multiLine = true;
+            buyBundle3UnlockLabel.maxLineCount = 3;
+            buyBundle3UnlockLabel.lineWidth = Mathf.FloorToInt(shopBackground.transform.localScale.x * 0.30f);
+            buyBundle3UnlockLabel.lineHeight = Mathf.FloorToInt(shopBackground.transform.localScale.y * 0.12f);
+            buyBundle3UnlockLabel.MakePixelPerfect();
+            buyBundle3UnlockLabel.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
+            buyBundle3UnlockLabel.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, 0.00f, 0.00f) - new Vector3(0.0f, buyBundle3Background.transform.localScale.y * 0.20f, 1.0f);
         }
         else
         {
