@@ -1639,15 +1639,15 @@ public class CStatePackView : IState
                                                                           notificationBackground.transform.localScale.y * c_fScrollScale);
                 notificationBonusPicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationBonusPicto.transform.localScale.y * 1.5f, 1.0f);
 
-                UISprite notificationBonusLockedCancel = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
-                notificationBonusLockedCancel.name = m_strStateName + "NotificationConfirm";
-                notificationBonusLockedCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
-                notificationBonusLockedCancel.spriteName = "button_confirm_pacr_juf_00";
-                notificationBonusLockedCancel.MakePixelPerfect();
-                notificationBonusLockedCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.17f, notificationBackground.transform.localScale.x * 0.17f);
-                notificationBonusLockedCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / 2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z)
-                    - new Vector3(notificationBonusLockedCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.05f, (notificationBonusLockedCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.08f) * -1.0f, 1.00f);
-                notificationBonusLockedCancel.gameObject.AddComponent <BoxCollider>();
+                UISprite notificationBonusConfirm = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
+                notificationBonusConfirm.name = m_strStateName + "NotificationConfirm";
+                notificationBonusConfirm.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
+                notificationBonusConfirm.spriteName = "button_confirm_pacr_juf_00";
+                notificationBonusConfirm.MakePixelPerfect();
+                notificationBonusConfirm.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.17f, notificationBackground.transform.localScale.x * 0.17f);
+                notificationBonusConfirm.transform.position = new Vector3(notificationBackground.transform.localScale.x / 2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z)
+                    - new Vector3(notificationBonusConfirm.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.05f, (notificationBonusConfirm.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.08f) * -1.0f, 1.00f);
+                notificationBonusConfirm.gameObject.AddComponent <BoxCollider>();
 				break;
 				
 			case NotificationType.unlock_package:
@@ -1667,15 +1667,15 @@ public class CStatePackView : IState
                                                                              notificationBackground.transform.localScale.y * c_fScrollScale);
                 notificationCompletePicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationCompletePicto.transform.localScale.y * 1.5f, 1.0f);
 
-                UISprite notificationCompleteCancel = NGUITools.AddWidget<UISprite>(notificationPanel.gameObject);
-                notificationCompleteCancel.name = m_strStateName + "NotificationConfirm";
-                notificationCompleteCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
-                notificationCompleteCancel.spriteName = "button_confirm_pacr_juf_00";
-                notificationCompleteCancel.MakePixelPerfect();
-                notificationCompleteCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.17f, notificationBackground.transform.localScale.x * 0.17f);
-                notificationCompleteCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / 2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z) 
-					- new Vector3(notificationCompleteCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.05f, (notificationCompleteCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.08f) * -1.0f, 1.00f);
-                notificationCompleteCancel.gameObject.AddComponent <BoxCollider>();
+                UISprite notificationCompleteConfirm = NGUITools.AddWidget<UISprite>(notificationPanel.gameObject);
+                notificationCompleteConfirm.name = m_strStateName + "NotificationConfirm";
+                notificationCompleteConfirm.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
+                notificationCompleteConfirm.spriteName = "button_confirm_pacr_juf_00";
+                notificationCompleteConfirm.MakePixelPerfect();
+                notificationCompleteConfirm.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.17f, notificationBackground.transform.localScale.x * 0.17f);
+                notificationCompleteConfirm.transform.position = new Vector3(notificationBackground.transform.localScale.x / 2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z) 
+					- new Vector3(notificationCompleteConfirm.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.05f, (notificationCompleteConfirm.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.08f) * -1.0f, 1.00f);
+                notificationCompleteConfirm.gameObject.AddComponent <BoxCollider>();
 				break;
 				
 	        default:
