@@ -32,7 +32,7 @@ public class CStatePackView : IState
     private const float c_fScrollScale = 0.1f;				// as percent of screenwidth
 
     // TIMERS
-    private const float m_cShopCallTimerMax = 1.7f;
+    private const float c_fShopCallTimerMax = 1.7f;
 
     private const string c_strShopAdress = "market://details?id=com.nordero.papercraft";
     private const string c_strFacebookLike = "https://www.facebook.com/PaperCraftGame";
@@ -1751,7 +1751,7 @@ public class CStatePackView : IState
                 m_fShopCallTimer = 0.0f;
                 startShop();
             }
-            else if (m_fShopCallTimer > m_cShopCallTimerMax)
+            else if (m_fShopCallTimer > c_fShopCallTimerMax)
             {
                 m_bShopCall = false;
                 m_fShopCallTimer = 0.0f;
