@@ -1156,7 +1156,7 @@ public class CStatePackView : IState
         buyBundle3Picture.MakePixelPerfect();
         buyBundle3Picture.transform.localScale = new Vector3(buyBundle1Background.transform.localScale.y * 0.6f * buyBundle3Picture.transform.localScale.x / buyBundle3Picture.transform.localScale.y, 
                                                              buyBundle1Background.transform.localScale.y * 0.6f, 0.0f);
-        buyBundle3Picture.transform.position = buyBundle3Background.transform.position - new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, buyBundle3Background.transform.localScale.y * c_fScrollScale, 0.0f);
+        buyBundle3Picture.transform.position = buyBundle3Background.transform.position - new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, buyBundle3Background.transform.localScale.y * 0.1f, 0.0f);
 
         // If the bundle is already bought addiotional information will be provided
         if (CUnlockManager.fetch().checkBundleOrderStatus(3))
@@ -1351,7 +1351,7 @@ public class CStatePackView : IState
         musicLabel.transform.localScale = new Vector3(optionsDial.transform.localScale.y * 0.06f, optionsDial.transform.localScale.y * 0.06f);
         // The label starts a tenth of the dialog width to the right of the icon, and half its
         // rendered width is added so that its left edge lines up.
-        musicLabel.transform.position = optionsMusicIcon.transform.position + new Vector3(optionsDial.transform.localScale.x * c_fScrollScale + musicLabel.relativeSize.x * musicLabel.transform.localScale.x / 2.0f, 0.0f, 0.0f);
+        musicLabel.transform.position = optionsMusicIcon.transform.position + new Vector3(optionsDial.transform.localScale.x * 0.1f + musicLabel.relativeSize.x * musicLabel.transform.localScale.x / 2.0f, 0.0f, 0.0f);
         musicLabel.pivot = UIWidget.Pivot.Left;
 		
 		// Sound
@@ -1368,7 +1368,7 @@ public class CStatePackView : IState
         }
 		soundLabel.MakePixelPerfect();
         soundLabel.transform.localScale = new Vector3(optionsDial.transform.localScale.y * 0.06f, optionsDial.transform.localScale.y * 0.06f);
-        soundLabel.transform.position = optionsSoundIcon.transform.position + new Vector3(optionsDial.transform.localScale.x * c_fScrollScale + soundLabel.relativeSize.x * soundLabel.transform.localScale.x / 2.0f, 0.0f, 0.0f);
+        soundLabel.transform.position = optionsSoundIcon.transform.position + new Vector3(optionsDial.transform.localScale.x * 0.1f + soundLabel.relativeSize.x * soundLabel.transform.localScale.x / 2.0f, 0.0f, 0.0f);
         soundLabel.pivot = UIWidget.Pivot.Left;
 		
 		// okay
@@ -1490,8 +1490,8 @@ public class CStatePackView : IState
 		        notificationRatingPicto.spriteName = "pack-locked-popup_symbol_rate-unlock_pacr_juf_00";
 		        notificationRatingPicto.MakePixelPerfect();
 
-		        notificationRatingPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * c_fScrollScale * (notificationRatingPicto.transform.localScale.x / notificationRatingPicto.transform.localScale.y),
-			                                                               notificationBackground.transform.localScale.y * c_fScrollScale);
+		        notificationRatingPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * 0.1f * (notificationRatingPicto.transform.localScale.x / notificationRatingPicto.transform.localScale.y),
+			                                                               notificationBackground.transform.localScale.y * 0.1f);
 		        notificationRatingPicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationRatingPicto.transform.localScale.y * 1.5f, 1.0f);
 
 		        UISprite notificationRateApp = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
@@ -1508,10 +1508,10 @@ public class CStatePackView : IState
 		        notificationRateCancel.name = m_strStateName + "NotificationCancel";
 		        notificationRateCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		        notificationRateCancel.spriteName = "button_cancel-small_pacr_juf_00";
-		        notificationRateCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * c_fScrollScale, notificationBackground.transform.localScale.x * c_fScrollScale);
+		        notificationRateCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.1f, notificationBackground.transform.localScale.x * 0.1f);
 		        notificationRateCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / -2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z) 
 		            - new Vector3(0.0f, 0.0f, 1.00f)
-		                + new Vector3(notificationRateCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * c_fScrollScale, 
+		                + new Vector3(notificationRateCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.1f, 
 		                            (notificationRateCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.12f), 0.00f);
                 notificationRateCancel.gameObject.AddComponent<BoxCollider>();
                 break;
@@ -1526,8 +1526,8 @@ public class CStatePackView : IState
                 notificationFacebookPicto.spriteName = "pack-locked-popup_symbol_fb-unlock_pacr_juf_01";
                 notificationFacebookPicto.MakePixelPerfect();
 
-                notificationFacebookPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * c_fScrollScale * (notificationFacebookPicto.transform.localScale.x / notificationFacebookPicto.transform.localScale.y),
-                                                                          notificationBackground.transform.localScale.y * c_fScrollScale);
+                notificationFacebookPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * 0.1f * (notificationFacebookPicto.transform.localScale.x / notificationFacebookPicto.transform.localScale.y),
+                                                                          notificationBackground.transform.localScale.y * 0.1f);
                 notificationFacebookPicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationFacebookPicto.transform.localScale.y * 1.5f, 1.0f);
 
                 UISprite notificationSocialFacebook = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
@@ -1544,10 +1544,10 @@ public class CStatePackView : IState
                 notificationSocialCancel.name = m_strStateName + "NotificationCancel";
                 notificationSocialCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
                 notificationSocialCancel.spriteName = "button_cancel-small_pacr_juf_00";
-                notificationSocialCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * c_fScrollScale, notificationBackground.transform.localScale.x * c_fScrollScale);
+                notificationSocialCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.1f, notificationBackground.transform.localScale.x * 0.1f);
                 notificationSocialCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / -2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z)
                     - new Vector3(0.0f, 0.0f, 1.00f)
-                        + new Vector3(notificationSocialCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * c_fScrollScale,
+                        + new Vector3(notificationSocialCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.1f,
                                     (notificationSocialCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.12f), 0.00f);
                 notificationSocialCancel.gameObject.AddComponent<BoxCollider>();
 
@@ -1615,10 +1615,10 @@ public class CStatePackView : IState
                 notificationCodeCancel.name = m_strStateName + "NotificationCancel";
                 notificationCodeCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
                 notificationCodeCancel.spriteName = "button_cancel-small_pacr_juf_00";
-                notificationCodeCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * c_fScrollScale, notificationBackground.transform.localScale.x * c_fScrollScale);
+                notificationCodeCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.1f, notificationBackground.transform.localScale.x * 0.1f);
                 notificationCodeCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / -2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z) 
                     - new Vector3(0.0f, 0.0f, 1.00f)
-                    + new Vector3(notificationCodeCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * c_fScrollScale,
+                    + new Vector3(notificationCodeCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.1f,
                                 (notificationCodeCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.12f), 0.00f);
                 notificationCodeCancel.gameObject.AddComponent<BoxCollider>();
 
@@ -1635,8 +1635,8 @@ public class CStatePackView : IState
                 notificationBonusPicto.spriteName = "pack-locked-popup_symbol_pack-3stars-unlock_pacr_juf_00";
                 notificationBonusPicto.MakePixelPerfect();
 
-                notificationBonusPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * c_fScrollScale * (notificationBonusPicto.transform.localScale.x / notificationBonusPicto.transform.localScale.y),
-                                                                          notificationBackground.transform.localScale.y * c_fScrollScale);
+                notificationBonusPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * 0.1f * (notificationBonusPicto.transform.localScale.x / notificationBonusPicto.transform.localScale.y),
+                                                                          notificationBackground.transform.localScale.y * 0.1f);
                 notificationBonusPicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationBonusPicto.transform.localScale.y * 1.5f, 1.0f);
 
                 UISprite notificationBonusConfirm = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
@@ -1663,8 +1663,8 @@ public class CStatePackView : IState
                 notificationCompletePicto.spriteName = "pack-locked-popup_symbol_pack-complete-unlock_pacr_juf_00";
                 notificationCompletePicto.MakePixelPerfect();
 
-                notificationCompletePicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * c_fScrollScale * (notificationCompletePicto.transform.localScale.x / notificationCompletePicto.transform.localScale.y),
-                                                                             notificationBackground.transform.localScale.y * c_fScrollScale);
+                notificationCompletePicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * 0.1f * (notificationCompletePicto.transform.localScale.x / notificationCompletePicto.transform.localScale.y),
+                                                                             notificationBackground.transform.localScale.y * 0.1f);
                 notificationCompletePicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationCompletePicto.transform.localScale.y * 1.5f, 1.0f);
 
                 UISprite notificationCompleteConfirm = NGUITools.AddWidget<UISprite>(notificationPanel.gameObject);
