@@ -1345,7 +1345,7 @@ public class CStatePackView : IState
         }
         else
         {
-		    musicLabel.text = musicLabel.text = CTextManager.fetch().getText("0149_MusicOn");  
+		    musicLabel.text = CTextManager.fetch().getText("0149_MusicOn");  
         }
 		musicLabel.MakePixelPerfect();
         musicLabel.transform.localScale = new Vector3(optionsDial.transform.localScale.y * 0.06f, optionsDial.transform.localScale.y * 0.06f);
