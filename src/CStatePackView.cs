@@ -2498,7 +2498,7 @@ public class CStatePackView : IState
 
             // These changes edit the shared GUI skin, so they affect every later text field drawn
             // with that skin.
-            GUI.skin.textField.fontSize = Mathf.FloorToInt(20);
+            GUI.skin.textField.fontSize = 20;
             GUI.skin.textField.normal.background = null;
             GUI.skin.textField.hover.background = null;
             GUI.skin.textField.active.background = null;
