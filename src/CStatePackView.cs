@@ -32,7 +32,7 @@ public class CStatePackView : IState
     private const float c_fScrollScale = 0.1f;				// as percent of screenwidth
 
     // TIMERS
-    private const float m_cShopCallTimerMax = 1.7f;
+    private const float c_fShopCallTimerMax = 1.7f;
 
     private const string c_strShopAdress = "market://details?id=com.nordero.papercraft";
     private const string c_strFacebookLike = "https://www.facebook.com/PaperCraftGame";
@@ -329,10 +329,10 @@ public class CStatePackView : IState
         VectorLine.SetCamera(CStateManager.fetch().m_camPrimary);
         VectorLine.SetCamera3D(CStateManager.fetch().m_camPrimary);
 
-        Vector3 v3ChildCenter = new Vector3();
+        Vector3 v3FirstTileEdge = new Vector3();
         Vector3 v3ChildLeft = new Vector3();
         Vector3 v3ChildRight = new Vector3();
-        Vector3 v3OffsetLock = new Vector3();
+        Vector3 v3ThirdTileEdge = new Vector3();
 
         m_connectionLines = new List <VectorLine> ();
 
@@ -601,7 +601,7 @@ public class CStatePackView : IState
             // centre, as the start of the first connector line.
             if (i == 0 || i == 3 || i == 6 || i == 9)
             {
-                v3ChildCenter = border.transform.position + new Vector3(border.transform.localScale.x * 0.39f, 0.0f, 0.0f);
+                v3FirstTileEdge = border.transform.position + new Vector3(border.transform.localScale.x * 0.39f, 0.0f, 0.0f);
             }
 
             // Both edges of the middle tile are stored: the left edge ends the first connector and
@@ -613,7 +613,7 @@ public class CStatePackView : IState
             }
             if (i == 2 || i == 5 || i == 8 || i == 11)
             {
-                v3OffsetLock = border.transform.position - new Vector3(border.transform.localScale.x * 0.39f, 0.0f, 0.0f);
+                v3ThirdTileEdge = border.transform.position - new Vector3(border.transform.localScale.x * 0.39f, 0.0f, 0.0f);
             }
 				
             // Connectors are drawn when the third tile of a row is reached. Rows 2 and 3 get them
@@ -622,13 +622,13 @@ public class CStatePackView : IState
             if (i == 2 || i == 5 || (i == 8 && CUnlockManager.fetch().checkBundleOrderStatus(1)) || (i == 11 && CUnlockManager.fetch().checkBundleOrderStatus(2)))
             {
                 // Line width is a third of the tile width, so the connectors scale with the grid.
-                m_connectionLines.Add(new VectorLine("ConnectorLineFrom" + (i - 2) + "-" + (i - 1), new Vector3[] {v3ChildCenter,v3ChildLeft}, (Material)Resources.Load("materials/connectionLine", typeof(Material)), border.transform.localScale.x / 3.5f, LineType.Discrete, Joins.None));
+                m_connectionLines.Add(new VectorLine("ConnectorLineFrom" + (i - 2) + "-" + (i - 1), new Vector3[] {v3FirstTileEdge,v3ChildLeft}, (Material)Resources.Load("materials/connectionLine", typeof(Material)), border.transform.localScale.x / 3.5f, LineType.Discrete, Joins.None));
                 // The line objects are parented to the scrolling panel so they move with the
                 // tiles.
                 m_connectionLines[m_connectionLines.Count - 1].vectorObject.transform.parent = panel.transform;
                 m_connectionLines[m_connectionLines.Count - 1].Draw3D();
 
-                m_connectionLines.Add(new VectorLine("ConnectorLineFrom" + (i - 1) + "-" + (i), new Vector3[] {v3ChildRight,v3OffsetLock}, (Material)Resources.Load("materials/connectionLine", typeof(Material)), border.transform.localScale.x / 3.5f, LineType.Discrete, Joins.None));
+                m_connectionLines.Add(new VectorLine("ConnectorLineFrom" + (i - 1) + "-" + (i), new Vector3[] {v3ChildRight,v3ThirdTileEdge}, (Material)Resources.Load("materials/connectionLine", typeof(Material)), border.transform.localScale.x / 3.5f, LineType.Discrete, Joins.None));
                 m_connectionLines[m_connectionLines.Count - 1].vectorObject.transform.parent = panel.transform;    
                 m_connectionLines[m_connectionLines.Count - 1].Draw3D();
             }
@@ -1020,22 +1020,22 @@ public class CStatePackView : IState
 
         if (CUnlockManager.fetch().checkBundleOrderStatus(1))
         {
-            UISprite buyBundle1ProductLocked = NGUITools.AddWidget <UISprite>(shopPanel.gameObject);
-            buyBundle1ProductLocked.name = m_strStateName + "ShopUnlockSprite1";
-            buyBundle1ProductLocked.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-            buyBundle1ProductLocked.spriteName = "buybundle_symbol-purchased_juf_00";
-            buyBundle1ProductLocked.MakePixelPerfect();
-            buyBundle1ProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.x * 0.12f,
-                                                                       shopBackground.transform.localScale.x * 0.12f / (buyBundle1ProductLocked.transform.localScale.x / buyBundle1ProductLocked.transform.localScale.y));
-            buyBundle1ProductLocked.transform.position = buyBundle1Background.transform.position + new Vector3(buyBundle1Background.transform.localScale.x * 0.25f, 0.0f, 0.0f) - new Vector3(0.0f, buyBundle1Background.transform.localScale.y * 0.05f, 1.0f);
+            UISprite buyBundle1UnlockSprite = NGUITools.AddWidget <UISprite>(shopPanel.gameObject);
+            buyBundle1UnlockSprite.name = m_strStateName + "ShopUnlockSprite1";
+            buyBundle1UnlockSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+            buyBundle1UnlockSprite.spriteName = "buybundle_symbol-purchased_juf_00";
+            buyBundle1UnlockSprite.MakePixelPerfect();
+            buyBundle1UnlockSprite.transform.localScale = new Vector3(shopBackground.transform.localScale.x * 0.12f,
+                                                                       shopBackground.transform.localScale.x * 0.12f / (buyBundle1UnlockSprite.transform.localScale.x / buyBundle1UnlockSprite.transform.localScale.y));
+            buyBundle1UnlockSprite.transform.position = buyBundle1Background.transform.position + new Vector3(buyBundle1Background.transform.localScale.x * 0.25f, 0.0f, 0.0f) - new Vector3(0.0f, buyBundle1Background.transform.localScale.y * 0.05f, 1.0f);
 
-            UILabel buyBundle1UnlockProductLocked = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle1UnlockProductLocked.name = m_strStateName + "ShopUnlockLabel1";
-            buyBundle1UnlockProductLocked.font = m_fontContent;
-            buyBundle1UnlockProductLocked.text = CTextManager.fetch().getText("0174_PurchasedText");
-            buyBundle1UnlockProductLocked.MakePixelPerfect();
-            buyBundle1UnlockProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
-            buyBundle1UnlockProductLocked.transform.position = buyBundle1ProductLocked.transform.position - new Vector3(0.00f, buyBundle1ProductLocked.transform.localScale.y * 0.40f + buyBundle1UnlockProductLocked.transform.localScale.y / 2.00f, 0.0f);
+            UILabel buyBundle1UnlockLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle1UnlockLabel.name = m_strStateName + "ShopUnlockLabel1";
+            buyBundle1UnlockLabel.font = m_fontContent;
+            buyBundle1UnlockLabel.text = CTextManager.fetch().getText("0174_PurchasedText");
+            buyBundle1UnlockLabel.MakePixelPerfect();
+            buyBundle1UnlockLabel.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
+            buyBundle1UnlockLabel.transform.position = buyBundle1UnlockSprite.transform.position - new Vector3(0.00f, buyBundle1UnlockSprite.transform.localScale.y * 0.40f + buyBundle1UnlockLabel.transform.localScale.y / 2.00f, 0.0f);
         }
         else
         {
@@ -1057,15 +1057,15 @@ public class CStatePackView : IState
                                                              shopBackground.transform.localScale.x * 0.28f / (buyBundle1Buy.transform.localScale.x / buyBundle1Buy.transform.localScale.y));
             buyBundle1Buy.transform.position = buyBundle1Background.transform.position + new Vector3(buyBundle1Background.transform.localScale.x * 0.49f - buyBundle1Buy.transform.localScale.x / 2.0f, 0.0f, 0.0f) 
                                                                                        - new Vector3(0.0f, buyBundle1Background.transform.localScale.y / 2.0f - buyBundle1Buy.transform.localScale.y * 0.20f, 2.0f);
-            UILabel buyBundle1BuyButton = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle1BuyButton.name = m_strStateName + "ShopPriceIndicator1";
-            buyBundle1BuyButton.font = m_fontContent;
-            buyBundle1BuyButton.text = CUnlockManager.fetch().getBundlePrice(1);
-            buyBundle1BuyButton.color = new Color32(39, 176, 186, 255);
-            buyBundle1BuyButton.MakePixelPerfect();
-            buyBundle1BuyButton.transform.localScale = new Vector3(buyBundle1Buy.transform.localScale.y * 0.35f, buyBundle1Buy.transform.localScale.y * 0.35f);
-            buyBundle1BuyButton.pivot = UIWidget.Pivot.Left;
-            buyBundle1BuyButton.transform.position = buyBundle1Buy.transform.position + new Vector3(buyBundle1Buy.transform.localScale.x * -0.10f, buyBundle1Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
+            UILabel buyBundle1PriceLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle1PriceLabel.name = m_strStateName + "ShopPriceIndicator1";
+            buyBundle1PriceLabel.font = m_fontContent;
+            buyBundle1PriceLabel.text = CUnlockManager.fetch().getBundlePrice(1);
+            buyBundle1PriceLabel.color = new Color32(39, 176, 186, 255);
+            buyBundle1PriceLabel.MakePixelPerfect();
+            buyBundle1PriceLabel.transform.localScale = new Vector3(buyBundle1Buy.transform.localScale.y * 0.35f, buyBundle1Buy.transform.localScale.y * 0.35f);
+            buyBundle1PriceLabel.pivot = UIWidget.Pivot.Left;
+            buyBundle1PriceLabel.transform.position = buyBundle1Buy.transform.position + new Vector3(buyBundle1Buy.transform.localScale.x * -0.10f, buyBundle1Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
         }
 
         // Bundle 2
@@ -1090,22 +1090,22 @@ public class CStatePackView : IState
         if (CUnlockManager.fetch().checkBundleOrderStatus(2))
         {
 
-            UISprite buyBundle2ProductLocked = NGUITools.AddWidget <UISprite>(shopPanel.gameObject);
-            buyBundle2ProductLocked.name = m_strStateName + "ShopUnlockSprite2";
-            buyBundle2ProductLocked.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
-            buyBundle2ProductLocked.spriteName = "buybundle_symbol-purchased_juf_00";
-            buyBundle2ProductLocked.MakePixelPerfect();
-            buyBundle2ProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.x * 0.12f,
-                                                                       shopBackground.transform.localScale.x * 0.12f / (buyBundle2ProductLocked.transform.localScale.x / buyBundle2ProductLocked.transform.localScale.y));
-            buyBundle2ProductLocked.transform.position = buyBundle2Background.transform.position + new Vector3(buyBundle2Background.transform.localScale.x * 0.25f, 0.0f, 0.0f) - new Vector3(0.0f, buyBundle2Background.transform.localScale.y * 0.05f, 1.0f);
+            UISprite buyBundle2UnlockSprite = NGUITools.AddWidget <UISprite>(shopPanel.gameObject);
+            buyBundle2UnlockSprite.name = m_strStateName + "ShopUnlockSprite2";
+            buyBundle2UnlockSprite.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.elements00);
+            buyBundle2UnlockSprite.spriteName = "buybundle_symbol-purchased_juf_00";
+            buyBundle2UnlockSprite.MakePixelPerfect();
+            buyBundle2UnlockSprite.transform.localScale = new Vector3(shopBackground.transform.localScale.x * 0.12f,
+                                                                       shopBackground.transform.localScale.x * 0.12f / (buyBundle2UnlockSprite.transform.localScale.x / buyBundle2UnlockSprite.transform.localScale.y));
+            buyBundle2UnlockSprite.transform.position = buyBundle2Background.transform.position + new Vector3(buyBundle2Background.transform.localScale.x * 0.25f, 0.0f, 0.0f) - new Vector3(0.0f, buyBundle2Background.transform.localScale.y * 0.05f, 1.0f);
 
-            UILabel buyBundle2UnlockProductLocked = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle2UnlockProductLocked.name = m_strStateName + "ShopUnlockLabel2";
-            buyBundle2UnlockProductLocked.font = m_fontContent;
-            buyBundle2UnlockProductLocked.text = CTextManager.fetch().getText("0174_PurchasedText");
-            buyBundle2UnlockProductLocked.MakePixelPerfect();
-            buyBundle2UnlockProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
-            buyBundle2UnlockProductLocked.transform.position = buyBundle2ProductLocked.transform.position - new Vector3(0.00f, buyBundle2ProductLocked.transform.localScale.y * 0.48f + buyBundle2UnlockProductLocked.transform.localScale.y / 2.00f, 0.0f);
+            UILabel buyBundle2UnlockLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle2UnlockLabel.name = m_strStateName + "ShopUnlockLabel2";
+            buyBundle2UnlockLabel.font = m_fontContent;
+            buyBundle2UnlockLabel.text = CTextManager.fetch().getText("0174_PurchasedText");
+            buyBundle2UnlockLabel.MakePixelPerfect();
+            buyBundle2UnlockLabel.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
+            buyBundle2UnlockLabel.transform.position = buyBundle2UnlockSprite.transform.position - new Vector3(0.00f, buyBundle2UnlockSprite.transform.localScale.y * 0.48f + buyBundle2UnlockLabel.transform.localScale.y / 2.00f, 0.0f);
         }
         else
         {
@@ -1128,15 +1128,15 @@ public class CStatePackView : IState
             buyBundle2Buy.transform.position = buyBundle2Background.transform.position + new Vector3(buyBundle2Background.transform.localScale.x * 0.49f - buyBundle2Buy.transform.localScale.x / 2.0f, 0.0f, 0.0f) 
                                                                                        - new Vector3(0.0f, buyBundle2Background.transform.localScale.y / 2.0f - buyBundle2Buy.transform.localScale.y * 0.20f, 2.0f);
 
-            UILabel buyBundle2BuyButton = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle2BuyButton.name = m_strStateName + "ShopPriceIndicator2";
-            buyBundle2BuyButton.font = m_fontContent;
-            buyBundle2BuyButton.text = CUnlockManager.fetch().getBundlePrice(2);
-            buyBundle2BuyButton.color = new Color32( 39, 176, 186, 255);
-            buyBundle2BuyButton.MakePixelPerfect();
-            buyBundle2BuyButton.transform.localScale = new Vector3(buyBundle2Buy.transform.localScale.y * 0.35f, buyBundle2Buy.transform.localScale.y * 0.35f);
-            buyBundle2BuyButton.pivot = UIWidget.Pivot.Left;
-            buyBundle2BuyButton.transform.position = buyBundle2Buy.transform.position + new Vector3(buyBundle2Buy.transform.localScale.x * -0.10f, buyBundle2Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
+            UILabel buyBundle2PriceLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle2PriceLabel.name = m_strStateName + "ShopPriceIndicator2";
+            buyBundle2PriceLabel.font = m_fontContent;
+            buyBundle2PriceLabel.text = CUnlockManager.fetch().getBundlePrice(2);
+            buyBundle2PriceLabel.color = new Color32( 39, 176, 186, 255);
+            buyBundle2PriceLabel.MakePixelPerfect();
+            buyBundle2PriceLabel.transform.localScale = new Vector3(buyBundle2Buy.transform.localScale.y * 0.35f, buyBundle2Buy.transform.localScale.y * 0.35f);
+            buyBundle2PriceLabel.pivot = UIWidget.Pivot.Left;
+            buyBundle2PriceLabel.transform.position = buyBundle2Buy.transform.position + new Vector3(buyBundle2Buy.transform.localScale.x * -0.10f, buyBundle2Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
         }
 
         // Bundle 3
@@ -1156,36 +1156,36 @@ public class CStatePackView : IState
         buyBundle3Picture.MakePixelPerfect();
         buyBundle3Picture.transform.localScale = new Vector3(buyBundle1Background.transform.localScale.y * 0.6f * buyBundle3Picture.transform.localScale.x / buyBundle3Picture.transform.localScale.y, 
                                                              buyBundle1Background.transform.localScale.y * 0.6f, 0.0f);
-        buyBundle3Picture.transform.position = buyBundle3Background.transform.position - new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, buyBundle3Background.transform.localScale.y * c_fScrollScale, 0.0f);
+        buyBundle3Picture.transform.position = buyBundle3Background.transform.position - new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, buyBundle3Background.transform.localScale.y * 0.1f, 0.0f);
 
         // If the bundle is already bought addiotional information will be provided
         if (CUnlockManager.fetch().checkBundleOrderStatus(3))
         {
-            UILabel buyBundle3UnlockProductLocked = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle3UnlockProductLocked.name = m_strStateName + "ShopUnlockLabel3";
-            buyBundle3UnlockProductLocked.font = m_fontContent;
-            buyBundle3UnlockProductLocked.text = CTextManager.fetch().getText("0174_PurchasedText");
-            buyBundle3UnlockProductLocked.multiLine = true;
-            buyBundle3UnlockProductLocked.maxLineCount = 3;
-            buyBundle3UnlockProductLocked.lineWidth = Mathf.FloorToInt(shopBackground.transform.localScale.x * 0.30f);
-            buyBundle3UnlockProductLocked.lineHeight = Mathf.FloorToInt(shopBackground.transform.localScale.y * 0.12f);
-            buyBundle3UnlockProductLocked.MakePixelPerfect();
-            buyBundle3UnlockProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
-            buyBundle3UnlockProductLocked.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, 0.00f, 0.00f) - new Vector3(0.0f, buyBundle3Background.transform.localScale.y * 0.05f, 1.0f);
+            UILabel buyBundle3UnlockLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle3UnlockLabel.name = m_strStateName + "ShopUnlockLabel3";
+            buyBundle3UnlockLabel.font = m_fontContent;
+            buyBundle3UnlockLabel.text = CTextManager.fetch().getText("0174_PurchasedText");
+            buyBundle3UnlockLabel.multiLine = true;
+            buyBundle3UnlockLabel.maxLineCount = 3;
+            buyBundle3UnlockLabel.lineWidth = Mathf.FloorToInt(shopBackground.transform.localScale.x * 0.30f);
+            buyBundle3UnlockLabel.lineHeight = Mathf.FloorToInt(shopBackground.transform.localScale.y * 0.12f);
+            buyBundle3UnlockLabel.MakePixelPerfect();
+            buyBundle3UnlockLabel.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
+            buyBundle3UnlockLabel.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, 0.00f, 0.00f) - new Vector3(0.0f, buyBundle3Background.transform.localScale.y * 0.05f, 1.0f);
         }
         else if (CUnlockManager.fetch().checkBundleOrderStatus(2) || CUnlockManager.fetch().checkBundleOrderStatus(1))
         {
-            UILabel buyBundle3UnlockProductLocked = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle3UnlockProductLocked.name = m_strStateName + "ShopUnlockLabel3";
-            buyBundle3UnlockProductLocked.font = m_fontContent;
-            buyBundle3UnlockProductLocked.text = CTextManager.fetch().getText("0173_AlreadyOwnBundleExplanation");
-            buyBundle3UnlockProductLocked.multiLine = true;
-            buyBundle3UnlockProductLocked.maxLineCount = 3;
-            buyBundle3UnlockProductLocked.lineWidth = Mathf.FloorToInt(shopBackground.transform.localScale.x * 0.30f);
-            buyBundle3UnlockProductLocked.lineHeight = Mathf.FloorToInt(shopBackground.transform.localScale.y * 0.12f);
-            buyBundle3UnlockProductLocked.MakePixelPerfect();
-            buyBundle3UnlockProductLocked.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
-            buyBundle3UnlockProductLocked.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, 0.00f, 0.00f) - new Vector3(0.0f, buyBundle3Background.transform.localScale.y * 0.20f, 1.0f);
+            UILabel buyBundle3UnlockLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle3UnlockLabel.name = m_strStateName + "ShopUnlockLabel3";
+            buyBundle3UnlockLabel.font = m_fontContent;
+            buyBundle3UnlockLabel.text = CTextManager.fetch().getText("0173_AlreadyOwnBundleExplanation");
+            buyBundle3UnlockLabel.multiLine = true;
+            buyBundle3UnlockLabel.maxLineCount = 3;
+            buyBundle3UnlockLabel.lineWidth = Mathf.FloorToInt(shopBackground.transform.localScale.x * 0.30f);
+            buyBundle3UnlockLabel.lineHeight = Mathf.FloorToInt(shopBackground.transform.localScale.y * 0.12f);
+            buyBundle3UnlockLabel.MakePixelPerfect();
+            buyBundle3UnlockLabel.transform.localScale = new Vector3(shopBackground.transform.localScale.y * 0.03f, shopBackground.transform.localScale.y * 0.03f);
+            buyBundle3UnlockLabel.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.25f, 0.00f, 0.00f) - new Vector3(0.0f, buyBundle3Background.transform.localScale.y * 0.20f, 1.0f);
         }
         else
         {
@@ -1207,15 +1207,15 @@ public class CStatePackView : IState
                                                              shopBackground.transform.localScale.x * 0.28f / (buyBundle3Buy.transform.localScale.x / buyBundle3Buy.transform.localScale.y));
             buyBundle3Buy.transform.position = buyBundle3Background.transform.position + new Vector3(buyBundle3Background.transform.localScale.x * 0.49f - buyBundle3Buy.transform.localScale.x / 2.0f, 0.0f, 0.0f) 
                                                                                        - new Vector3(0.0f, buyBundle3Background.transform.localScale.y / 2.0f - buyBundle3Buy.transform.localScale.y * 0.20f, 2.0f);
-            UILabel buyBundle3BuyButton = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
-            buyBundle3BuyButton.name = m_strStateName + "ShopPriceIndicator3";
-            buyBundle3BuyButton.font = m_fontContent;
-            buyBundle3BuyButton.text = CUnlockManager.fetch().getBundlePrice(3);
-            buyBundle3BuyButton.color = new Color32( 39, 176, 186, 255);
-            buyBundle3BuyButton.MakePixelPerfect();
-            buyBundle3BuyButton.transform.localScale = new Vector3(buyBundle3Buy.transform.localScale.y * 0.35f, buyBundle3Buy.transform.localScale.y * 0.35f);
-            buyBundle3BuyButton.pivot = UIWidget.Pivot.Left;
-            buyBundle3BuyButton.transform.position = buyBundle3Buy.transform.position + new Vector3(buyBundle3Buy.transform.localScale.x * -0.10f, buyBundle3Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
+            UILabel buyBundle3PriceLabel = NGUITools.AddWidget <UILabel>(shopPanel.gameObject);
+            buyBundle3PriceLabel.name = m_strStateName + "ShopPriceIndicator3";
+            buyBundle3PriceLabel.font = m_fontContent;
+            buyBundle3PriceLabel.text = CUnlockManager.fetch().getBundlePrice(3);
+            buyBundle3PriceLabel.color = new Color32( 39, 176, 186, 255);
+            buyBundle3PriceLabel.MakePixelPerfect();
+            buyBundle3PriceLabel.transform.localScale = new Vector3(buyBundle3Buy.transform.localScale.y * 0.35f, buyBundle3Buy.transform.localScale.y * 0.35f);
+            buyBundle3PriceLabel.pivot = UIWidget.Pivot.Left;
+            buyBundle3PriceLabel.transform.position = buyBundle3Buy.transform.position + new Vector3(buyBundle3Buy.transform.localScale.x * -0.10f, buyBundle3Buy.transform.localScale.y * 0.00f, 0.00f) - new Vector3(0.0f, 0.0f, 1.0f);
         }
         
         // Exit shop
@@ -1345,13 +1345,13 @@ public class CStatePackView : IState
         }
         else
         {
-		    musicLabel.text = musicLabel.text = CTextManager.fetch().getText("0149_MusicOn");  
+		    musicLabel.text = CTextManager.fetch().getText("0149_MusicOn");  
         }
 		musicLabel.MakePixelPerfect();
         musicLabel.transform.localScale = new Vector3(optionsDial.transform.localScale.y * 0.06f, optionsDial.transform.localScale.y * 0.06f);
         // The label starts a tenth of the dialog width to the right of the icon, and half its
         // rendered width is added so that its left edge lines up.
-        musicLabel.transform.position = optionsMusicIcon.transform.position + new Vector3(optionsDial.transform.localScale.x * c_fScrollScale + musicLabel.relativeSize.x * musicLabel.transform.localScale.x / 2.0f, 0.0f, 0.0f);
+        musicLabel.transform.position = optionsMusicIcon.transform.position + new Vector3(optionsDial.transform.localScale.x * 0.1f + musicLabel.relativeSize.x * musicLabel.transform.localScale.x / 2.0f, 0.0f, 0.0f);
         musicLabel.pivot = UIWidget.Pivot.Left;
 		
 		// Sound
@@ -1368,7 +1368,7 @@ public class CStatePackView : IState
         }
 		soundLabel.MakePixelPerfect();
         soundLabel.transform.localScale = new Vector3(optionsDial.transform.localScale.y * 0.06f, optionsDial.transform.localScale.y * 0.06f);
-        soundLabel.transform.position = optionsSoundIcon.transform.position + new Vector3(optionsDial.transform.localScale.x * c_fScrollScale + soundLabel.relativeSize.x * soundLabel.transform.localScale.x / 2.0f, 0.0f, 0.0f);
+        soundLabel.transform.position = optionsSoundIcon.transform.position + new Vector3(optionsDial.transform.localScale.x * 0.1f + soundLabel.relativeSize.x * soundLabel.transform.localScale.x / 2.0f, 0.0f, 0.0f);
         soundLabel.pivot = UIWidget.Pivot.Left;
 		
 		// okay
@@ -1490,8 +1490,8 @@ public class CStatePackView : IState
 		        notificationRatingPicto.spriteName = "pack-locked-popup_symbol_rate-unlock_pacr_juf_00";
 		        notificationRatingPicto.MakePixelPerfect();
 
-		        notificationRatingPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * c_fScrollScale * (notificationRatingPicto.transform.localScale.x / notificationRatingPicto.transform.localScale.y),
-			                                                               notificationBackground.transform.localScale.y * c_fScrollScale);
+		        notificationRatingPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * 0.1f * (notificationRatingPicto.transform.localScale.x / notificationRatingPicto.transform.localScale.y),
+			                                                               notificationBackground.transform.localScale.y * 0.1f);
 		        notificationRatingPicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationRatingPicto.transform.localScale.y * 1.5f, 1.0f);
 
 		        UISprite notificationRateApp = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
@@ -1508,10 +1508,10 @@ public class CStatePackView : IState
 		        notificationRateCancel.name = m_strStateName + "NotificationCancel";
 		        notificationRateCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
 		        notificationRateCancel.spriteName = "button_cancel-small_pacr_juf_00";
-		        notificationRateCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * c_fScrollScale, notificationBackground.transform.localScale.x * c_fScrollScale);
+		        notificationRateCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.1f, notificationBackground.transform.localScale.x * 0.1f);
 		        notificationRateCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / -2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z) 
 		            - new Vector3(0.0f, 0.0f, 1.00f)
-		                + new Vector3(notificationRateCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * c_fScrollScale, 
+		                + new Vector3(notificationRateCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.1f, 
 		                            (notificationRateCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.12f), 0.00f);
                 notificationRateCancel.gameObject.AddComponent<BoxCollider>();
                 break;
@@ -1526,8 +1526,8 @@ public class CStatePackView : IState
                 notificationFacebookPicto.spriteName = "pack-locked-popup_symbol_fb-unlock_pacr_juf_01";
                 notificationFacebookPicto.MakePixelPerfect();
 
-                notificationFacebookPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * c_fScrollScale * (notificationFacebookPicto.transform.localScale.x / notificationFacebookPicto.transform.localScale.y),
-                                                                          notificationBackground.transform.localScale.y * c_fScrollScale);
+                notificationFacebookPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * 0.1f * (notificationFacebookPicto.transform.localScale.x / notificationFacebookPicto.transform.localScale.y),
+                                                                          notificationBackground.transform.localScale.y * 0.1f);
                 notificationFacebookPicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationFacebookPicto.transform.localScale.y * 1.5f, 1.0f);
 
                 UISprite notificationSocialFacebook = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
@@ -1544,10 +1544,10 @@ public class CStatePackView : IState
                 notificationSocialCancel.name = m_strStateName + "NotificationCancel";
                 notificationSocialCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
                 notificationSocialCancel.spriteName = "button_cancel-small_pacr_juf_00";
-                notificationSocialCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * c_fScrollScale, notificationBackground.transform.localScale.x * c_fScrollScale);
+                notificationSocialCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.1f, notificationBackground.transform.localScale.x * 0.1f);
                 notificationSocialCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / -2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z)
                     - new Vector3(0.0f, 0.0f, 1.00f)
-                        + new Vector3(notificationSocialCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * c_fScrollScale,
+                        + new Vector3(notificationSocialCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.1f,
                                     (notificationSocialCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.12f), 0.00f);
                 notificationSocialCancel.gameObject.AddComponent<BoxCollider>();
 
@@ -1615,10 +1615,10 @@ public class CStatePackView : IState
                 notificationCodeCancel.name = m_strStateName + "NotificationCancel";
                 notificationCodeCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
                 notificationCodeCancel.spriteName = "button_cancel-small_pacr_juf_00";
-                notificationCodeCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * c_fScrollScale, notificationBackground.transform.localScale.x * c_fScrollScale);
+                notificationCodeCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.1f, notificationBackground.transform.localScale.x * 0.1f);
                 notificationCodeCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / -2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z) 
                     - new Vector3(0.0f, 0.0f, 1.00f)
-                    + new Vector3(notificationCodeCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * c_fScrollScale,
+                    + new Vector3(notificationCodeCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.1f,
                                 (notificationCodeCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.12f), 0.00f);
                 notificationCodeCancel.gameObject.AddComponent<BoxCollider>();
 
@@ -1635,19 +1635,19 @@ public class CStatePackView : IState
                 notificationBonusPicto.spriteName = "pack-locked-popup_symbol_pack-3stars-unlock_pacr_juf_00";
                 notificationBonusPicto.MakePixelPerfect();
 
-                notificationBonusPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * c_fScrollScale * (notificationBonusPicto.transform.localScale.x / notificationBonusPicto.transform.localScale.y),
-                                                                          notificationBackground.transform.localScale.y * c_fScrollScale);
+                notificationBonusPicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * 0.1f * (notificationBonusPicto.transform.localScale.x / notificationBonusPicto.transform.localScale.y),
+                                                                          notificationBackground.transform.localScale.y * 0.1f);
                 notificationBonusPicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationBonusPicto.transform.localScale.y * 1.5f, 1.0f);
 
-                UISprite notificationBonusLockedCancel = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
-                notificationBonusLockedCancel.name = m_strStateName + "NotificationConfirm";
-                notificationBonusLockedCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
-                notificationBonusLockedCancel.spriteName = "button_confirm_pacr_juf_00";
-                notificationBonusLockedCancel.MakePixelPerfect();
-                notificationBonusLockedCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.17f, notificationBackground.transform.localScale.x * 0.17f);
-                notificationBonusLockedCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / 2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z)
-                    - new Vector3(notificationBonusLockedCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.05f, (notificationBonusLockedCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.08f) * -1.0f, 1.00f);
-                notificationBonusLockedCancel.gameObject.AddComponent <BoxCollider>();
+                UISprite notificationBonusConfirm = NGUITools.AddWidget <UISprite>(notificationPanel.gameObject);
+                notificationBonusConfirm.name = m_strStateName + "NotificationConfirm";
+                notificationBonusConfirm.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
+                notificationBonusConfirm.spriteName = "button_confirm_pacr_juf_00";
+                notificationBonusConfirm.MakePixelPerfect();
+                notificationBonusConfirm.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.17f, notificationBackground.transform.localScale.x * 0.17f);
+                notificationBonusConfirm.transform.position = new Vector3(notificationBackground.transform.localScale.x / 2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z)
+                    - new Vector3(notificationBonusConfirm.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.05f, (notificationBonusConfirm.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.08f) * -1.0f, 1.00f);
+                notificationBonusConfirm.gameObject.AddComponent <BoxCollider>();
 				break;
 				
 			case NotificationType.unlock_package:
@@ -1663,19 +1663,19 @@ public class CStatePackView : IState
                 notificationCompletePicto.spriteName = "pack-locked-popup_symbol_pack-complete-unlock_pacr_juf_00";
                 notificationCompletePicto.MakePixelPerfect();
 
-                notificationCompletePicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * c_fScrollScale * (notificationCompletePicto.transform.localScale.x / notificationCompletePicto.transform.localScale.y),
-                                                                             notificationBackground.transform.localScale.y * c_fScrollScale);
+                notificationCompletePicto.transform.localScale = new Vector3(notificationBackground.transform.localScale.y * 0.1f * (notificationCompletePicto.transform.localScale.x / notificationCompletePicto.transform.localScale.y),
+                                                                             notificationBackground.transform.localScale.y * 0.1f);
                 notificationCompletePicto.transform.position = notificationBackground.transform.position - new Vector3(0.0f, notificationCompletePicto.transform.localScale.y * 1.5f, 1.0f);
 
-                UISprite notificationCompleteCancel = NGUITools.AddWidget<UISprite>(notificationPanel.gameObject);
-                notificationCompleteCancel.name = m_strStateName + "NotificationConfirm";
-                notificationCompleteCancel.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
-                notificationCompleteCancel.spriteName = "button_confirm_pacr_juf_00";
-                notificationCompleteCancel.MakePixelPerfect();
-                notificationCompleteCancel.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.17f, notificationBackground.transform.localScale.x * 0.17f);
-                notificationCompleteCancel.transform.position = new Vector3(notificationBackground.transform.localScale.x / 2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z) 
-					- new Vector3(notificationCompleteCancel.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.05f, (notificationCompleteCancel.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.08f) * -1.0f, 1.00f);
-                notificationCompleteCancel.gameObject.AddComponent <BoxCollider>();
+                UISprite notificationCompleteConfirm = NGUITools.AddWidget<UISprite>(notificationPanel.gameObject);
+                notificationCompleteConfirm.name = m_strStateName + "NotificationConfirm";
+                notificationCompleteConfirm.atlas = CGUIAtlasManager.fetch().get(CGUIAtlasManager.AtlasID.buttons00);
+                notificationCompleteConfirm.spriteName = "button_confirm_pacr_juf_00";
+                notificationCompleteConfirm.MakePixelPerfect();
+                notificationCompleteConfirm.transform.localScale = new Vector3(notificationBackground.transform.localScale.x * 0.17f, notificationBackground.transform.localScale.x * 0.17f);
+                notificationCompleteConfirm.transform.position = new Vector3(notificationBackground.transform.localScale.x / 2, notificationBackground.transform.localScale.y / -2.0f, notificationBackground.transform.position.z) 
+					- new Vector3(notificationCompleteConfirm.transform.localScale.x / 2.0f + notificationBackground.transform.localScale.x * 0.05f, (notificationCompleteConfirm.transform.localScale.y / 2.0f + notificationBackground.transform.localScale.x * 0.08f) * -1.0f, 1.00f);
+                notificationCompleteConfirm.gameObject.AddComponent <BoxCollider>();
 				break;
 				
 	        default:
@@ -1751,7 +1751,7 @@ public class CStatePackView : IState
                 m_fShopCallTimer = 0.0f;
                 startShop();
             }
-            else if (m_fShopCallTimer > m_cShopCallTimerMax)
+            else if (m_fShopCallTimer > c_fShopCallTimerMax)
             {
                 m_bShopCall = false;
                 m_fShopCallTimer = 0.0f;
@@ -2498,7 +2498,7 @@ public class CStatePackView : IState
 
             // These changes edit the shared GUI skin, so they affect every later text field drawn
             // with that skin.
-            GUI.skin.textField.fontSize = Mathf.FloorToInt(20);
+            GUI.skin.textField.fontSize = 20;
             GUI.skin.textField.normal.background = null;
             GUI.skin.textField.hover.background = null;
             GUI.skin.textField.active.background = null;
