@@ -1006,13 +1006,13 @@ public class CStateLevelView : IState {
 			if (Physics.Raycast (camRay, out hit, Mathf.Infinity)) {
 				
 				
-				Rect overviewRect = new Rect(
+				Rect standartRect = new Rect(
 					m_goInterfaceRoot.transform.position.x - CStateManager.fetch().m_v2EditorResolution.x / 2,
 					CStateManager.fetch().m_v2EditorResolution.y / 2 * -1,
 					CStateManager.fetch().m_v2EditorResolution.x,
 					CStateManager.fetch().m_v2EditorResolution.y);
 				
-				Rect standartRect = new Rect(
+				Rect overviewRect = new Rect(
 					m_goInterfaceRoot.transform.position.x + CStateManager.fetch().m_v2EditorResolution.x / 2,
 					CStateManager.fetch().m_v2EditorResolution.y / 2 * -1,
 					CStateManager.fetch().m_v2EditorResolution.x,
@@ -1021,11 +1021,11 @@ public class CStateLevelView : IState {
 				// The two rects are one screen wide each, placed left and right of the root's
 				// current x. Which one holds the ray origin decides which naming scheme is used to
 				// decode the pressed collider on release.
-				if (overviewRect.Contains (camRay.origin)) {
+				if (standartRect.Contains (camRay.origin)) {
 					m_colClickedButton = hit.collider;
 					m_bClickedStandart = true;
 				
-				} else if (standartRect.Contains (camRay.origin)) {
+				} else if (overviewRect.Contains (camRay.origin)) {
 					m_colClickedButton = hit.collider;
 					m_bClickedStandart = false;
 				
