@@ -722,43 +722,43 @@ public class CStateLevelView : IState {
 			sprOptionsBackground.transform.localScale.y * 0.37f,
 			-1);
 		
-		UISprite sprOptionsSound = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
-		sprOptionsSound.name = m_strStateName + "OptionsMusicIcon";
-		sprOptionsSound.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
+		UISprite sprOptionsMusicIcon = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		sprOptionsMusicIcon.name = m_strStateName + "OptionsMusicIcon";
+		sprOptionsMusicIcon.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch ().MuteMusic) {
-			sprOptionsSound.spriteName = "button_music-off_pacr_juf_00";
+			sprOptionsMusicIcon.spriteName = "button_music-off_pacr_juf_00";
 		} else {
-			sprOptionsSound.spriteName = "button_music-on_pacr_juf_00";
+			sprOptionsMusicIcon.spriteName = "button_music-on_pacr_juf_00";
 		}
-		sprOptionsSound.MakePixelPerfect ();
-		sprOptionsSound.transform.localScale = new Vector3 (
+		sprOptionsMusicIcon.MakePixelPerfect ();
+		sprOptionsMusicIcon.transform.localScale = new Vector3 (
 			sprOptionsBackground.transform.localScale.x * 0.2f,
 			sprOptionsBackground.transform.localScale.x * 0.2f);
-		sprOptionsSound.transform.position = LBLOptionsHeader.transform.position - new Vector3 (
+		sprOptionsMusicIcon.transform.position = LBLOptionsHeader.transform.position - new Vector3 (
 			sprOptionsBackground.transform.localScale.x * 0.3f,
 			sprOptionsBackground.transform.localScale.y * 0.17f);
 		
-		BoxCollider colSoundButtonCollider = sprOptionsSound.gameObject.AddComponent<BoxCollider> ();
-		colSoundButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
+		BoxCollider colMusicButtonCollider = sprOptionsMusicIcon.gameObject.AddComponent<BoxCollider> ();
+		colMusicButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
 		
-		UISprite sprOptionsMusic = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
-		sprOptionsMusic.name = m_strStateName + "OptionsSoundIcon";
-		sprOptionsMusic.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
+		UISprite sprOptionsSoundIcon = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		sprOptionsSoundIcon.name = m_strStateName + "OptionsSoundIcon";
+		sprOptionsSoundIcon.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch ().MuteSFX) {
-			sprOptionsMusic.spriteName = "button_sound-off_pacr_juf_00";
+			sprOptionsSoundIcon.spriteName = "button_sound-off_pacr_juf_00";
 		} else {
-			sprOptionsMusic.spriteName = "button_sound-on_pacr_juf_00";
+			sprOptionsSoundIcon.spriteName = "button_sound-on_pacr_juf_00";
 		}
-		sprOptionsMusic.MakePixelPerfect ();
-		sprOptionsMusic.transform.localScale = new Vector3 (
+		sprOptionsSoundIcon.MakePixelPerfect ();
+		sprOptionsSoundIcon.transform.localScale = new Vector3 (
 			sprOptionsBackground.transform.localScale.x * 0.2f,
 			sprOptionsBackground.transform.localScale.x * 0.2f);
-		sprOptionsMusic.transform.position = sprOptionsSound.transform.position - new Vector3 (
+		sprOptionsSoundIcon.transform.position = sprOptionsMusicIcon.transform.position - new Vector3 (
 			0,
 			sprOptionsBackground.transform.localScale.y * 0.14f);
 		
-		BoxCollider colMusicButtonCollider = sprOptionsMusic.gameObject.AddComponent<BoxCollider> ();
-		colMusicButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
+		BoxCollider colSoundButtonCollider = sprOptionsSoundIcon.gameObject.AddComponent<BoxCollider> ();
+		colSoundButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
 		
 		
 		UILabel LBLOptionsMusicText = NGUITools.AddWidget<UILabel> (pvsOverview.gameObject);
@@ -775,7 +775,7 @@ public class CStateLevelView : IState {
 		LBLOptionsMusicText.transform.localScale = new Vector3 (sprOptionsBackground.transform.localScale.y * 0.06f, sprOptionsBackground.transform.localScale.y * 0.06f);
 		// Offsets the text to the right of the icon by a tenth of the popup width plus half of the
 		// label's scaled width.
-		LBLOptionsMusicText.transform.position = sprOptionsSound.transform.position + new Vector3 (
+		LBLOptionsMusicText.transform.position = sprOptionsMusicIcon.transform.position + new Vector3 (
 			sprOptionsBackground.transform.localScale.x * c_fScrollScale + LBLOptionsMusicText.relativeSize.x * LBLOptionsMusicText.transform.localScale.x / 2, 0);
 		
 		
@@ -793,7 +793,7 @@ public class CStateLevelView : IState {
 		
 		LBLOptionsSoundText.MakePixelPerfect ();
 		LBLOptionsSoundText.transform.localScale = new Vector3 (sprOptionsBackground.transform.localScale.y * 0.06f, sprOptionsBackground.transform.localScale.y * 0.06f);
-		LBLOptionsSoundText.transform.position = sprOptionsMusic.transform.position + new Vector3 (
+		LBLOptionsSoundText.transform.position = sprOptionsSoundIcon.transform.position + new Vector3 (
 			sprOptionsBackground.transform.localScale.x * c_fScrollScale + LBLOptionsSoundText.relativeSize.x * LBLOptionsSoundText.transform.localScale.x / 2, 0);
 		
 		
@@ -810,7 +810,7 @@ public class CStateLevelView : IState {
 			sprOptionsBackground.transform.localScale.x * 0.9f / (sprOptionsHyphen.transform.localScale.x / sprOptionsHyphen.transform.localScale.y));
 		sprOptionsHyphen.transform.position = new Vector3 (
 			0,
-			sprOptionsMusic.transform.position.y, sprOptionsMusic.transform.position.z) - new Vector3 (0, sprOptionsBackground.transform.localScale.y * c_fScrollScale, 0);
+			sprOptionsSoundIcon.transform.position.y, sprOptionsSoundIcon.transform.position.z) - new Vector3 (0, sprOptionsBackground.transform.localScale.y * c_fScrollScale, 0);
 		
 		UISprite sprOptionsHome = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
 		sprOptionsHome.name = m_strStateName + "OptionsHome";
@@ -820,7 +820,7 @@ public class CStateLevelView : IState {
 		sprOptionsHome.transform.localScale = new Vector3 (
 			sprOptionsBackground.transform.localScale.x * 0.113f,
 			sprOptionsBackground.transform.localScale.x * 0.113f);
-		sprOptionsHome.transform.position = sprOptionsMusic.transform.position - new Vector3 (
+		sprOptionsHome.transform.position = sprOptionsSoundIcon.transform.position - new Vector3 (
 			0,
 			sprOptionsBackground.transform.localScale.y * 0.2f);
 		
@@ -837,7 +837,7 @@ public class CStateLevelView : IState {
 		sprOptionsConfirm.transform.position = new Vector3(
 			sprOptionsBackground.transform.localScale.x / 2,
 			sprOptionsBackground.transform.localScale.y * -0.5f,
-				sprOptionsMusic.transform.position.z) + new Vector3 (
+				sprOptionsSoundIcon.transform.position.z) + new Vector3 (
 			0,
 			sprOptionsBackground.transform.localScale.y * 0.138f,
 			0) - new Vector3 (
