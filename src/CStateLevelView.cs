@@ -685,10 +685,10 @@ public class CStateLevelView : IState {
 		m_goOptions.transform.parent = m_goInterfaceRoot.transform;
 		m_goOptions.name = m_strStateName + "OptionsRoot";
 		
-		UIPanel pvsOverview = (UIPanel)NGUITools.AddChild<UIPanel> (m_goOptions);
+		UIPanel pvsOptions = (UIPanel)NGUITools.AddChild<UIPanel> (m_goOptions);
 		
-		pvsOverview.name = m_strStateName + "OptionsPanel";
-		UISprite sprOptionsOverlay = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		pvsOptions.name = m_strStateName + "OptionsPanel";
+		UISprite sprOptionsOverlay = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsOverlay.name = m_strStateName + "OptionsOverlay";
 		sprOptionsOverlay.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.background00);
 		sprOptionsOverlay.spriteName = "overlay";
@@ -700,7 +700,7 @@ public class CStateLevelView : IState {
 		// only reacts to the popup's buttons.
 		sprOptionsOverlay.transform.position = new Vector3 (0, 0, -5);
 		
-		UISprite sprOptionsBackground = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsBackground = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsBackground.name = m_strStateName + "OptionsBackground";
 		sprOptionsBackground.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.background00);
 		sprOptionsBackground.spriteName = "popup-2_pacr_juf_00";
@@ -709,7 +709,7 @@ public class CStateLevelView : IState {
 			CStateManager.fetch ().m_v2EditorResolution.x * 0.9f * sprOptionsBackground.transform.localScale.y / sprOptionsBackground.transform.localScale.x, 0);
 		sprOptionsBackground.transform.position = new Vector3 (0, 0, -6);
 		
-		UILabel LBLOptionsHeader = NGUITools.AddWidget<UILabel> (pvsOverview.gameObject);
+		UILabel LBLOptionsHeader = NGUITools.AddWidget<UILabel> (pvsOptions.gameObject);
 		LBLOptionsHeader.name = m_strStateName + "OptionsHeader";
 		LBLOptionsHeader.font = m_fontHeader;
 		LBLOptionsHeader.text = CTextManager.fetch ().getText ("0145_OptionsHeader");
@@ -722,7 +722,7 @@ public class CStateLevelView : IState {
 			sprOptionsBackground.transform.localScale.y * 0.37f,
 			-1);
 		
-		UISprite sprOptionsMusicIcon = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsMusicIcon = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsMusicIcon.name = m_strStateName + "OptionsMusicIcon";
 		sprOptionsMusicIcon.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch ().MuteMusic) {
@@ -741,7 +741,7 @@ public class CStateLevelView : IState {
 		BoxCollider colMusicButtonCollider = sprOptionsMusicIcon.gameObject.AddComponent<BoxCollider> ();
 		colMusicButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
 		
-		UISprite sprOptionsSoundIcon = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsSoundIcon = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsSoundIcon.name = m_strStateName + "OptionsSoundIcon";
 		sprOptionsSoundIcon.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch ().MuteSFX) {
@@ -761,7 +761,7 @@ public class CStateLevelView : IState {
 		colSoundButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
 		
 		
-		UILabel LBLOptionsMusicText = NGUITools.AddWidget<UILabel> (pvsOverview.gameObject);
+		UILabel LBLOptionsMusicText = NGUITools.AddWidget<UILabel> (pvsOptions.gameObject);
 		LBLOptionsMusicText.name = m_strStateName + "OptionsMusicText";
 		LBLOptionsMusicText.font = m_fontContent;
 		
@@ -781,7 +781,7 @@ public class CStateLevelView : IState {
 		
 		LBLOptionsMusicText.pivot = UIWidget.Pivot.Left;
 		
-		UILabel LBLOptionsSoundText = NGUITools.AddWidget<UILabel> (pvsOverview.gameObject);
+		UILabel LBLOptionsSoundText = NGUITools.AddWidget<UILabel> (pvsOptions.gameObject);
 		LBLOptionsSoundText.name = m_strStateName + "OptionsSoundText"; 
 		LBLOptionsSoundText.font = m_fontContent;
 		
@@ -800,7 +800,7 @@ public class CStateLevelView : IState {
 		
 		LBLOptionsSoundText.pivot = UIWidget.Pivot.Left;
 		
-		UISprite sprOptionsHyphen = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsHyphen = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsHyphen.name = m_strStateName + "OptionsHyphen";
 		sprOptionsHyphen.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.elements00);
 		sprOptionsHyphen.spriteName = "options_hyphen_pacr_juf_00";
@@ -812,7 +812,7 @@ public class CStateLevelView : IState {
 			0,
 			sprOptionsSoundIcon.transform.position.y, sprOptionsSoundIcon.transform.position.z) - new Vector3 (0, sprOptionsBackground.transform.localScale.y * c_fScrollScale, 0);
 		
-		UISprite sprOptionsHome = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsHome = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsHome.name = m_strStateName + "OptionsHome";
 		sprOptionsHome.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		sprOptionsHome.spriteName = "button_home_pacr_juf_00";
@@ -826,7 +826,7 @@ public class CStateLevelView : IState {
 		
 		sprOptionsHome.gameObject.AddComponent<BoxCollider> ();
 		
-		UISprite sprOptionsConfirm = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsConfirm = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsConfirm.name = m_strStateName + "OptionsConfirm";
 		sprOptionsConfirm.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		sprOptionsConfirm.spriteName = "button_confirm_pacr_juf_00";
