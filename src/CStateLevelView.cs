@@ -80,7 +80,7 @@ public class CStateLevelView : IState {
 		m_goInterfaceBackground = new GameObject ();
 		m_goInterfaceBackground.name = m_strStateName + "Background";
 		
-		UIPanel panvasBack = (UIPanel)NGUITools.AddChild<UIPanel> (m_goInterfaceBackground);
+		UIPanel panvasBack = NGUITools.AddChild<UIPanel> (m_goInterfaceBackground);
 		panvasBack.name = m_strStateName + "Panel";
 		
 		UISprite sprBackground = NGUITools.AddChild<UISprite> (panvasBack.gameObject);
@@ -223,7 +223,7 @@ public class CStateLevelView : IState {
 		LBLslide.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 90));
 		
 		// Standart panel containing all collections
-		UIPanel panelCollection = (UIPanel)NGUITools.AddChild<UIPanel> (root);
+		UIPanel panelCollection = NGUITools.AddChild<UIPanel> (root);
 		panelCollection.gameObject.name = m_strStateName + "Panel";
 		
 		for (int iCollectionIndex = 0; iCollectionIndex < CDataManager.fetch().getLevelCountInPack(m_iPackId); iCollectionIndex++) {
@@ -422,7 +422,7 @@ public class CStateLevelView : IState {
 		LBLslide.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 90));
 		
 		// Scroll panel containing the elements
-		UIPanel panelOverview = (UIPanel)NGUITools.AddChild<UIPanel> (root);
+		UIPanel panelOverview = NGUITools.AddChild<UIPanel> (root);
 		panelOverview.gameObject.name = m_strStateName + "Panel";
 		
 		m_goPanelOverview = panelOverview.gameObject;
@@ -685,7 +685,7 @@ public class CStateLevelView : IState {
 		m_goOptions.transform.parent = m_goInterfaceRoot.transform;
 		m_goOptions.name = m_strStateName + "OptionsRoot";
 		
-		UIPanel pvsOptions = (UIPanel)NGUITools.AddChild<UIPanel> (m_goOptions);
+		UIPanel pvsOptions = NGUITools.AddChild<UIPanel> (m_goOptions);
 		
 		pvsOptions.name = m_strStateName + "OptionsPanel";
 		UISprite sprOptionsOverlay = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
