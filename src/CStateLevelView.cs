@@ -776,7 +776,7 @@ public class CStateLevelView : IState {
 		// Offsets the text to the right of the icon by a tenth of the popup width plus half of the
 		// label's scaled width.
 		LBLOptionsMusicText.transform.position = sprOptionsMusicIcon.transform.position + new Vector3 (
-			sprOptionsBackground.transform.localScale.x * c_fScrollScale + LBLOptionsMusicText.relativeSize.x * LBLOptionsMusicText.transform.localScale.x / 2, 0);
+			sprOptionsBackground.transform.localScale.x * 0.1f + LBLOptionsMusicText.relativeSize.x * LBLOptionsMusicText.transform.localScale.x / 2, 0);
 		
 		
 		LBLOptionsMusicText.pivot = UIWidget.Pivot.Left;
@@ -794,7 +794,7 @@ public class CStateLevelView : IState {
 		LBLOptionsSoundText.MakePixelPerfect ();
 		LBLOptionsSoundText.transform.localScale = new Vector3 (sprOptionsBackground.transform.localScale.y * 0.06f, sprOptionsBackground.transform.localScale.y * 0.06f);
 		LBLOptionsSoundText.transform.position = sprOptionsSoundIcon.transform.position + new Vector3 (
-			sprOptionsBackground.transform.localScale.x * c_fScrollScale + LBLOptionsSoundText.relativeSize.x * LBLOptionsSoundText.transform.localScale.x / 2, 0);
+			sprOptionsBackground.transform.localScale.x * 0.1f + LBLOptionsSoundText.relativeSize.x * LBLOptionsSoundText.transform.localScale.x / 2, 0);
 		
 		
 		
@@ -810,7 +810,7 @@ public class CStateLevelView : IState {
 			sprOptionsBackground.transform.localScale.x * 0.9f / (sprOptionsHyphen.transform.localScale.x / sprOptionsHyphen.transform.localScale.y));
 		sprOptionsHyphen.transform.position = new Vector3 (
 			0,
-			sprOptionsSoundIcon.transform.position.y, sprOptionsSoundIcon.transform.position.z) - new Vector3 (0, sprOptionsBackground.transform.localScale.y * c_fScrollScale, 0);
+			sprOptionsSoundIcon.transform.position.y, sprOptionsSoundIcon.transform.position.z) - new Vector3 (0, sprOptionsBackground.transform.localScale.y * 0.1f, 0);
 		
 		UISprite sprOptionsHome = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsHome.name = m_strStateName + "OptionsHome";
