@@ -71,7 +71,6 @@ public class CStateLevelView : IState {
 		CTrackingManager.fetch ().sendMenuLevelScreenEvent (m_iPackId);
 		
 		m_fRootLimitLeft = CStateManager.fetch ().m_v2EditorResolution.x * -1;
-		m_fRootLimitLeft = CStateManager.fetch ().m_v2EditorResolution.x * -1;
 		
 		// Init interface
 		m_goInterfaceRoot = new GameObject ();
