@@ -767,7 +767,7 @@ public class CStateLevelView : IState {
 		if (CSoundManager.fetch ().MuteMusic) {
 			LBLOptionsMusicText.text = CTextManager.fetch ().getText ("0148_MusicOff");
 		} else {
-			LBLOptionsMusicText.text = LBLOptionsMusicText.text = CTextManager.fetch ().getText ("0149_MusicOn");
+			LBLOptionsMusicText.text = CTextManager.fetch ().getText ("0149_MusicOn");
 		}
 		
 		LBLOptionsMusicText.MakePixelPerfect ();
