@@ -71,7 +71,6 @@ public class CStateLevelView : IState {
 		CTrackingManager.fetch ().sendMenuLevelScreenEvent (m_iPackId);
 		
 		m_fRootLimitLeft = CStateManager.fetch ().m_v2EditorResolution.x * -1;
-		m_fRootLimitLeft = CStateManager.fetch ().m_v2EditorResolution.x * -1;
 		
 		// Init interface
 		m_goInterfaceRoot = new GameObject ();
@@ -80,7 +79,7 @@ public class CStateLevelView : IState {
 		m_goInterfaceBackground = new GameObject ();
 		m_goInterfaceBackground.name = m_strStateName + "Background";
 		
-		UIPanel panvasBack = (UIPanel)NGUITools.AddChild<UIPanel> (m_goInterfaceBackground);
+		UIPanel panvasBack = NGUITools.AddChild<UIPanel> (m_goInterfaceBackground);
 		panvasBack.name = m_strStateName + "Panel";
 		
 		UISprite sprBackground = NGUITools.AddChild<UISprite> (panvasBack.gameObject);
@@ -223,7 +222,7 @@ public class CStateLevelView : IState {
 		LBLslide.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 90));
 		
 		// Standart panel containing all collections
-		UIPanel panelCollection = (UIPanel)NGUITools.AddChild<UIPanel> (root);
+		UIPanel panelCollection = NGUITools.AddChild<UIPanel> (root);
 		panelCollection.gameObject.name = m_strStateName + "Panel";
 		
 		for (int iCollectionIndex = 0; iCollectionIndex < CDataManager.fetch().getLevelCountInPack(m_iPackId); iCollectionIndex++) {
@@ -422,7 +421,7 @@ public class CStateLevelView : IState {
 		LBLslide.transform.rotation = Quaternion.Euler (new Vector3 (0, 0, 90));
 		
 		// Scroll panel containing the elements
-		UIPanel panelOverview = (UIPanel)NGUITools.AddChild<UIPanel> (root);
+		UIPanel panelOverview = NGUITools.AddChild<UIPanel> (root);
 		panelOverview.gameObject.name = m_strStateName + "Panel";
 		
 		m_goPanelOverview = panelOverview.gameObject;
@@ -685,10 +684,10 @@ public class CStateLevelView : IState {
 		m_goOptions.transform.parent = m_goInterfaceRoot.transform;
 		m_goOptions.name = m_strStateName + "OptionsRoot";
 		
-		UIPanel pvsOverview = (UIPanel)NGUITools.AddChild<UIPanel> (m_goOptions);
+		UIPanel pvsOptions = NGUITools.AddChild<UIPanel> (m_goOptions);
 		
-		pvsOverview.name = m_strStateName + "OptionsPanel";
-		UISprite sprOptionsOverlay = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		pvsOptions.name = m_strStateName + "OptionsPanel";
+		UISprite sprOptionsOverlay = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsOverlay.name = m_strStateName + "OptionsOverlay";
 		sprOptionsOverlay.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.background00);
 		sprOptionsOverlay.spriteName = "overlay";
@@ -700,7 +699,7 @@ public class CStateLevelView : IState {
 		// only reacts to the popup's buttons.
 		sprOptionsOverlay.transform.position = new Vector3 (0, 0, -5);
 		
-		UISprite sprOptionsBackground = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsBackground = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsBackground.name = m_strStateName + "OptionsBackground";
 		sprOptionsBackground.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.background00);
 		sprOptionsBackground.spriteName = "popup-2_pacr_juf_00";
@@ -709,7 +708,7 @@ public class CStateLevelView : IState {
 			CStateManager.fetch ().m_v2EditorResolution.x * 0.9f * sprOptionsBackground.transform.localScale.y / sprOptionsBackground.transform.localScale.x, 0);
 		sprOptionsBackground.transform.position = new Vector3 (0, 0, -6);
 		
-		UILabel LBLOptionsHeader = NGUITools.AddWidget<UILabel> (pvsOverview.gameObject);
+		UILabel LBLOptionsHeader = NGUITools.AddWidget<UILabel> (pvsOptions.gameObject);
 		LBLOptionsHeader.name = m_strStateName + "OptionsHeader";
 		LBLOptionsHeader.font = m_fontHeader;
 		LBLOptionsHeader.text = CTextManager.fetch ().getText ("0145_OptionsHeader");
@@ -722,66 +721,66 @@ public class CStateLevelView : IState {
 			sprOptionsBackground.transform.localScale.y * 0.37f,
 			-1);
 		
-		UISprite sprOptionsSound = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
-		sprOptionsSound.name = m_strStateName + "OptionsMusicIcon";
-		sprOptionsSound.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
+		UISprite sprOptionsMusicIcon = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
+		sprOptionsMusicIcon.name = m_strStateName + "OptionsMusicIcon";
+		sprOptionsMusicIcon.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch ().MuteMusic) {
-			sprOptionsSound.spriteName = "button_music-off_pacr_juf_00";
+			sprOptionsMusicIcon.spriteName = "button_music-off_pacr_juf_00";
 		} else {
-			sprOptionsSound.spriteName = "button_music-on_pacr_juf_00";
+			sprOptionsMusicIcon.spriteName = "button_music-on_pacr_juf_00";
 		}
-		sprOptionsSound.MakePixelPerfect ();
-		sprOptionsSound.transform.localScale = new Vector3 (
+		sprOptionsMusicIcon.MakePixelPerfect ();
+		sprOptionsMusicIcon.transform.localScale = new Vector3 (
 			sprOptionsBackground.transform.localScale.x * 0.2f,
 			sprOptionsBackground.transform.localScale.x * 0.2f);
-		sprOptionsSound.transform.position = LBLOptionsHeader.transform.position - new Vector3 (
+		sprOptionsMusicIcon.transform.position = LBLOptionsHeader.transform.position - new Vector3 (
 			sprOptionsBackground.transform.localScale.x * 0.3f,
 			sprOptionsBackground.transform.localScale.y * 0.17f);
 		
-		BoxCollider colSoundButtonCollider = sprOptionsSound.gameObject.AddComponent<BoxCollider> ();
-		colSoundButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
+		BoxCollider colMusicButtonCollider = sprOptionsMusicIcon.gameObject.AddComponent<BoxCollider> ();
+		colMusicButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
 		
-		UISprite sprOptionsMusic = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
-		sprOptionsMusic.name = m_strStateName + "OptionsSoundIcon";
-		sprOptionsMusic.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
+		UISprite sprOptionsSoundIcon = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
+		sprOptionsSoundIcon.name = m_strStateName + "OptionsSoundIcon";
+		sprOptionsSoundIcon.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		if (CSoundManager.fetch ().MuteSFX) {
-			sprOptionsMusic.spriteName = "button_sound-off_pacr_juf_00";
+			sprOptionsSoundIcon.spriteName = "button_sound-off_pacr_juf_00";
 		} else {
-			sprOptionsMusic.spriteName = "button_sound-on_pacr_juf_00";
+			sprOptionsSoundIcon.spriteName = "button_sound-on_pacr_juf_00";
 		}
-		sprOptionsMusic.MakePixelPerfect ();
-		sprOptionsMusic.transform.localScale = new Vector3 (
+		sprOptionsSoundIcon.MakePixelPerfect ();
+		sprOptionsSoundIcon.transform.localScale = new Vector3 (
 			sprOptionsBackground.transform.localScale.x * 0.2f,
 			sprOptionsBackground.transform.localScale.x * 0.2f);
-		sprOptionsMusic.transform.position = sprOptionsSound.transform.position - new Vector3 (
+		sprOptionsSoundIcon.transform.position = sprOptionsMusicIcon.transform.position - new Vector3 (
 			0,
 			sprOptionsBackground.transform.localScale.y * 0.14f);
 		
-		BoxCollider colMusicButtonCollider = sprOptionsMusic.gameObject.AddComponent<BoxCollider> ();
-		colMusicButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
+		BoxCollider colSoundButtonCollider = sprOptionsSoundIcon.gameObject.AddComponent<BoxCollider> ();
+		colSoundButtonCollider.size = new Vector3 (0.6f, 0.6f, 0.6f);
 		
 		
-		UILabel LBLOptionsMusicText = NGUITools.AddWidget<UILabel> (pvsOverview.gameObject);
+		UILabel LBLOptionsMusicText = NGUITools.AddWidget<UILabel> (pvsOptions.gameObject);
 		LBLOptionsMusicText.name = m_strStateName + "OptionsMusicText";
 		LBLOptionsMusicText.font = m_fontContent;
 		
 		if (CSoundManager.fetch ().MuteMusic) {
 			LBLOptionsMusicText.text = CTextManager.fetch ().getText ("0148_MusicOff");
 		} else {
-			LBLOptionsMusicText.text = LBLOptionsMusicText.text = CTextManager.fetch ().getText ("0149_MusicOn");
+			LBLOptionsMusicText.text = CTextManager.fetch ().getText ("0149_MusicOn");
 		}
 		
 		LBLOptionsMusicText.MakePixelPerfect ();
 		LBLOptionsMusicText.transform.localScale = new Vector3 (sprOptionsBackground.transform.localScale.y * 0.06f, sprOptionsBackground.transform.localScale.y * 0.06f);
 		// Offsets the text to the right of the icon by a tenth of the popup width plus half of the
 		// label's scaled width.
-		LBLOptionsMusicText.transform.position = sprOptionsSound.transform.position + new Vector3 (
-			sprOptionsBackground.transform.localScale.x * c_fScrollScale + LBLOptionsMusicText.relativeSize.x * LBLOptionsMusicText.transform.localScale.x / 2, 0);
+		LBLOptionsMusicText.transform.position = sprOptionsMusicIcon.transform.position + new Vector3 (
+			sprOptionsBackground.transform.localScale.x * 0.1f + LBLOptionsMusicText.relativeSize.x * LBLOptionsMusicText.transform.localScale.x / 2, 0);
 		
 		
 		LBLOptionsMusicText.pivot = UIWidget.Pivot.Left;
 		
-		UILabel LBLOptionsSoundText = NGUITools.AddWidget<UILabel> (pvsOverview.gameObject);
+		UILabel LBLOptionsSoundText = NGUITools.AddWidget<UILabel> (pvsOptions.gameObject);
 		LBLOptionsSoundText.name = m_strStateName + "OptionsSoundText"; 
 		LBLOptionsSoundText.font = m_fontContent;
 		
@@ -793,14 +792,14 @@ public class CStateLevelView : IState {
 		
 		LBLOptionsSoundText.MakePixelPerfect ();
 		LBLOptionsSoundText.transform.localScale = new Vector3 (sprOptionsBackground.transform.localScale.y * 0.06f, sprOptionsBackground.transform.localScale.y * 0.06f);
-		LBLOptionsSoundText.transform.position = sprOptionsMusic.transform.position + new Vector3 (
-			sprOptionsBackground.transform.localScale.x * c_fScrollScale + LBLOptionsSoundText.relativeSize.x * LBLOptionsSoundText.transform.localScale.x / 2, 0);
+		LBLOptionsSoundText.transform.position = sprOptionsSoundIcon.transform.position + new Vector3 (
+			sprOptionsBackground.transform.localScale.x * 0.1f + LBLOptionsSoundText.relativeSize.x * LBLOptionsSoundText.transform.localScale.x / 2, 0);
 		
 		
 		
 		LBLOptionsSoundText.pivot = UIWidget.Pivot.Left;
 		
-		UISprite sprOptionsHyphen = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsHyphen = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsHyphen.name = m_strStateName + "OptionsHyphen";
 		sprOptionsHyphen.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.elements00);
 		sprOptionsHyphen.spriteName = "options_hyphen_pacr_juf_00";
@@ -810,9 +809,9 @@ public class CStateLevelView : IState {
 			sprOptionsBackground.transform.localScale.x * 0.9f / (sprOptionsHyphen.transform.localScale.x / sprOptionsHyphen.transform.localScale.y));
 		sprOptionsHyphen.transform.position = new Vector3 (
 			0,
-			sprOptionsMusic.transform.position.y, sprOptionsMusic.transform.position.z) - new Vector3 (0, sprOptionsBackground.transform.localScale.y * c_fScrollScale, 0);
+			sprOptionsSoundIcon.transform.position.y, sprOptionsSoundIcon.transform.position.z) - new Vector3 (0, sprOptionsBackground.transform.localScale.y * 0.1f, 0);
 		
-		UISprite sprOptionsHome = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsHome = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsHome.name = m_strStateName + "OptionsHome";
 		sprOptionsHome.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		sprOptionsHome.spriteName = "button_home_pacr_juf_00";
@@ -820,13 +819,13 @@ public class CStateLevelView : IState {
 		sprOptionsHome.transform.localScale = new Vector3 (
 			sprOptionsBackground.transform.localScale.x * 0.113f,
 			sprOptionsBackground.transform.localScale.x * 0.113f);
-		sprOptionsHome.transform.position = sprOptionsMusic.transform.position - new Vector3 (
+		sprOptionsHome.transform.position = sprOptionsSoundIcon.transform.position - new Vector3 (
 			0,
 			sprOptionsBackground.transform.localScale.y * 0.2f);
 		
 		sprOptionsHome.gameObject.AddComponent<BoxCollider> ();
 		
-		UISprite sprOptionsConfirm = NGUITools.AddWidget<UISprite> (pvsOverview.gameObject);
+		UISprite sprOptionsConfirm = NGUITools.AddWidget<UISprite> (pvsOptions.gameObject);
 		sprOptionsConfirm.name = m_strStateName + "OptionsConfirm";
 		sprOptionsConfirm.atlas = CGUIAtlasManager.fetch().get (CGUIAtlasManager.AtlasID.buttons00);
 		sprOptionsConfirm.spriteName = "button_confirm_pacr_juf_00";
@@ -837,7 +836,7 @@ public class CStateLevelView : IState {
 		sprOptionsConfirm.transform.position = new Vector3(
 			sprOptionsBackground.transform.localScale.x / 2,
 			sprOptionsBackground.transform.localScale.y * -0.5f,
-				sprOptionsMusic.transform.position.z) + new Vector3 (
+				sprOptionsSoundIcon.transform.position.z) + new Vector3 (
 			0,
 			sprOptionsBackground.transform.localScale.y * 0.138f,
 			0) - new Vector3 (
@@ -1006,13 +1005,13 @@ public class CStateLevelView : IState {
 			if (Physics.Raycast (camRay, out hit, Mathf.Infinity)) {
 				
 				
-				Rect overviewRect = new Rect(
+				Rect standartRect = new Rect(
 					m_goInterfaceRoot.transform.position.x - CStateManager.fetch().m_v2EditorResolution.x / 2,
 					CStateManager.fetch().m_v2EditorResolution.y / 2 * -1,
 					CStateManager.fetch().m_v2EditorResolution.x,
 					CStateManager.fetch().m_v2EditorResolution.y);
 				
-				Rect standartRect = new Rect(
+				Rect overviewRect = new Rect(
 					m_goInterfaceRoot.transform.position.x + CStateManager.fetch().m_v2EditorResolution.x / 2,
 					CStateManager.fetch().m_v2EditorResolution.y / 2 * -1,
 					CStateManager.fetch().m_v2EditorResolution.x,
@@ -1021,11 +1020,11 @@ public class CStateLevelView : IState {
 				// The two rects are one screen wide each, placed left and right of the root's
 				// current x. Which one holds the ray origin decides which naming scheme is used to
 				// decode the pressed collider on release.
-				if (overviewRect.Contains (camRay.origin)) {
+				if (standartRect.Contains (camRay.origin)) {
 					m_colClickedButton = hit.collider;
 					m_bClickedStandart = true;
 				
-				} else if (standartRect.Contains (camRay.origin)) {
+				} else if (overviewRect.Contains (camRay.origin)) {
 					m_colClickedButton = hit.collider;
 					m_bClickedStandart = false;
 				
