@@ -103,17 +103,17 @@ public class CUnlockManager
 		int iFinalBonusPack = 12;
 		bool bFinalUnlocked = true;
 
-		for ( int pack=0; pack<4; ++pack )
+		for ( int group=0; group<4; ++group )
 		{
-			for ( int level = pack*3; level < (pack+1) * 3; ++level )
+			for ( int pack = group*3; pack < (group+1) * 3; ++pack )
 			{
 				// calculate stars per level
 				bool bUnlockedLevel1 = true;
 				bool bUnlockedLevel2 = true;
 				bool bUnlockedLevel3 = true;
-				for ( int subLevel = 0; subLevel < 6; ++subLevel )
+				for ( int level = 0; level < 6; ++level )
 				{
-					string strKey = generateRatingKey( level, subLevel );
+					string strKey = generateRatingKey( pack, level );
 					int iRating;
 					
 					if ( PlayerPrefs.HasKey( strKey ) )
@@ -147,13 +147,13 @@ public class CUnlockManager
 				else
 					iValue = 0;
 				
-				string strKey2 = c_strPackRating.Replace( c_strPack, "" + level );
+				string strKey2 = c_strPackRating.Replace( c_strPack, "" + pack );
 				PlayerPrefs.SetInt( strKey2, iValue );
 				
 				// unlock next pack if all was unlocked with 1 star
-				if ( bUnlockedLevel1 && level+1 != iFinalBonusPack )
+				if ( bUnlockedLevel1 && pack+1 != iFinalBonusPack )
 				{
-					unlockPack( level + 1, true );
+					unlockPack( pack + 1, true );
 				}
 				
 				// bonus pack can only be unlocked if all was gold
