@@ -137,18 +137,18 @@ public class CUnlockManager
 						bUnlockedLevel3 = bUnlockedLevel3 && false;
 				}
 				
-				int iValue;
+				int iPackRating;
 				if ( bUnlockedLevel3 )
-					iValue = 3;
+					iPackRating = 3;
 				else if ( bUnlockedLevel2 )
-					iValue = 2;
+					iPackRating = 2;
 				else if ( bUnlockedLevel1 )
-					iValue = 1;
+					iPackRating = 1;
 				else
-					iValue = 0;
+					iPackRating = 0;
 				
-				string strKey2 = c_strPackRating.Replace( c_strPack, "" + pack );
-				PlayerPrefs.SetInt( strKey2, iValue );
+				string strPackRatingKey = c_strPackRating.Replace( c_strPack, "" + pack );
+				PlayerPrefs.SetInt( strPackRatingKey, iPackRating );
 				
 				// unlock next pack if all was unlocked with 1 star
 				if ( bUnlockedLevel1 && pack+1 != iFinalBonusPack )
@@ -194,17 +194,17 @@ public class CUnlockManager
 				bBonusUnlockedLevel3 = bBonusUnlockedLevel3 && false;
 		}
 
-		int iValue2;
+		int iBonusPackRating;
 		if ( bBonusUnlockedLevel3 )
-			iValue2 = 3;
+			iBonusPackRating = 3;
 		else if ( bBonusUnlockedLevel2 )
-			iValue2 = 2;
+			iBonusPackRating = 2;
 		else if ( bBonusUnlockedLevel1 )
-			iValue2 = 1;
+			iBonusPackRating = 1;
 		else
-			iValue2 = 0;
+			iBonusPackRating = 0;
 				
-		PlayerPrefs.SetInt( generateRatingKey( iFinalBonusPack ), iValue2 );
+		PlayerPrefs.SetInt( generateRatingKey( iFinalBonusPack ), iBonusPackRating );
 	}
 	
 	
