@@ -178,22 +178,22 @@ public class CTextManager
         var descendants = xDoc.Descendants(c_strTextNode).ToList();
         for (int i = 0; i < descendants.Count; i++)
         {
-            XElement root;
+            XElement languageElement;
             // Enumerables have to be 'if'-cast, since localized versions MAY be omitted and then default to english
-            var attributes = descendants[i].Descendants(languageID);
+            var languageElements = descendants[i].Descendants(languageID);
             try
             {
                 // When several elements match, the last one wins.
-                root = attributes.Last();
+                languageElement = languageElements.Last();
             }
             catch (InvalidOperationException) // if no localized version was found, default to english
             {
-                attributes = descendants[i].Descendants("English");
+                languageElements = descendants[i].Descendants("English");
                 // If the English element is missing too, Last throws InvalidOperationException and
                 // load stops with texts only partly filled in.
-                root = attributes.Last();
+                languageElement = languageElements.Last();
             }
-            var val = root.Attribute(c_strAttLoca);
+            var val = languageElement.Attribute(c_strAttLoca);
             if (val != null)
             {
                 // A text node without an id attribute throws here; a duplicate id replaces the
