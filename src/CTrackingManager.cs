@@ -73,8 +73,8 @@ public class CTrackingManager
 	public void sendLevelStartEvent( int iPack, int iLevel, bool bLevelIsKnown )
 	{
 		int iStars = CRatingUtility.star2int( CUnlockManager.fetch().getLevelRating( iPack, iLevel ) );
-		string level = "PlayedLevel" + iPack + "." + iLevel;
-		bool bReallyKnown = PlayerPrefs.HasKey( level ) && ( PlayerPrefs.GetInt( level ) == 1 );
+		string strPlayedKey = "PlayedLevel" + iPack + "." + iLevel;
+		bool bReallyKnown = PlayerPrefs.HasKey( strPlayedKey ) && ( PlayerPrefs.GetInt( strPlayedKey ) == 1 );
 			
 		// Level X started
 		GA.API.Design.NewEvent( "<" + c_eventLevel + ">:<" + c_eventStarted + ">", iPack * 6 + iLevel );
