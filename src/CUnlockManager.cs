@@ -74,14 +74,12 @@ public class CUnlockManager
 	
 	private static string generateRatingKey( int pack )
 	{
-		string strKey = c_strPackRating.Replace( c_strPack, "" + pack );
-		return strKey;
+		return c_strPackRating.Replace( c_strPack, "" + pack );
 	}
 	
 	private static string generateRatingKey( int pack, int level )
 	{
-		string strKey = c_strLevelRating.Replace( c_strPack, "" + pack ).Replace( c_strLevel, "" + level );
-		return strKey;
+		return c_strLevelRating.Replace( c_strPack, "" + pack ).Replace( c_strLevel, "" + level );
 	}
 	
 	#region unlocking	
