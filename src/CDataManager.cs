@@ -306,7 +306,7 @@ public class CDataManager
     /// <summary>
     /// Any rating other than 1 to 3 stars, including the default 0, gives an empty string.
     /// </summary>
-    public string getPackIconAdress(int packID, bool unlock, StarRating rating = 0)
+    public string getPackIconAdress(int packID, bool unlock, StarRating rating = StarRating.none)
     {
         if (unlock)
         {
