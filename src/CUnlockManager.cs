@@ -74,14 +74,12 @@ public class CUnlockManager
 	
 	private static string generateRatingKey( int pack )
 	{
-		string strKey = c_strPackRating.Replace( c_strPack, "" + pack );
-		return strKey;
+		return c_strPackRating.Replace( c_strPack, "" + pack );
 	}
 	
 	private static string generateRatingKey( int pack, int level )
 	{
-		string strKey = c_strLevelRating.Replace( c_strPack, "" + pack ).Replace( c_strLevel, "" + level );
-		return strKey;
+		return c_strLevelRating.Replace( c_strPack, "" + pack ).Replace( c_strLevel, "" + level );
 	}
 	
 	#region unlocking	
@@ -103,17 +101,17 @@ public class CUnlockManager
 		int iFinalBonusPack = 12;
 		bool bFinalUnlocked = true;
 
-		for ( int pack=0; pack<4; ++pack )
+		for ( int group=0; group<4; ++group )
 		{
-			for ( int level = pack*3; level < (pack+1) * 3; ++level )
+			for ( int pack = group*3; pack < (group+1) * 3; ++pack )
 			{
 				// calculate stars per level
 				bool bUnlockedLevel1 = true;
 				bool bUnlockedLevel2 = true;
 				bool bUnlockedLevel3 = true;
-				for ( int subLevel = 0; subLevel < 6; ++subLevel )
+				for ( int level = 0; level < 6; ++level )
 				{
-					string strKey = generateRatingKey( level, subLevel );
+					string strKey = generateRatingKey( pack, level );
 					int iRating;
 					
 					if ( PlayerPrefs.HasKey( strKey ) )
@@ -137,23 +135,23 @@ public class CUnlockManager
 						bUnlockedLevel3 = bUnlockedLevel3 && false;
 				}
 				
-				int iValue;
+				int iPackRating;
 				if ( bUnlockedLevel3 )
-					iValue = 3;
+					iPackRating = 3;
 				else if ( bUnlockedLevel2 )
-					iValue = 2;
+					iPackRating = 2;
 				else if ( bUnlockedLevel1 )
-					iValue = 1;
+					iPackRating = 1;
 				else
-					iValue = 0;
+					iPackRating = 0;
 				
-				string strKey2 = c_strPackRating.Replace( c_strPack, "" + level );
-				PlayerPrefs.SetInt( strKey2, iValue );
+				string strPackRatingKey = c_strPackRating.Replace( c_strPack, "" + pack );
+				PlayerPrefs.SetInt( strPackRatingKey, iPackRating );
 				
 				// unlock next pack if all was unlocked with 1 star
-				if ( bUnlockedLevel1 && level+1 != iFinalBonusPack )
+				if ( bUnlockedLevel1 && pack+1 != iFinalBonusPack )
 				{
-					unlockPack( level + 1, true );
+					unlockPack( pack + 1, true );
 				}
 				
 				// bonus pack can only be unlocked if all was gold
@@ -194,17 +192,17 @@ public class CUnlockManager
 				bBonusUnlockedLevel3 = bBonusUnlockedLevel3 && false;
 		}
 
-		int iValue2;
+		int iBonusPackRating;
 		if ( bBonusUnlockedLevel3 )
-			iValue2 = 3;
+			iBonusPackRating = 3;
 		else if ( bBonusUnlockedLevel2 )
-			iValue2 = 2;
+			iBonusPackRating = 2;
 		else if ( bBonusUnlockedLevel1 )
-			iValue2 = 1;
+			iBonusPackRating = 1;
 		else
-			iValue2 = 0;
+			iBonusPackRating = 0;
 				
-		PlayerPrefs.SetInt( generateRatingKey( iFinalBonusPack ), iValue2 );
+		PlayerPrefs.SetInt( generateRatingKey( iFinalBonusPack ), iBonusPackRating );
 	}
 	
 	
