@@ -133,8 +133,8 @@ public class Polygon2D : IFormattable
 				// uvMap[i] to the next UV.
 				Vector2 v2UVSecond = uvMap[(i + 1) % uvMap.Count];
 				
-				float amountFinalized = ((v2Intersection - this[i])).magnitude / ((this[i + 1] - this[i])).magnitude;
-				Vector2 v2UVNew = uvMap[i] + ((v2UVSecond - uvMap[i]) * amountFinalized);
+				float edgeFraction = (v2Intersection - this[i]).magnitude / (this[i + 1] - this[i]).magnitude;
+				Vector2 v2UVNew = uvMap[i] + ((v2UVSecond - uvMap[i]) * edgeFraction);
 				
 				polyLeft.Add(v2Intersection, v2UVNew);
 				polyRight.Add(v2Intersection, v2UVNew);
