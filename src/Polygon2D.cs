@@ -348,9 +348,9 @@ public class Polygon2D : IFormattable
 
 		for(int i = 0; i < localTriangleCount; i++)
 		{
-			int singleTriangle = i * 3;
+			int triangleStart = i * 3;
 
-			if(PointInTriangle(verteces[iTriangles[singleTriangle]], verteces[iTriangles[singleTriangle + 1]], verteces[iTriangles[singleTriangle + 2]], v2Point))
+			if(PointInTriangle(verteces[iTriangles[triangleStart]], verteces[iTriangles[triangleStart + 1]], verteces[iTriangles[triangleStart + 2]], v2Point))
 				return true;
 		}
 
