@@ -400,20 +400,20 @@ public class Polygon2D : IFormattable
 			return;
 		}
 		
-		Vector2 first = verteces[0];
+		Vector2 lastKept = verteces[0];
 		
 		// Walks backwards comparing each vertex with the last one kept, dropping points within
 		// 0.01; indices 0 and 1 are never removed.
 		for(int i = verteces.Count - 1; i > 1; i--)
 		{
-			if((first - verteces[i]).magnitude < .01f)
+			if((lastKept - verteces[i]).magnitude < .01f)
 			{
 				verteces.RemoveAt(i);
 				uvMap.RemoveAt(i);
 			}
 			else 
 			{
-				first = verteces[i];
+				lastKept = verteces[i];
 			}
 		}
 	}
