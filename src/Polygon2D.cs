@@ -406,7 +406,7 @@ public class Polygon2D : IFormattable
 		// 0.01; indices 0 and 1 are never removed.
 		for(int i = verteces.Count - 1; i > 1; i--)
 		{
-			if((lastKept - verteces[i]).magnitude < .01f)
+			if((lastKept - verteces[i]).magnitude < Line2D.c_fEpsilon)
 			{
 				verteces.RemoveAt(i);
 				uvMap.RemoveAt(i);
