@@ -657,7 +657,7 @@ public class Polygon2D : IFormattable
 			if (iVertexCount <= w) 
 				w = 0;
 			
-			if (cut(ref v2Points, v, u, w, iVertexCount, V))
+			if (isEar(ref v2Points, v, u, w, iVertexCount, V))
 			{
 				int a, b, c, s, t;
 				
@@ -736,7 +736,7 @@ public class Polygon2D : IFormattable
 	}
 
 	//---------------------------------------------------
-	private bool cut(ref List<Vector2> listPolygonPoints, int u, int v, int w, int n, int[] V) 
+	private bool isEar(ref List<Vector2> listPolygonPoints, int u, int v, int w, int n, int[] V) 
 	{
 		int p;
 		Vector2 A = listPolygonPoints[V[u]];
