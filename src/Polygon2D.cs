@@ -868,16 +868,16 @@ public class Polygon2D : IFormattable
 
 		// Only the first path of the union, its outline, is kept; a second outline or a hole makes
 		// the merge report false.
-		List<List<IntPoint>> firstPass = Polygon2D.combinePaths(subjectPathsList, clipPath);
+		List<List<IntPoint>> union = Polygon2D.combinePaths(subjectPathsList, clipPath);
 		
 		combinedPolygon = new Polygon2D();
 
-		for(int j = 0; j < firstPass[0].Count; j++)
+		for(int j = 0; j < union[0].Count; j++)
 		{
-			combinedPolygon.Add(new Vector2((float)firstPass[0][j].X / (float)c_iRound, (float)firstPass[0][j].Y / (float)c_iRound), Vector2.zero);
+			combinedPolygon.Add(new Vector2((float)union[0][j].X / (float)c_iRound, (float)union[0][j].Y / (float)c_iRound), Vector2.zero);
 		}
 
-		return firstPass.Count == 1;
+		return union.Count == 1;
 	}
 	//---------------------------------------------------
 	//OPERATOR OVERLOADING HANDLING
