@@ -874,7 +874,7 @@ public class Polygon2D : IFormattable
 
 		for(int j = 0; j < union[0].Count; j++)
 		{
-			combinedPolygon.Add(new Vector2((float)union[0][j].X / (float)c_iRound, (float)union[0][j].Y / (float)c_iRound), Vector2.zero);
+			combinedPolygon.Add(new Vector2((float)union[0][j].X / c_iRound, (float)union[0][j].Y / c_iRound), Vector2.zero);
 		}
 
 		return union.Count == 1;
