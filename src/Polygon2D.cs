@@ -927,28 +927,28 @@ public class Polygon2D : IFormattable
 		bool switched = false;
 
 		int startIndex = 0;
-		float dist = float.MaxValue;
+		float minX = float.MaxValue;
 
 		// Finds the leftmost vertex over both polygons; if it is in polyB the operands are
 		// swapped.
 		for(int i = 0; i < polyA.verteces.Count; i++)
 		{
-			float comparisonDist = polyA.verteces[i].x;
+			float vertexX = polyA.verteces[i].x;
 			
-			if(comparisonDist < dist)
+			if(vertexX < minX)
 			{
-				dist = comparisonDist;
+				minX = vertexX;
 				startIndex = i;
 			}
 		}
 
 		for(int i = 0; i < polyB.verteces.Count; i++)
 		{
-			float comparisonDist = polyB.verteces[i].x;
+			float vertexX = polyB.verteces[i].x;
 			
-			if(comparisonDist < dist)
+			if(vertexX < minX)
 			{
-				dist = comparisonDist;
+				minX = vertexX;
 				startIndex = i;
 				switched = true;
 			}
