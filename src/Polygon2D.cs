@@ -954,15 +954,15 @@ public class Polygon2D : IFormattable
 			}
 		}
 
-		bool isConvex;
+		bool isSingleOutline;
 		if(switched)
-			isConvex = combinePolygons(polyB, polyA, startIndex, out polyNew);
+			isSingleOutline = combinePolygons(polyB, polyA, startIndex, out polyNew);
 		else
-			isConvex = combinePolygons(polyA, polyB, startIndex, out polyNew);
+			isSingleOutline = combinePolygons(polyA, polyB, startIndex, out polyNew);
 
 		// The merge reports false when the union is more than one outline, so polygons that neither
 		// cross nor contain one another throw.
-		if(isConvex || intersect)
+		if(isSingleOutline || intersect)
 		{
 			return polyNew;
 		}
