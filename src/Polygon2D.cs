@@ -544,7 +544,7 @@ public class Polygon2D : IFormattable
 	//---------------------------------------------------
 	public static IntPoint convert2Int(Vector2 v2Point)
 	{
-		return new IntPoint(new IntPoint((double)(v2Point.x * c_iRound), (double)(v2Point.y * c_iRound)));
+		return new IntPoint(v2Point.x * c_iRound, v2Point.y * c_iRound);
 	}
 	//---------------------------------------------------
 	//OVERRIDING METHODS
