@@ -631,7 +631,6 @@ public class Polygon2D : IFormattable
 		// If 2n tries pass without finding an ear, the polygon is degenerate and the partial list
 		// is returned.
 		int breakSafetyCounter = 2 * iVertexCount;
-		int newTriangleCounter = 0;
 		
 		int u = iVertexCount - 1;
 
@@ -670,8 +669,6 @@ public class Polygon2D : IFormattable
 				iRetIndices.Add(b);
 				
 				iRetIndices.Add(c);
-				
-				newTriangleCounter++;
 				
 				// Removes the ear tip from V by shifting the later entries down.
 				for (s = u, t = u + 1; t < iVertexCount; s++, t++) 
