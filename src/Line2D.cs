@@ -157,16 +157,16 @@ public class Line2D : IFormattable
   /// </summary>
   public static Vector2 round(Vector2 v2From)
   {
-    int i = 1000;
+    int iScale = 1000;
 
-    float v2X, v2Y;
-    v2X = Mathf.Round(i * v2From.x);
-    v2Y = Mathf.Round(i * v2From.y);
+    float fX, fY;
+    fX = Mathf.Round(iScale * v2From.x);
+    fY = Mathf.Round(iScale * v2From.y);
 
-    v2X /= i;
-    v2Y /= i;
+    fX /= iScale;
+    fY /= iScale;
 
-    return new Vector2(v2X, v2Y);
+    return new Vector2(fX, fY);
   }
 
   public static bool VertEqual(Vector2 v2A, Vector2 v2B)
