@@ -223,27 +223,27 @@ public class Line2D : IFormattable
   /// </summary>
   public static Line2D operator |(Line2D line, Vector2 point)
   {
-    float x, y;
+    float m, n;
 
     if (line.isHorizontal())
     {
       // An infinite incline with n = point.x gives a vertical line through the point via the (m,
       // n) constructor.
-      x = float.PositiveInfinity;
-      y = point.x;
+      m = float.PositiveInfinity;
+      n = point.x;
     }
     else if (line.isVertical())
     {
-      x = 0;
-      y = point.y;
+      m = 0;
+      n = point.y;
     }
     else
     {
-      x = -(1f / line.Incline);
-      y = point.y - (x * point.x);
+      m = -(1f / line.Incline);
+      n = point.y - (m * point.x);
     }
 
-    return new Line2D(x, y);
+    return new Line2D(m, n);
   }
 
   /// <summary>
