@@ -72,32 +72,32 @@ public class FoldingTools {
 	{
 		Vector2 vector = v2To - v2From;
 
-		float xDiffIncline = rect.xMax - v2From.x;
+		float xDiffMax = rect.xMax - v2From.x;
 
-		float xMin = rect.xMin - v2From.x;
+		float xDiffMin = rect.xMin - v2From.x;
 
-		float yDiffIncline = rect.yMax - v2From.y;
+		float yDiffMax = rect.yMax - v2From.y;
 
-		float yMin = rect.yMin - v2From.y;
+		float yDiffMin = rect.yMin - v2From.y;
 
-		if(vector.x > xDiffIncline)
+		if(vector.x > xDiffMax)
 		{
-			vector *=(xDiffIncline / vector.x);
+			vector *=(xDiffMax / vector.x);
 		}
-		else if (vector.x < xMin)
+		else if (vector.x < xDiffMin)
 		{
-			vector *= (xMin / vector.x);
+			vector *= (xDiffMin / vector.x);
 		}
 
 		// Tested on the vector already scaled for x, so a second shrink can only shorten x
 		// further.
-		if(vector.y > yDiffIncline)
+		if(vector.y > yDiffMax)
 		{
-			vector *= (yDiffIncline / vector.y);
+			vector *= (yDiffMax / vector.y);
 		}
-		else if (vector.y < yMin)
+		else if (vector.y < yDiffMin)
 		{
-			vector *= (yMin / vector.y);
+			vector *= (yDiffMin / vector.y);
 		}
 
 		return v2From + vector;
