@@ -52,8 +52,7 @@ public class FoldingTools {
 			vertices.Add(new Vector2(tempX, tempY));
 		}
 
-		PaperSheet2D mesh = new PaperSheet2D(vertices.ToArray());
-		return mesh.PaperMesh;
+		return new PaperSheet2D(vertices.ToArray()).PaperMesh;
 	}
 
 	/// <summary>
