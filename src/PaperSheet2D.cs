@@ -18,7 +18,7 @@ public class PaperSheet2D {
 	Mesh m_meshPaper;
 	
 	Vector2 m_v2MinVex,m_v2MaxVex;
-	List<List<IntPoint>> m_polyTotal;
+	List<List<IntPoint>> m_lCombinedPath;
 	Polygon2D m_polyCombined;
 
 	Vector2 m_v2SizeOnPaper, m_v2PaperOffset, m_v2FlipsideOffset;
@@ -181,7 +181,7 @@ public class PaperSheet2D {
 		// Passing the existing mesh reuses it in place, so a caller holding PaperMesh sees the new
 		// geometry; the cached outline and area are dropped because the sheets changed.
 		m_meshPaper = rebuildMesh(m_meshPaper);
-		m_polyTotal = null;
+		m_lCombinedPath = null;
 		m_polyCombined = null;
     }
 
@@ -197,17 +197,17 @@ public class PaperSheet2D {
 
 	public List<List<IntPoint>> CombinedPath {
 		get{
-			if(m_polyTotal == null){
-				List<List<IntPoint>> l = new List<List<IntPoint>>();
+			if(m_lCombinedPath == null){
+				List<List<IntPoint>> lPaths = new List<List<IntPoint>>();
 				for( int i=0;i<m_lSheets.Count;i++){
 					// The outline is the union of all sheets, merged one at a time and cached
 					// until the next fold or rotate.
-					l = Polygon2D.combinePaths(l, (List<IntPoint>)m_lSheets[i].poly);
+					lPaths = Polygon2D.combinePaths(lPaths, (List<IntPoint>)m_lSheets[i].poly);
 				}
 
-				m_polyTotal = l;
+				m_lCombinedPath = lPaths;
 			}
-			return m_polyTotal;
+			return m_lCombinedPath;
 		}
 	}
 
@@ -236,7 +236,7 @@ public class PaperSheet2D {
 		}
 		// As in fold, the mesh is rebuilt in place and the cached outline and area are dropped.
 		m_meshPaper = rebuildMesh(m_meshPaper);
-		m_polyTotal = null;
+		m_lCombinedPath = null;
 		m_polyCombined = null;
 	}
 
