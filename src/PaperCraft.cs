@@ -393,7 +393,7 @@ public class PaperCraft : MonoBehaviour
 	private void showCombinedPolygon()
 	{
 		Mesh meshShow = new Mesh();
-		Polygon2D poly = m_paper.CombinedMesh;
+		Polygon2D poly = m_paper.CombinedPolygon;
 		
 		Vector3[] v3Verteces = poly.Verteces3D;
 		string debug = string.Empty;

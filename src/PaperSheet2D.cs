@@ -61,7 +61,7 @@ public class PaperSheet2D {
 	/// </summary>
 	public float CurrentSize{
 		get{
-			return CombinedMesh.AreaSize;
+			return CombinedPolygon.AreaSize;
 		}
 	}
 
@@ -211,7 +211,7 @@ public class PaperSheet2D {
 		}
 	}
 
-	public Polygon2D CombinedMesh{
+	public Polygon2D CombinedPolygon{
 		get{
 			if(m_polyCombined == null) m_polyCombined = new Polygon2D(CombinedPath, false);
 			return m_polyCombined;
