@@ -89,8 +89,7 @@ public class PaperSheet2D {
 		// An empty outline returns the point unchanged; otherwise only the first path is searched,
 		// taken as the outer edge.
 		if( CombinedPath.Count <= 0) return point;
-		List<List<IntPoint>> l = CombinedPath;
-		Polygon2D outer = new Polygon2D(l[0], true);	
+		Polygon2D outer = new Polygon2D(CombinedPath[0], true);	
 		return outer.findPointOnClosestEdge(point);
 	}
 	
