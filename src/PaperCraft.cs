@@ -204,10 +204,10 @@ public class PaperCraft : MonoBehaviour
 			Line2D l2Cut = new Line2D(v2MousePosition, v2MidPoint);
 			
 			#region Line Designation
-			Line2D l2Nice = l2Cut | v2MidPoint;
+			Line2D l2FoldAxis = l2Cut | v2MidPoint;
 			
-			Vector2 v2LastPos = l2Nice.PointA;
-			Vector2 v2MainPos = l2Nice.PointB;
+			Vector2 v2LastPos = l2FoldAxis.PointA;
+			Vector2 v2MainPos = l2FoldAxis.PointB;
 			
 			Vector2 v2Direction = (v2LastPos - v2MainPos).normalized;
 			
@@ -221,7 +221,7 @@ public class PaperCraft : MonoBehaviour
 			m_lineRenderer.SetPosition(1, v2LastPos);
 			#endregion
 			
-			if(m_paper.doesIntersect(l2Nice))
+			if(m_paper.doesIntersect(l2FoldAxis))
 			{
 				// Previews fold a copy so a failed or abandoned drag leaves m_paper untouched; the
 				// copy is kept only once folded, and replaces m_paper on release.
@@ -229,7 +229,7 @@ public class PaperCraft : MonoBehaviour
 				
 				try
 				{
-					foldedPaper.fold(l2Nice, v2Fold);
+					foldedPaper.fold(l2FoldAxis, v2Fold);
 					// The preview takes over the shared mesh, so what is shown is the last
 					// successful preview, not m_paper, until release or undo.
 					foldedPaper.PaperMesh = m_meshFilter.mesh;
