@@ -588,7 +588,7 @@ public class PaperCraft2D
         for (int i = 0; i < m_originShape.Count; i++)
         {
             Vector2 rotated = FoldingTools.rotate(new Vector2(m_originShape[i].X, m_originShape[i].Y), delta, center);
-            m_originShape[i] = new IntPoint((double)rotated.x, (double)rotated.y);
+            m_originShape[i] = new IntPoint(rotated.x, rotated.y);
         }
         // Popping into a buffer reverses the order and pushing back restores it, so stack order
         // survives while every stored sheet is rotated.
