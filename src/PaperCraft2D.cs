@@ -454,8 +454,7 @@ public class PaperCraft2D
         }
         float paperRatio = (float)(paperArea / combinedArea);
         float targetRatio = (float)(targetArea / combinedArea);
-        float percent = targetRatio * paperRatio;
-        return percent;
+        return targetRatio * paperRatio;
     }
 
     private void showTargetShape(List<List<IntPoint>> shape)
