@@ -133,8 +133,8 @@ public class Polygon2D : IFormattable
 				// uvMap[i] to the next UV.
 				Vector2 v2UVSecond = uvMap[(i + 1) % uvMap.Count];
 				
-				float amountFinalized = ((v2Intersection - this[i])).magnitude / ((this[i + 1] - this[i])).magnitude;
-				Vector2 v2UVNew = uvMap[i] + ((v2UVSecond - uvMap[i]) * amountFinalized);
+				float edgeFraction = (v2Intersection - this[i]).magnitude / (this[i + 1] - this[i]).magnitude;
+				Vector2 v2UVNew = uvMap[i] + ((v2UVSecond - uvMap[i]) * edgeFraction);
 				
 				polyLeft.Add(v2Intersection, v2UVNew);
 				polyRight.Add(v2Intersection, v2UVNew);
@@ -348,9 +348,9 @@ public class Polygon2D : IFormattable
 
 		for(int i = 0; i < localTriangleCount; i++)
 		{
-			int singleTriangle = i * 3;
+			int triangleStart = i * 3;
 
-			if(PointInTriangle(verteces[iTriangles[singleTriangle]], verteces[iTriangles[singleTriangle + 1]], verteces[iTriangles[singleTriangle + 2]], v2Point))
+			if(PointInTriangle(verteces[iTriangles[triangleStart]], verteces[iTriangles[triangleStart + 1]], verteces[iTriangles[triangleStart + 2]], v2Point))
 				return true;
 		}
 
@@ -400,20 +400,20 @@ public class Polygon2D : IFormattable
 			return;
 		}
 		
-		Vector2 first = verteces[0];
+		Vector2 lastKept = verteces[0];
 		
 		// Walks backwards comparing each vertex with the last one kept, dropping points within
 		// 0.01; indices 0 and 1 are never removed.
 		for(int i = verteces.Count - 1; i > 1; i--)
 		{
-			if((first - verteces[i]).magnitude < .01f)
+			if((lastKept - verteces[i]).magnitude < Line2D.c_fEpsilon)
 			{
 				verteces.RemoveAt(i);
 				uvMap.RemoveAt(i);
 			}
 			else 
 			{
-				first = verteces[i];
+				lastKept = verteces[i];
 			}
 		}
 	}
@@ -544,7 +544,7 @@ public class Polygon2D : IFormattable
 	//---------------------------------------------------
 	public static IntPoint convert2Int(Vector2 v2Point)
 	{
-		return new IntPoint(new IntPoint((double)(v2Point.x * c_iRound), (double)(v2Point.y * c_iRound)));
+		return new IntPoint(v2Point.x * c_iRound, v2Point.y * c_iRound);
 	}
 	//---------------------------------------------------
 	//OVERRIDING METHODS
@@ -631,7 +631,6 @@ public class Polygon2D : IFormattable
 		// If 2n tries pass without finding an ear, the polygon is degenerate and the partial list
 		// is returned.
 		int breakSafetyCounter = 2 * iVertexCount;
-		int newTriangleCounter = 0;
 		
 		int u = iVertexCount - 1;
 
@@ -657,7 +656,7 @@ public class Polygon2D : IFormattable
 			if (iVertexCount <= w) 
 				w = 0;
 			
-			if (cut(ref v2Points, v, u, w, iVertexCount, V))
+			if (isEar(ref v2Points, v, u, w, iVertexCount, V))
 			{
 				int a, b, c, s, t;
 				
@@ -670,8 +669,6 @@ public class Polygon2D : IFormattable
 				iRetIndices.Add(b);
 				
 				iRetIndices.Add(c);
-				
-				newTriangleCounter++;
 				
 				// Removes the ear tip from V by shifting the later entries down.
 				for (s = u, t = u + 1; t < iVertexCount; s++, t++) 
@@ -736,7 +733,7 @@ public class Polygon2D : IFormattable
 	}
 
 	//---------------------------------------------------
-	private bool cut(ref List<Vector2> listPolygonPoints, int u, int v, int w, int n, int[] V) 
+	private bool isEar(ref List<Vector2> listPolygonPoints, int u, int v, int w, int n, int[] V) 
 	{
 		int p;
 		Vector2 A = listPolygonPoints[V[u]];
@@ -868,16 +865,16 @@ public class Polygon2D : IFormattable
 
 		// Only the first path of the union, its outline, is kept; a second outline or a hole makes
 		// the merge report false.
-		List<List<IntPoint>> firstPass = Polygon2D.combinePaths(subjectPathsList, clipPath);
+		List<List<IntPoint>> union = Polygon2D.combinePaths(subjectPathsList, clipPath);
 		
 		combinedPolygon = new Polygon2D();
 
-		for(int j = 0; j < firstPass[0].Count; j++)
+		for(int j = 0; j < union[0].Count; j++)
 		{
-			combinedPolygon.Add(new Vector2((float)firstPass[0][j].X / (float)c_iRound, (float)firstPass[0][j].Y / (float)c_iRound), Vector2.zero);
+			combinedPolygon.Add(new Vector2((float)union[0][j].X / c_iRound, (float)union[0][j].Y / c_iRound), Vector2.zero);
 		}
 
-		return firstPass.Count == 1;
+		return union.Count == 1;
 	}
 	//---------------------------------------------------
 	//OPERATOR OVERLOADING HANDLING
@@ -927,42 +924,42 @@ public class Polygon2D : IFormattable
 		bool switched = false;
 
 		int startIndex = 0;
-		float dist = float.MaxValue;
+		float minX = float.MaxValue;
 
 		// Finds the leftmost vertex over both polygons; if it is in polyB the operands are
 		// swapped.
 		for(int i = 0; i < polyA.verteces.Count; i++)
 		{
-			float comparisonDist = polyA.verteces[i].x;
+			float vertexX = polyA.verteces[i].x;
 			
-			if(comparisonDist < dist)
+			if(vertexX < minX)
 			{
-				dist = comparisonDist;
+				minX = vertexX;
 				startIndex = i;
 			}
 		}
 
 		for(int i = 0; i < polyB.verteces.Count; i++)
 		{
-			float comparisonDist = polyB.verteces[i].x;
+			float vertexX = polyB.verteces[i].x;
 			
-			if(comparisonDist < dist)
+			if(vertexX < minX)
 			{
-				dist = comparisonDist;
+				minX = vertexX;
 				startIndex = i;
 				switched = true;
 			}
 		}
 
-		bool isConvex;
+		bool isSingleOutline;
 		if(switched)
-			isConvex = combinePolygons(polyB, polyA, startIndex, out polyNew);
+			isSingleOutline = combinePolygons(polyB, polyA, startIndex, out polyNew);
 		else
-			isConvex = combinePolygons(polyA, polyB, startIndex, out polyNew);
+			isSingleOutline = combinePolygons(polyA, polyB, startIndex, out polyNew);
 
 		// The merge reports false when the union is more than one outline, so polygons that neither
 		// cross nor contain one another throw.
-		if(isConvex || intersect)
+		if(isSingleOutline || intersect)
 		{
 			return polyNew;
 		}
